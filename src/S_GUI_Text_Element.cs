@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class S_GUI_Text_Element : S_GUI_Element
+{
+    public float basicFontSize;
+
+    public SpriteText textLabel;
+
+    public bool useLocals;
+    public string localsKey;
+
+
+    public override void SetScale(float ratio)
+    {
+        // The max width is scaled by the ratio after the text is set. Repeated calls multiply it
+        // again.
+        textLabel.SetCharacterSize(basicFontSize * ratio);
+        SetLocalizedText();
+        if (textLabel.maxWidth > 0)
+        {
+            textLabel.maxWidth = textLabel.maxWidth * ratio;
+        }
+
+        if (hideAtStart)
+        {
+            textLabel.Hide(true);
+        }
+    }
+
+    public override void SetRenderCamera(Camera renderCamera)
+    {
+        textLabel.renderCamera = renderCamera;
+    }
+
+    public void ResetFontSize()
+    {
+        // Orientation-independent elements scale by width, and all others scale by height.
+        if (scaleType == GUIScaleType.ORIENTATION_INDEPENDENT)
+        {
+            textLabel.SetCharacterSize(basicFontSize * S_GUIManager.instance().widthRatio);
+        }
+        else
+        {
+            textLabel.SetCharacterSize(basicFontSize * S_GUIManager.instance().heightRatio);
+        }
+    }
+
+    public void SetLocalizedText()
+    {
+        if (useLocals)
+        {
+            textLabel.Text = S_Locals.instance.GetCurrentLanguageString(localsKey);
+        }
+    }
+
+}

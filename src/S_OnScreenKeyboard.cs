@@ -1,0 +1,41 @@
+using UnityEngine;
+using Holoville.HOTween;
+
+public class S_OnScreenKeyboard : MonoBehaviour {
+
+    public PackedSprite backgroundSprite;
+
+    public Transform backgroundTransform;
+
+    /// <summary>
+    /// A negative X marks that the rest position has not been read yet; it is captured on the first
+    /// Reveal.
+    /// </summary>
+    private Vector3 startPosition = -Vector3.right;
+	
+	public void Reveal()
+	{
+        if (startPosition.x < 0f)
+        {
+            startPosition = backgroundTransform.position;
+        }
+        // Slides the panel up by the sprite height from the rest position.
+        HOTween.To(backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", (object) new Vector3(this.startPosition.x, this.startPosition.y + this.backgroundSprite.height, this.startPosition.z)).Ease(EaseType.EaseOutBack));
+	}
+
+    public void Hide()
+    {
+        HOTween.To(this.backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", (object) this.startPosition).Ease(EaseType.EaseInBack));
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// K reveals and H hides, for testing.
+		if(Input.GetKeyDown(KeyCode.K)) {
+			Reveal();
+		}
+		if(Input.GetKeyDown(KeyCode.H)) {
+			Hide();
+		}
+	}
+}
