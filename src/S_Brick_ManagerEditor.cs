@@ -494,7 +494,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 							staticElementsList.Add(mycurrentElement);
 							mycurrentElement.SendMessage("SetMesh", true);
 						}
-						else if (oldElementsArray[x, y].elementType != S_ArrayElement.Type.BRICK_ELEMENT)
+						else if (oldElementsArray[x, y].elementType != S_ArrayElement.Type.BRICK_TILE)
 						{
 							mycurrentElement.SendMessage("Init", new Vector2(x, y));
 						}
@@ -590,7 +590,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 				SnapCameraToIndex(currentReelPosition);
 			}
 			
-			if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.MOUSE)
+			if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.Mouse)
 			{
 				// With a mouse the cursor is locked while it is moved to screen centre and the
 				// pickup happens, then released.
@@ -640,7 +640,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 				SnapCameraToIndex(currentCheesePosition);
 			}
 			
-			if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.MOUSE)
+			if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.Mouse)
 			{
 				Screen.lockCursor = true;
 				
@@ -940,7 +940,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 		}
 	}
 	
-	public void ShowDestroys(float time)
+	public void ShowDestroys(float time = 0f)
 	{
 		Vector3 destroyScaleVector = Vector3.one;
 		HOTween.Complete("scaleDestroys");
@@ -1010,7 +1010,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 			
 			if (myElement != null)
 			{
-				if (myElement.elementType == S_ArrayElement.Type.BRICK_ELEMENT)
+				if (myElement.elementType == S_ArrayElement.Type.BRICK_TILE)
 				{
 					(myElement as S_BrickTile).GetBrick().DestroyBrick(S_BrickTile.TileDestroyType.DESTROY);
 				}
@@ -1170,7 +1170,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 		
 		if (myElement != null)
 		{
-			if (myElement.elementType != S_ArrayElement.Type.BRICK_ELEMENT)
+			if (myElement.elementType != S_ArrayElement.Type.BRICK_TILE)
 			{
 				myElement.RemoveFromArray();
 				

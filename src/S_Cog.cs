@@ -43,7 +43,7 @@ public class S_Cog : S_Mono
 	{
 		// Non-mouse pointers come through the EZ GUI delegate, while mouse input comes through the
 		// Unity mouse callbacks, so each event is handled only once.
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.MOUSE)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse)
 		{
 			if (ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE)
 			{
@@ -62,7 +62,7 @@ public class S_Cog : S_Mono
 
 	private void OnMouseEnter()
 	{
-		if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.MOUSE)
+		if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.Mouse)
 		{
 			CogEnter();
 		}
@@ -72,7 +72,7 @@ public class S_Cog : S_Mono
 	{
 		// When the input type is not mouse and no pointer is over the cog, any spin that is still
 		// running is told to stop.
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.MOUSE && !pointerOver)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse && !pointerOver)
 		{
 			StopRotation();
 		}
@@ -80,7 +80,7 @@ public class S_Cog : S_Mono
 
 	private void OnMouseExit()
 	{
-		if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.MOUSE && pointerOver)
+		if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.Mouse && pointerOver)
 		{
 			CogExit();
 		}
@@ -88,7 +88,7 @@ public class S_Cog : S_Mono
 
 	private void OnMouseDown()
 	{
-		if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.MOUSE)
+		if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.Mouse)
 		{
 			CogPressed();
 		}

@@ -34,8 +34,8 @@ public class S_GUI_Text_Element : S_GUI_Element
 
     public void ResetFontSize()
     {
-        // Orientation-independent elements scale by width, and all others scale by height.
-        if (scaleType == GUIScaleType.ORIENTATION_INDEPENDENT)
+        // Elements scaled by width keep the width ratio, and all others scale by height.
+        if (scaleType == GUIScaleType.SCALE_BY_WIDTH)
         {
             textLabel.SetCharacterSize(basicFontSize * S_GUIManager.instance().widthRatio);
         }

@@ -76,7 +76,7 @@ public class S_LevelEditor : S_Mono
                 break;
         }
         helpText.useLocals = true;
-        helpText.SetLocalizedTextAndResizeWithLanguage();
+        helpText.SetLocalizedTextAndResize();
     }
 
     /***************************
@@ -1292,7 +1292,7 @@ public class S_LevelEditor : S_Mono
 
     private void InitJellyToggle()
     {
-        if (brickTypesArcade[(int)S_Brick.BrickType.JELLY])
+        if (brickTypesArcade[(int)S_Brick.BrickType.RUBBER])
         {
             jellyToggle.SetToggleState(0);
         }
@@ -1304,7 +1304,7 @@ public class S_LevelEditor : S_Mono
 
     private void JellyToggle()
     {
-        ToggleArcadeTypeWithIndex((int)S_Brick.BrickType.JELLY);
+        ToggleArcadeTypeWithIndex((int)S_Brick.BrickType.RUBBER);
     }
 
     private void InitCrumblingToggle()
@@ -1326,7 +1326,7 @@ public class S_LevelEditor : S_Mono
 
     private void InitExplosiveToggle()
     {
-        if (brickTypesArcade[(int)S_Brick.BrickType.EXPLOSIVE])
+        if (brickTypesArcade[(int)S_Brick.BrickType.EXPLODING])
         {
             explosiveToggle.SetToggleState(0);
         }
@@ -1338,12 +1338,12 @@ public class S_LevelEditor : S_Mono
 
     private void ExplosiveToggle()
     {
-        ToggleArcadeTypeWithIndex((int)S_Brick.BrickType.EXPLOSIVE);
+        ToggleArcadeTypeWithIndex((int)S_Brick.BrickType.EXPLODING);
     }
 
     private void InitVoltageToggle()
     {
-        if (brickTypesArcade[(int)S_Brick.BrickType.ELECTRIC])
+        if (brickTypesArcade[(int)S_Brick.BrickType.VOLTAGE])
         {
             voltageToggle.SetToggleState(0);
         }
@@ -1355,7 +1355,7 @@ public class S_LevelEditor : S_Mono
 
     private void VoltageToggle()
     {
-        ToggleArcadeTypeWithIndex((int)S_Brick.BrickType.ELECTRIC);
+        ToggleArcadeTypeWithIndex((int)S_Brick.BrickType.VOLTAGE);
     }
 
     /// <summary>

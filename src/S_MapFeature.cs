@@ -81,7 +81,7 @@ public class S_MapFeature : MonoBehaviour
 
 	public void OnMouseEnter()
 	{
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.MOUSE)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse)
 			return;
 
 		cursorOver = true;
@@ -109,7 +109,7 @@ public class S_MapFeature : MonoBehaviour
 
 	public void OnMouseDown()
 	{
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.MOUSE)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse)
 			return;
 		
 		// A hidden feature is shown through the unknown renderer, so when that renderer is enabled
@@ -125,7 +125,7 @@ public class S_MapFeature : MonoBehaviour
 
 	private void OnMouseExit()
 	{
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.MOUSE)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse)
 			return;
 
 		OnCursorExit();
@@ -135,7 +135,7 @@ public class S_MapFeature : MonoBehaviour
 	{
 		// If the input switches away from the mouse while the cursor is over the feature, the
 		// hover state is undone here, because OnMouseExit returns early for non-mouse input.
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.MOUSE && cursorOver)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse && cursorOver)
 		{
 			OnCursorExit();
 		}

@@ -70,7 +70,7 @@ public class S_MusicController : S_Mono
 
 	public void InitGame(S_Brick_Manager.GameMode gameMode, bool repeat)
 	{
-	    if (gameMode == S_Brick_Manager.GameMode.ARCADE)
+	    if (gameMode == S_Brick_Manager.GameMode.Arcade)
 		{
 			randomizedSong = UnityEngine.Random.Range(0, songTitles.Length);
 			AudioController.Play(songTitles[randomizedSong] + "Arcade");

@@ -4,6 +4,7 @@ using System.IO;
 using System.ComponentModel; // to open finder
 using System.Diagnostics; //to open finder
 using System;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Singleton settings holder that survives scene loads. Platform subclasses override the folder

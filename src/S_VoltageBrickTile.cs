@@ -15,7 +15,7 @@ public class S_VoltageBrickTile : S_BrickTile {
 		
 		//SPAWN HITTING PARTICLE
 		switch (touchType) {
-		case S_ArrayElement.MouseTouch.TOUCH:
+		case S_ArrayElement.MouseTouch.TOUCH_SIDE:
 			// The particle appears half a tile back, against the mouse's direction, where the side
 			// contact happened.
 			pos = p_thisTransform.position + new Vector3(mouseScript.GetDirection().x * 0.5f, 0, 0) * -1;

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine (UnityEngine): AsyncOperation, the handle of an asynchronous scene load (done after the load at the end of the frame).
+namespace UnityEngine
+{
+	public class AsyncOperation : YieldInstruction
+	{
+		internal bool m_done;
+		public bool isDone { get { return m_done; } }
+		public float progress { get { return m_done ? 1f : 0f; } }
+		public int priority { get; set; }
+		public bool allowSceneActivation { get; set; } = true;
+	}
+}

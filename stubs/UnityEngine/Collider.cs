@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine (UnityEngine): Collider (enabled, isTrigger, bounds; used by Physics.Raycast, mouse events and trigger overlap).
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody { get { return m_go != null ? m_go.rigidbody : null; } }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+}

@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine (UnityEngine): Component, the base of everything attached to a GameObject.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_go;
+		// lifecycle bookkeeping (Engine)
+		internal bool m_awake, m_enabledState, m_started, m_dying;
+		internal List<GameObject> m_placeholders;
+
+		public GameObject gameObject { get { return m_go; } }
+		public Transform transform { get { return m_go != null ? m_go.m_transform : null; } }
+
+		public override string name
+		{
+			get { return m_go != null ? m_go.name : base.name; }
+			set { if (m_go != null) m_go.name = value; else base.name = value; }
+		}
+
+		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
+		public bool CompareTag(string t) { return m_go.CompareTag(t); }
+
+		public Renderer renderer { get { return m_go.renderer; } }
+		public Collider collider { get { return m_go.collider; } }
+		public Rigidbody rigidbody { get { return m_go.rigidbody; } }
+		public AudioSource audio { get { return m_go.audio; } }
+		public Animation animation { get { return m_go.animation; } }
+		public Camera camera { get { return m_go.camera; } }
+		public ParticleSystem particleSystem { get { return m_go.particleSystem; } }
+
+		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
+		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
+		public Component GetComponent(string type) { return m_go.GetComponent(type); }
+		public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
+		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return m_go.GetComponentInChildren(type); }
+		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
+		public Component GetComponentInParent(Type type) { return m_go.GetComponentInParent(type); }
+		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
+
+		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
+		public void SendMessageUpwards(string methodName) { m_go.SendMessageUpwards(methodName); }
+		public void SendMessageUpwards(string methodName, object value) { m_go.SendMessageUpwards(methodName, value); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { m_go.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { m_go.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_go.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_go.BroadcastMessage(methodName, parameter, options); }
+	}
+}

@@ -1,0 +1,201 @@
+// Stand-in for the Unity engine (UnityEngine): GameObject (components, activation, tag/layer, messages by name).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> m_components = new List<Component>();
+		internal Transform m_transform;
+		internal bool m_activeSelf = true;
+		internal bool m_asset;               // a prefab root built by the host (Engine.Prefab)
+		internal bool m_dontDestroy;
+		internal Component m_placeholderOwner; // set on blank placeholder objects
+		string m_tag = "Untagged";
+		int m_layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, null) { }
+
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			m_transform = new Transform();
+			Attach(m_transform);
+			Engine.Register(this);
+			if (components != null) foreach (Type t in components) AddComponent(t);
+		}
+
+		internal void Attach(Component c)
+		{
+			c.m_go = this;
+			m_components.Add(c);
+		}
+
+		public Transform transform { get { return m_transform; } }
+		public GameObject gameObject { get { return this; } }
+		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
+		public int layer { get { return m_layer; } set { m_layer = value; } }
+		public bool CompareTag(string t) { return m_tag == t; }
+
+		public bool activeSelf { get { return m_activeSelf; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = m_transform; t != null; t = t.m_parent) if (!t.m_go.m_activeSelf) return false;
+				return true;
+			}
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_activeSelf == value) return;
+			m_activeSelf = value;
+			Engine.HierarchyChanged(this);
+		}
+
+		public Component AddComponent(Type type)
+		{
+			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+			{
+				Debug.LogError("AddComponent: " + type + " is not a component type that can be added.");
+				return null;
+			}
+			if (type == typeof(Transform)) return m_transform;
+			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+					if (req != null && GetComponent(req) == null) AddComponent(req);
+			Component c = (Component)Cloner.NewInstance(type);
+			Attach(c);
+			Engine.Created(this, new List<Component> { c });
+			return c;
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(string className) { return AddComponent(Engine.FindComponentType(className)); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_components) if (type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(string type) { Type t = Engine.FindComponentType(type); return t == null ? null : GetComponent(t); }
+
+		public Component[] GetComponents(Type type)
+		{
+			List<Component> l = new List<Component>();
+			foreach (Component c in m_components) if (type.IsInstanceOfType(c)) l.Add(c);
+			return l.ToArray();
+		}
+
+		public T[] GetComponents<T>() { return Engine.CastArray<T>(GetComponents(typeof(T))); }
+
+		public Component GetComponentInChildren(Type type)
+		{
+			if (!activeInHierarchy) return null;
+			Component c = GetComponent(type);
+			if (c != null) return c;
+			foreach (Transform ch in m_transform.m_children)
+			{
+				c = ch.m_go.GetComponentInChildren(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+
+		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			List<Component> l = new List<Component>();
+			CollectInChildren(type, includeInactive, l);
+			return l.ToArray();
+		}
+
+		void CollectInChildren(Type type, bool includeInactive, List<Component> l)
+		{
+			if (!includeInactive && !m_activeSelf) return;
+			foreach (Component c in m_components) if (type.IsInstanceOfType(c)) l.Add(c);
+			foreach (Transform ch in m_transform.m_children) ch.m_go.CollectInChildren(type, includeInactive, l);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.CastArray<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
+
+		public Component GetComponentInParent(Type type)
+		{
+			for (Transform t = m_transform; t != null; t = t.m_parent)
+			{
+				Component c = t.m_go.GetComponent(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+
+		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+
+		// Unity 4 shortcuts
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
+		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
+
+		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, false, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { SendMessageUpwards(methodName, value, true, options); }
+
+		void SendMessageUpwards(string methodName, object value, bool hasValue, SendMessageOptions options)
+		{
+			bool any = false;
+			for (Transform t = m_transform; t != null; t = t.m_parent)
+				any |= Engine.SendMessage(t.m_go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
+			if (!any && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
+		}
+
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, false, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { BroadcastMessage(methodName, parameter, true, options); }
+
+		void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
+		{
+			List<GameObject> all = new List<GameObject>();
+			Engine.CollectHierarchy(this, all);
+			bool any = false;
+			foreach (GameObject go in all) any |= Engine.SendMessage(go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
+			if (!any && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
+		}
+
+		// Active scene object by name, or by path "A/B/C".
+		public static GameObject Find(string name) { return Engine.Find(name); }
+
+		public static GameObject FindWithTag(string tag)
+		{
+			GameObject[] all = FindGameObjectsWithTag(tag);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> l = new List<GameObject>();
+			foreach (Object o in Engine.FindAll(typeof(GameObject))) if (((GameObject)o).m_tag == tag) l.Add((GameObject)o);
+			return l.ToArray();
+		}
+	}
+}
