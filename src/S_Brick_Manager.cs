@@ -445,11 +445,6 @@ public class S_Brick_Manager : S_Mono
 		
 		GameObject liquidObject = Instantiate(liquidPrefab) as GameObject;
 		liquidObject.SendMessage("Init", arrayIndex);
-		
-		if (GetLiquidElement(arrayIndex) == null)
-		{
-			InsertIntoArray(Mathf.RoundToInt(arrayIndex.x), Mathf.RoundToInt(arrayIndex.y), liquidObject.GetComponent<S_LiquidElement>());
-		}
 	}
 	
 	/// <summary>
@@ -2457,11 +2452,6 @@ public class S_Brick_Manager : S_Mono
 	public void ContinueFromButton()
 	{
 		LeaveLevel(GetReturnSceneName(), S_LevelLoader.instance().currentSceneName);
-	}
-	
-	public void QuitLevelFromButton()
-	{
-		ContinueFromButton();
 	}
 	
 	/// <summary>

@@ -59,7 +59,7 @@ public class S_MapManager : MonoBehaviour
 	{
 		S_LevelLoader levelLoader = S_LevelLoader.instance();
 		int lastWorld = levelLoader.GetWorldNumber();
-		bool backFromNewWorldVideo = levelLoader.LastSceneName != null && levelLoader.LastSceneName.StartsWith("videoPlayer")
+		bool backFromNewWorldVideo = levelLoader.LastSceneName.StartsWith("videoPlayer")
 			&& S_VideoManager.instance().GetCurrentVideoType() == S_VideoManager.VideoType.NEW_WORLD;
 
 		// The map starts at the world of the last played level, or at the one it just opened.

@@ -179,6 +179,11 @@ public class S_Mouse : S_Mono {
 		oldState = currentState;
 		currentState = newState;
 
+		// A tween cut short leaves its progress behind; only an undo resumes part-way.
+		if(!initingFromUndo) {
+			tweenCompletition = 0f;
+		}
+
 		int clipIndex = (int)newState;
 		if(clipIndex < animationClips.Length) {
 			p_mouseAnimation.Play(animationClips[clipIndex].name);
@@ -555,25 +560,21 @@ public class S_Mouse : S_Mono {
 	}
 
 	/// <summary>
-	/// Shakes for the electrocution's tween time. It reports the tween's end itself, because the
-	/// tween that started it may have been stopped with every other coroutine.
+	/// Lasts the electrocution's tween time, then reports the tween's end itself, because the tween
+	/// that started it may have been stopped with every other coroutine.
 	/// </summary>
 	protected IEnumerator Electrocute() {
 		int tweenId = p_tweenId;
 		float duration = GetTweenTime(currentState);
 		float time = 0f;
-		Vector3 position = p_mouseTransform.position;
 
 		do {
 			yield return null;
 			if(!IsPaused()) {
 				time += Time.deltaTime;
 			}
-			p_mouseTransform.position = position + new Vector3(Random.Range(-0.05f, 0.05f), 0, 0);
 		}
 		while(time < duration);
-
-		p_mouseTransform.position = position;
 
 		if(tweenId == p_tweenId && !p_dead) {
 			p_tweenId++;

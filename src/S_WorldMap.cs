@@ -161,9 +161,4 @@ public class S_WorldMap : MonoBehaviour
 				mapFeature.DisableCollider();
 		}
 	}
-
-	public int GetWorldNumber()
-	{
-		return p_worldNumber;
-	}
 }
