@@ -6,21 +6,15 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static void LoadLevel(string name) { Engine.RequestLoad(name, -1, false); }
-		public static void LoadLevel(int index) { Engine.RequestLoad(null, index, false); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, -1, false); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(null, index, false); }
-		public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, -1, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(name, -1, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.RequestLoad(null, index, true); }
+		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
+		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, false); }
+		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(name, true); }
 
 		public static int loadedLevel { get { return Engine.s_loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
 		public static bool isLoadingLevel { get { return Engine.LoadingLevel; } }
-		public static int levelCount { get { return Engine.SceneCount; } }
 
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		static string Home
@@ -40,7 +34,5 @@ namespace UnityEngine
 		{
 			File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
 		}
-
-		public static void OpenURL(string url) { Engine.LastOpenedURL = url; }
 	}
 }

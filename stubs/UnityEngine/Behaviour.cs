@@ -15,7 +15,5 @@ namespace UnityEngine
 				Engine.RefreshEnabled(this);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
 	}
 }

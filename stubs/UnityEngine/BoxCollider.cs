@@ -11,15 +11,14 @@ namespace UnityEngine
 			get
 			{
 				Transform t = transform;
-				Vector3 h = size * 0.5f, min = Vector3.zero, max = Vector3.zero;
-				for (int i = 0; i < 8; i++)
-				{
-					Vector3 c = t.TransformPoint(center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z));
-					if (i == 0) { min = c; max = c; continue; }
-					min = new Vector3(Mathf.Min(min.x, c.x), Mathf.Min(min.y, c.y), Mathf.Min(min.z, c.z));
-					max = new Vector3(Mathf.Max(max.x, c.x), Mathf.Max(max.y, c.y), Mathf.Max(max.z, c.z));
-				}
-				return new Bounds((min + max) * 0.5f, max - min);
+				Vector3 s = t.lossyScale;
+				Vector3 e = new Vector3(System.Math.Abs(size.x * s.x), System.Math.Abs(size.y * s.y), System.Math.Abs(size.z * s.z)) * 0.5f;
+				Quaternion r = t.rotation;
+				Vector3 ax = r * new Vector3(e.x, 0f, 0f), ay = r * new Vector3(0f, e.y, 0f), az = r * new Vector3(0f, 0f, e.z);
+				Vector3 ext = new Vector3(System.Math.Abs(ax.x) + System.Math.Abs(ay.x) + System.Math.Abs(az.x),
+					System.Math.Abs(ax.y) + System.Math.Abs(ay.y) + System.Math.Abs(az.y),
+					System.Math.Abs(ax.z) + System.Math.Abs(ay.z) + System.Math.Abs(az.z));
+				return new Bounds(t.TransformPoint(center), ext * 2f);
 			}
 		}
 	}

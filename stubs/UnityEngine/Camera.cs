@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		float m_aspect = -1f;
 		public float aspect { get { return m_aspect > 0f ? m_aspect : pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } set { m_aspect = value; } }
-		public void ResetAspect() { m_aspect = -1f; }
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public float pixelWidth { get { return rect.width * Screen.width; } }
@@ -36,7 +35,6 @@ namespace UnityEngine
 		}
 
 		public static Camera[] allCameras { get { return Engine.LiveCameras().ToArray(); } }
-		public static int allCamerasCount { get { return Engine.LiveCameras().Count; } }
 
 		// half extents of the view at distance z
 		void HalfSize(float z, out float hw, out float hh)

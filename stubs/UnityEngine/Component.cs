@@ -29,11 +29,9 @@ namespace UnityEngine
 		public AudioSource audio { get { return m_go.audio; } }
 		public Animation animation { get { return m_go.animation; } }
 		public Camera camera { get { return m_go.camera; } }
-		public ParticleSystem particleSystem { get { return m_go.particleSystem; } }
 
 		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_go.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type type) { return m_go.GetComponentInChildren(type); }
@@ -41,8 +39,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return m_go.GetComponentInParent(type); }
-		public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
-		internal string m_methodName;
 		internal bool m_done;
 		internal object m_wait;       // what it yielded last
 		internal int m_waitFrame;     // frame of that yield

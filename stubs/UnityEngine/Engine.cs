@@ -11,7 +11,6 @@ namespace UnityEngine
 		// ---------------------------------------------------------------- host API
 		public static float FrameTime = 1f / 60f;
 		public static bool QuitRequested;
-		public static string LastOpenedURL;
 
 		public static void RegisterScene(string name, Action build) { s_scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
@@ -107,8 +106,15 @@ namespace UnityEngine
 		{
 			s_defer = 0;
 			s_pending.Clear();
-			foreach (GameObject go in s_objects.ToArray()) if (go && go.m_transform.m_parent == null) DestroyNow(go);
+			// An OnDestroy may create objects (e.g. a singleton asked for on its way out): destroy those too.
+			for (int pass = 0; pass < 10; pass++)
+			{
+				GameObject[] left = s_objects.FindAll(go => go && go.m_transform.m_parent == null).ToArray();
+				if (left.Length == 0) break;
+				foreach (GameObject go in left) DestroyNow(go);
+			}
 			s_objects.Clear();
+			s_leaveNull.Clear();
 			s_live.Clear();
 			s_coroutines.Clear();
 			s_invokes.Clear();
@@ -121,7 +127,6 @@ namespace UnityEngine
 			s_loadedLevelName = "";
 			s_inLoad = false;
 			QuitRequested = false;
-			LastOpenedURL = null;
 			Time.Reset();
 			Input.Reset();
 			ResetSettings();
@@ -281,7 +286,7 @@ namespace UnityEngine
 					c.m_started = true;
 					any = true;
 					object r = Call(c, "Start");
-					if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, "Start");
+					if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
 				}
 				if (!any) break;
 			}
@@ -412,6 +417,10 @@ namespace UnityEngine
 
 		static void FillPlaceholders(Component c) { FillFields(c, c.GetType(), c, 0); }
 
+		// Fields that the game assigns at run time, which a scene leaves empty: no placeholder for them.
+		static readonly HashSet<string> s_leaveNull = new HashSet<string>();
+		public static void LeaveNull(Type type, params string[] fieldNames) { foreach (string f in fieldNames) s_leaveNull.Add(type.FullName + "." + f); }
+
 		static void FillFields(object target, Type type, Component owner, int depth)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -419,7 +428,7 @@ namespace UnityEngine
 				if (t.Assembly == s_engineAssembly) continue;
 				foreach (FieldInfo f in t.GetFields(AllDeclared))
 				{
-					if (!IsSerialized(f)) continue;
+					if (!IsSerialized(f) || s_leaveNull.Contains(t.FullName + "." + f.Name)) continue;
 					Type ft = f.FieldType;
 					object v = f.GetValue(target);
 					if (v != null)
@@ -538,7 +547,7 @@ namespace UnityEngine
 		enum Phase { Normal, Fixed, EndOfFrame }
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) { Debug.LogError("StartCoroutine: the routine is null."); return null; }
 			if (!owner || !owner.m_go.activeInHierarchy)
@@ -546,7 +555,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+			Coroutine co = new Coroutine { m_owner = owner, m_routine = routine };
 			s_coroutines.Add(co);
 			Step(co);
 			return co;
@@ -560,7 +569,7 @@ namespace UnityEngine
 			if (co.m_done) return; // stopped while it ran
 			if (!more) { Finish(co); return; }
 			object y = co.m_routine.Current;
-			if (y is IEnumerator nested) y = StartCoroutine(co.m_owner, nested, null);
+			if (y is IEnumerator nested) y = StartCoroutine(co.m_owner, nested);
 			co.m_wait = y;
 			co.m_waitFrame = Time.frameCount;
 			if (y is WaitForSeconds w) co.m_waitUntil = Time.s_time + w.m_seconds;
@@ -650,16 +659,15 @@ namespace UnityEngine
 		internal static string s_loadedLevelName = "";
 		static bool s_inLoad;
 		internal static bool LoadingLevel { get { return s_inLoad || s_loads.Count > 0; } }
-		internal static int SceneCount { get { return s_scenes.Count; } }
 
 		static int SceneIndex(string name) { return s_scenes.FindIndex(s => s.Key == name); }
 
-		internal static AsyncOperation RequestLoad(string name, int index, bool additive)
+		internal static AsyncOperation RequestLoad(string name, bool additive)
 		{
-			if (name != null) index = SceneIndex(name);
+			int index = SceneIndex(name);
 			AsyncOperation op = new AsyncOperation();
-			if (index < 0 || index >= s_scenes.Count)
-				Debug.LogError("Level '" + name + "' (" + index + ") couldn't be loaded because it has not been added to the build settings.");
+			if (index < 0)
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 			else
 				s_loads.Add(new PendingLoad { index = index, additive = additive, op = op });
 			return op;
@@ -682,7 +690,6 @@ namespace UnityEngine
 			{
 				s_loadedLevel = index;
 				s_loadedLevelName = s_scenes[index].Key;
-				Time.s_levelLoadTime = Time.s_time;
 			}
 			Deferred(s_scenes[index].Value);
 			if (!additive) SendToAll("OnLevelWasLoaded", index, true);
@@ -772,18 +779,18 @@ namespace UnityEngine
 		{
 			List<Collider> cols = LiveColliders();
 			if (cols.Count == 0 && s_pairs.Count == 0) return;
-			Bounds[] b = new Bounds[cols.Count];
-			for (int i = 0; i < cols.Count; i++) b[i] = cols[i].bounds;
+			Vector3[] mins = new Vector3[cols.Count], maxs = new Vector3[cols.Count];
+			for (int i = 0; i < cols.Count; i++) { Bounds bb = cols[i].bounds; mins[i] = bb.min; maxs[i] = bb.max; }
 			HashSet<long> now = new HashSet<long>();
 			List<KeyValuePair<Collider, Collider>> fresh = new List<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < cols.Count; i++)
 			{
 				if (!cols[i].isTrigger) continue;
-				Vector3 amin = b[i].min, amax = b[i].max;
+				Vector3 amin = mins[i], amax = maxs[i];
 				for (int j = 0; j < cols.Count; j++)
 				{
 					if (i == j || (cols[j].isTrigger && j < i) || ReferenceEquals(cols[i].m_go, cols[j].m_go)) continue;
-					Vector3 bmin = b[j].min, bmax = b[j].max;
+					Vector3 bmin = mins[j], bmax = maxs[j];
 					if (!Overlap(amin.x, amax.x, bmin.x, bmax.x) || !Overlap(amin.y, amax.y, bmin.y, bmax.y) || !Overlap(amin.z, amax.z, bmin.z, bmax.z)) continue;
 					int x = cols[i].m_id, y = cols[j].m_id;
 					long key = ((long)Math.Min(x, y) << 32) | (uint)Math.Max(x, y);

@@ -84,7 +84,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { Type t = Engine.FindComponentType(type); return t == null ? null : GetComponent(t); }
 
 		public Component[] GetComponents(Type type)
 		{
@@ -127,18 +126,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.CastArray<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
 
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				Component c = t.m_go.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
 		// Unity 4 shortcuts
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -146,7 +133,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
@@ -178,24 +164,6 @@ namespace UnityEngine
 			bool any = false;
 			foreach (GameObject go in all) any |= Engine.SendMessage(go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
 			if (!any && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
-		}
-
-		// Active scene object by name, or by path "A/B/C".
-		public static GameObject Find(string name) { return Engine.Find(name); }
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> l = new List<GameObject>();
-			foreach (Object o in Engine.FindAll(typeof(GameObject))) if (((GameObject)o).m_tag == tag) l.Add((GameObject)o);
-			return l.ToArray();
 		}
 	}
 }

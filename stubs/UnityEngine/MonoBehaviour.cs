@@ -7,17 +7,10 @@ namespace UnityEngine
 	{
 		public bool useGUILayout { get; set; } = true;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			object r = Engine.CallMethod(this, methodName, value, value != null);
-			return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
-		}
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_methodName == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }

@@ -41,8 +41,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Engine.QueueDestroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Engine.QueueDestroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -12,10 +12,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray, out RaycastHit h, distance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out RaycastHit h, distance, layerMask);
-		}
 
 		// The nearest hit along the ray.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)

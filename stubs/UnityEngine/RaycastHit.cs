@@ -4,13 +4,11 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		internal Collider m_collider;
-		internal Vector3 m_point, m_normal;
+		internal Vector3 m_point;
 		internal float m_distance;
 		public Collider collider { get { return m_collider; } }
 		public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_collider != null ? m_collider.attachedRigidbody : null; } }
 		public Vector3 point { get { return m_point; } set { m_point = value; } }
-		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
 		public float distance { get { return m_distance; } set { m_distance = value; } }
 	}
 }

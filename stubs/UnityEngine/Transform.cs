@@ -57,8 +57,6 @@ namespace UnityEngine
 			return m_parent == null ? v : m_parent.TransformPoint(v);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = m_parent == null ? p : m_parent.InverseTransformPoint(p);
@@ -66,12 +64,9 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo)
@@ -140,12 +135,6 @@ namespace UnityEngine
 			foreach (Transform c in m_children.ToArray()) c.parent = null;
 		}
 
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true;
-			return false;
-		}
-
 		// Child by name, or by path "a/b/c".
 		public Transform Find(string name)
 		{
@@ -159,8 +148,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public Transform FindChild(string name) { return Find(name); }
 
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 	}
