@@ -441,7 +441,8 @@ namespace UnityEngine
 					if (ft == typeof(string)) nv = "";
 					else if (ft.IsArray) { if (ft.GetArrayRank() == 1) nv = Array.CreateInstance(ft.GetElementType(), 0); }
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) nv = Activator.CreateInstance(ft);
-					else if (typeof(Object).IsAssignableFrom(ft)) { if (ft.Assembly == s_engineAssembly) nv = Placeholder(owner, ft, f.Name); }
+					// A scene can't set a [HideInInspector] field, so it gets no placeholder.
+					else if (typeof(Object).IsAssignableFrom(ft)) { if (ft.Assembly == s_engineAssembly && !f.IsDefined(typeof(HideInInspector), true)) nv = Placeholder(owner, ft, f.Name); }
 					else if (ft.IsClass && Cloner.IsSerializableType(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 					{
 						nv = Activator.CreateInstance(ft, true);
