@@ -114,7 +114,6 @@ namespace UnityEngine
 				foreach (GameObject go in left) DestroyNow(go);
 			}
 			s_objects.Clear();
-			s_leaveNull.Clear();
 			s_live.Clear();
 			s_coroutines.Clear();
 			s_invokes.Clear();
@@ -417,10 +416,6 @@ namespace UnityEngine
 
 		static void FillPlaceholders(Component c) { FillFields(c, c.GetType(), c, 0); }
 
-		// Fields that the game assigns at run time, which a scene leaves empty: no placeholder for them.
-		static readonly HashSet<string> s_leaveNull = new HashSet<string>();
-		public static void LeaveNull(Type type, params string[] fieldNames) { foreach (string f in fieldNames) s_leaveNull.Add(type.FullName + "." + f); }
-
 		static void FillFields(object target, Type type, Component owner, int depth)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -428,7 +423,7 @@ namespace UnityEngine
 				if (t.Assembly == s_engineAssembly) continue;
 				foreach (FieldInfo f in t.GetFields(AllDeclared))
 				{
-					if (!IsSerialized(f) || s_leaveNull.Contains(t.FullName + "." + f.Name)) continue;
+					if (!IsSerialized(f)) continue;
 					Type ft = f.FieldType;
 					object v = f.GetValue(target);
 					if (v != null)
@@ -510,6 +505,7 @@ namespace UnityEngine
 			if (!obj) return;
 			if (obj is GameObject go) DestroyGameObject(go);
 			else if (obj is Transform) Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. Destroy the GameObject instead.");
+			else if (obj is Component loose && loose.m_go == null) loose.m_destroyed = true; // made with new, never on an object
 			else if (obj is Component c)
 			{
 				c.m_dying = true;

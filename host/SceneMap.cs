@@ -1,0 +1,109 @@
+// The world map scene ("mapa", and the build names mapa_wiiu / mapa_xbox): four worlds of cogs, map features, the blueprint card.
+using UnityEngine;
+
+public static class SceneMap
+{
+	public const float WorldSpacing = 40f;   // world w sits at x = w * WorldSpacing
+	public const float CogSpacing = 3f;
+
+	// Local position of the cog of level l (0..19) in its world: five cogs a row, rows snake down.
+	public static Vector3 CogPosition(int level)
+	{
+		int row = level / 5, col = level % 5;
+		if (row % 2 == 1) col = 4 - col;
+		return new Vector3((col - 2) * CogSpacing, 4.5f - row * CogSpacing, 0);
+	}
+
+	public static void Register()
+	{
+		foreach (string name in new[] { "mapa", "mapa_wiiu", "mapa_xbox" }) Engine.RegisterScene(name, Build);
+	}
+
+	public static void Build()
+	{
+		GameObject root = Kit.Obj("Map");
+		Camera cam = Kit.OrthoCamera("MapCamera", root, 8f, 0, ~(1 << 8));
+		GameObject cogPrefab = Cog();
+
+		S_WorldMap[] worlds = new S_WorldMap[4];
+		for (int w = 0; w < 4; w++)
+		{
+			GameObject worldGo = Kit.Obj("World" + (w + 1), root, w * WorldSpacing);
+			Vector3[] cogPositions = new Vector3[20];
+			for (int l = 0; l < 20; l++) cogPositions[l] = CogPosition(l);
+			worlds[w] = Kit.Add<S_WorldMap>(worldGo, "p_worldNumber", w, "p_cogPrefab", cogPrefab, "p_cogPositions", cogPositions, "p_cogSpacing", CogSpacing);
+			// Two features a world: the first opens after its world's 5th level, the second after the 10th.
+			MapFeature(worldGo, "Feature1", 4, -10f, "wikiFeature" + (w * 2));
+			MapFeature(worldGo, "Feature2", 9, 10f, "wikiFeature" + (w * 2 + 1));
+		}
+
+		GameObject managerGo = Kit.Obj("MapManager", root);
+		S_ButtonMappingMap mapMapping = Kit.Add<S_ButtonMappingMap>(Kit.Obj("MapMapping", managerGo), "thisMapping", S_ButtonMapping.MappingType.MAP);
+
+		// The blueprint card (its close button and mapping) and the map buttons.
+		GameObject gui = Kit.Obj("MapGUI");
+		GameObject card = Kit.Obj("BluePrint", gui);
+		TextMesh title = Kit.Text3D("Title", card, "", 0, 3);
+		TextMesh desc = Kit.Text3D("Description", card, "", 0, 1);
+		GameObject holder = Kit.Obj("Holder", card, 0, -2);
+		S_MapManager manager = Kit.Add<S_MapManager>(managerGo, "worldMaps", worlds, "mainCamera", cam, "p_mapButtonMapping", mapMapping,
+			"p_bluePrintPanel", card, "p_bluePrintTitle", title, "p_bluePrintDescription", desc, "p_bluePrintHolder", holder.transform);
+		UIButton close = Kit.Button("Close", card, manager, "HideBluePrint", 0, -4);
+		Kit.Set(manager, "p_bluePrintButtonMapping", Mapping(Kit.Obj("BluePrintMapping", card), S_ButtonMapping.MappingType.BLUE_PRINT, close.transform));
+		Kit.Button("Back", gui, manager, "ReturnToMainMenu");
+		Kit.Button("PreviousWorld", gui, manager, "PreviousWorld");
+		Kit.Button("NextWorld", gui, manager, "NextWorldPressed");
+	}
+
+	// A cog of the map (S_WorldMap.p_cogPrefab): UIButton3D, collider, renderer, its "ShowCog" clip, level label and "new" particles.
+	static GameObject s_cog, s_bluePrint;
+
+	public static GameObject Cog()
+	{
+		if (s_cog != null) return s_cog;
+		return s_cog = Engine.Prefab("Cog", go =>
+		{
+			Kit.Add<BoxCollider>(go, "size", new Vector3(2, 2, 1));
+			UIButton3D button = Kit.Add<UIButton3D>(go);
+			Renderer r = Kit.Add<MeshRenderer>(go);
+			Prefabs.Anim(go, "ShowCog", 0.5f);
+			GameObject label = Kit.Obj("Label", go, 0, 0, -0.5f);
+			SpriteText text = Kit.Add<SpriteText>(label);
+			Renderer labelRenderer = Kit.Add<MeshRenderer>(label);
+			GameObject particle = Kit.Obj("NewParticle", go);
+			ParticleSystem ps = Kit.Add<ParticleSystem>(particle);
+			Kit.Add<S_Cog>(go, "buttonScript", button, "levelNumberSpriteText", text, "thisTransform", go.transform, "levelNumberSpriteTextTransform", label.transform,
+				"thisRenderer", r, "levelNumberSpriteTextRenderer", labelRenderer, "p_CogNewParticleSystem", ps);
+		});
+	}
+
+	static void MapFeature(GameObject world, string name, int unlockAfterLevel, float x, string key)
+	{
+		GameObject go = Kit.Obj(name, world, x, -7);
+		Kit.Add<BoxCollider>(go, "size", new Vector3(3, 3, 1));
+		GameObject feature = Kit.Obj("Feature", go);
+		GameObject unknown = Kit.Obj("Unknown", go);
+		Animation featureAnim = Prefabs.Anim(feature, "Feature_Float", 2f);
+		Animation unknownAnim = Prefabs.Anim(unknown, "Feature_Float", 2f);
+		Renderer featureRenderer = Kit.Add<MeshRenderer>(feature);
+		Renderer unknownRenderer = Kit.Add<MeshRenderer>(unknown);
+		if (s_bluePrint == null) s_bluePrint = Engine.Prefab("FeatureBluePrint", bp => Kit.Add<MeshRenderer>(bp));
+		Kit.Add<S_MapFeature>(go, "unlockAfterLevel", unlockAfterLevel, "rotateTime", 4f, "featureTransform", feature.transform, "unknownFeatureTransform", unknown.transform,
+			"featureRenderers", new[] { featureRenderer }, "unknownFeatureRenderer", unknownRenderer, "featureAnimation", featureAnim, "unknownFeatureAnimation", unknownAnim,
+			"titleKey", key, "descKey", key + "Desc", "featureBluePrintPrefab", s_bluePrint);
+	}
+
+	// A button mapping over the given controls in a column (up/down neighbours), none of them sliders.
+	public static S_ButtonMapping Mapping(GameObject go, S_ButtonMapping.MappingType type, params Transform[] elements)
+	{
+		int n = elements.Length;
+		Transform[] neighbours = new Transform[n * 4];
+		for (int i = 0; i < n; i++)
+		{
+			if (i > 0) neighbours[i * 4 + (int)S_ButtonMapping.MappingMovement.UP] = elements[i - 1];
+			if (i < n - 1) neighbours[i * 4 + (int)S_ButtonMapping.MappingMovement.DOWN] = elements[i + 1];
+		}
+		return Kit.Add<S_ButtonMapping>(go, "thisMapping", type, "uiElements", elements, "isSlider", new bool[n], "uiElementsNeighbours", neighbours,
+			"secondaryUIElementsNeighbours", new Transform[n * 4], "thirdlyUIElementsNeighbours", new Transform[n * 4]);
+	}
+}

@@ -1,0 +1,46 @@
+// The video player scenes: videoPlayer_ffmpeg (S_Video_FFMPEG, its movie player on the picture object) and
+// videoPlayer (S_Video with a MovieTexture); the console builds' videoPlayer_ouya and videoPlayer_xbox use the
+// movie player too. Each has the picture, the fade panel, the skip button and the VIDEO_PLAYBACK mapping.
+using System;
+using UnityEngine;
+
+public static class SceneVideo
+{
+	public static void Register()
+	{
+		Engine.RegisterScene("videoPlayer_ffmpeg", BuildMoviePlayer);
+		Engine.RegisterScene("videoPlayer", BuildMovieTexture);
+		Engine.RegisterScene("videoPlayer_ouya", BuildMoviePlayer);
+		Engine.RegisterScene("videoPlayer_xbox", BuildMoviePlayer);
+	}
+
+	static void BuildMoviePlayer() { Build(typeof(S_Video_FFMPEG)); }
+
+	static void BuildMovieTexture() { Build(typeof(S_Video)); }
+
+	static void Build(Type videoClass)
+	{
+		GameObject root = Kit.Obj("VideoPlayer", (GameObject)null);
+		AudioSource audio = Kit.Add<AudioSource>(root);
+
+		// The picture: the frames go into its renderer's material.
+		GameObject picture = Kit.Obj("Video", root);
+		Kit.Add<MeshRenderer>(picture);
+		S_GUI_SpriteElement_Simple pictureElement = Kit.Add<S_GUI_SpriteElement_Simple>(picture, "elementTransform", picture.transform,
+			"sprite", Kit.Add<SimpleSprite>(picture), "scaleType", S_GUI_Element.GUIScaleType.NOT_SCALE, "dontSetPosition", true);
+
+		// The black panel that fades the picture in and out (shown only when the video asks for a fade, and on a skip).
+		UIPanel fade = Kit.Panel<UIPanel>("Fade", root, 0.5f, true);
+		fade.transform.localPosition = new Vector3(0, 0, -1);
+		S_GUI_SpriteElement fadeElement = Kit.Add<S_GUI_SpriteElement>(fade.gameObject, "elementTransform", fade.transform,
+			"sprite", Kit.Add<PackedSprite>(fade.gameObject), "scaleType", S_GUI_Element.GUIScaleType.NOT_SCALE, "dontSetPosition", true);
+
+		S_Video video = (S_Video)Kit.Add(root, videoClass, "subtitlesPrefabs", new GameObject[5], "fadePanel", fade, "fadeSpriteScript", fadeElement,
+			"videoGameObject", picture, "videoSpriteScript", pictureElement, "audioSource", audio);
+		if (video is S_Video_FFMPEG)
+			Kit.Set(video, "moviePlayerScript", Kit.Add<MoviePlayer>(picture));
+
+		UIButton skip = Kit.Button("Skip", root, video, "SkipVideo", 6, -4);
+		Kit.Set(video, "buttonMappingScript", Kit.ListMapping(Kit.Obj("Mapping", root), S_ButtonMapping.MappingType.VIDEO_PLAYBACK, new Component[] { skip }));
+	}
+}

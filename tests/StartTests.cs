@@ -1,0 +1,78 @@
+// Start-up jobs through the host's scenes, frame loop and typed commands: launcher settings, logo to menu, options.
+using System;
+using System.IO;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+
+public class StartTests : IDisposable
+{
+	const string Menu = "GUICamera/MainMenu(Clone)/";
+	readonly string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+
+	public StartTests()
+	{
+		Directory.CreateDirectory(home);
+		Environment.SetEnvironmentVariable("HOME", home);
+		Program.Start(null);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(home, true);
+	}
+
+	static string Run(params string[] lines)
+	{
+		string output = "";
+		foreach (string line in lines) output += Commands.Run(line) + "\n";
+		return output;
+	}
+
+	static string Setting(string name)
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.Load(S_Settings.Instance.filePath);
+		return doc.GetElementsByTagName(name)[0].InnerText;
+	}
+
+	[Fact]
+	public void LauncherChoicesAreSavedAndLaunchReachesTheLogo()
+	{
+		string output = Run("click Loader/Language/Right", "click Loader/Quality/Right", "click Loader/Screen/Right", "show");
+		Assert.Contains("Loader/Quality/Value: Wysoka", output);
+		Run("click Loader/Launch", "frames 2");
+		Assert.Equal("logo", Application.loadedLevelName);
+		Assert.StartsWith(home, S_Settings.Instance.filePath);
+		Assert.Equal("pl", Setting("languageKey"));
+		Assert.Equal("2", Setting("quality"));
+		Assert.Equal("False", Setting("screenMode"));
+		Assert.Equal("mouse", Setting("inputType"));
+	}
+
+	[Fact]
+	public void LogoLeadsToTheMenuAndTheMainMenuIsBuilt()
+	{
+		Run("click Loader/Launch", "seconds 3");
+		Assert.Equal("logo", Application.loadedLevelName);
+		string shown = Run("seconds 5", "show");
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Contains(Menu + "Main/Play: Play", shown);
+		Assert.Contains(Menu + "Main/Options: Options", shown);
+		Assert.Contains(Menu + "Main/Quit: Quit", shown);
+	}
+
+	[Fact]
+	public void OptionsVolumeAndLanguageChangesAreSaved()
+	{
+		Run("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Options", "frames 2");
+		// The music slider spans 400 pixels around screen point (1060, 690): its middle is 0.5.
+		Run("cursor 1060 690", "frames 2", "mouse 0");
+		Assert.Equal(0.5f, float.Parse(Setting("musicVolume")), 3);
+		Assert.Equal(0.5f, AudioController.GetCategoryVolume("Music"), 3);
+		string shown = Run("click " + Menu + "Options/LanguageRight", "frames 2", "show");
+		Assert.Equal("pl", Setting("languageKey"));
+		Assert.Contains(Menu + "Options/MusicTitle: Muzyka", shown);
+	}
+}
