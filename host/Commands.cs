@@ -150,7 +150,7 @@ public static class Commands
 		foreach (Transform child in go.transform) ShowTexts(child.gameObject, sb);
 	}
 
-	static string Flat(string s) { return s.Replace("\r", "").Replace("\n", " / "); }
+	static string Flat(string s) { return (s ?? "").Replace("\r", "").Replace("\n", " / "); }
 
 	// The active objects of the loaded scenes (and the kept ones), with their components.
 	public static string Tree()

@@ -196,12 +196,14 @@ public static partial class Scenes
 		GameObject loading = Kit.Obj("Loading", panel);
 		Kit.Label("Text", loading, "leaderboardsLoading");
 		PackedSprite spinner = Kit.Sprite("Spinner", loading, 64, 64, 0, -80).GetComponent<PackedSprite>();
+		// Cancel while a page loads: before the first page it leaves the view, later it shows the last page again.
+		Kit.Button("Cancel", loading, view, "ExitLeaderboardView", 0, -180, "editorCancel");
 		TextMesh type = Kit.Text3D("Type", panel, "", 0, 330);
 		UIButton left = Kit.Button("Left", panel, view, "GoLeft", -300, 330, "menuLeft");
 		UIButton right = Kit.Button("Right", panel, view, "GoRight", 300, 330, "menuRight");
 		UIButton up = Kit.Button("Up", panel, view, "GoUp", 600, 250, "menuUp");
 		UIButton down = Kit.Button("Down", panel, view, "GoDown", 600, -200, "menuDown");
-		UIButton back = Kit.Button("Back", panel, view, "ExitLeaderboardView", 0, -350, "menuBack");
+		UIButton back = Kit.Button("Back", panel, menu, "GoBack", 0, -350, "menuBack");
 		Kit.SetAll(view, "leaderBoardEntryDesc", desc, "leaderBoardEntryScore", score, "entriesPanel", entries, "loadingPanel", loading,
 			"loader", spinner, "leaderboardTypeLabel", type, "upArrowObject", up.gameObject, "downArrowObject", down.gameObject);
 		mapping = Kit.ListMapping(panel, S_ButtonMapping.MappingType.LEADERBOARDS, new Component[] { left, right, up, down, back });

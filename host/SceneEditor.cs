@@ -2,7 +2,6 @@
 // panels and modal windows, with every button wired by name to S_LevelEditor, as the scene file would hold them.
 // The editor's controls sit under EditorGUI, away from the workspace, and are pressed with `click PATH`; the
 // workspace (the grid, 15 x 10 cells around the origin) is used with `cursor X Y` and `press Mouse_Select`.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class SceneEditor
@@ -49,8 +48,6 @@ public static class SceneEditor
 		S_LevelEditor editor = Kit.New<S_LevelEditor>("LevelEditor", null, "tileGhostPrefab", TileGhost(),
 			"workSpaceCamera", workspace, "backgroundCamera", background);
 		BuildGui(editor);
-		// TEMP (editor helper, local testing): the GUI manager's camera was the launcher's, gone by now.
-		if (!S_GUIManager.instance().guiCamera && S_GUICamera_MouseCraft.instance()) S_GUIManager.instance().guiCamera = S_GUICamera_MouseCraft.instance().orthoCamera;
 	}
 
 	static MeshFilter MergedMesh(string name, GameObject parent)
@@ -69,32 +66,32 @@ public static class SceneEditor
 
 		// top bar
 		GameObject top = Kit.Obj("Top", gui, 0, 8);
-		UIButton info = Kit.Button("Info", top, editor, "PresentInfoWindow", -4);
-		Kit.Button("Save", top, editor, "PresentSaveWindow", -2);
-		Kit.Button("Play", top, editor, "PresentPlayWindow", 0);
-		Kit.Button("Quit", top, editor, "PresentQuitToMenuWindow", 2);
-		Kit.Button("ClearAll", top, editor, "PresentClearAllWindow", 4);
+		UIButton info = Kit.Button("Info", top, editor, "PresentInfoWindow", -4, 0, "leHelp");
+		Kit.Button("Save", top, editor, "PresentSaveWindow", -2, 0, "leSave");
+		Kit.Button("Play", top, editor, "PresentPlayWindow", 0, 0, "editorPlay");
+		Kit.Button("Quit", top, editor, "PresentQuitToMenuWindow", 2, 0, "menuQuit");
+		Kit.Button("ClearAll", top, editor, "PresentClearAllWindow", 4, 0, "leClearAll");
 		S_ButtonMapping editorMapping = Kit.ListMapping(Kit.Obj("Mapping", gui), S_ButtonMapping.MappingType.LEVEL_EDITOR, new Component[] { info });
 		TextMesh help = Kit.Label("Help", gui, "editorInfo", 0, 10);
 
 		// tool bar: walls, liquids, collectibles, rats, cheese, reel and the lab background
 		GameObject tools = Kit.Obj("Tools", gui, -10, 0);
-		UIStateToggleBtn staticBtn = ToolToggle("Static", tools, editor, "StaticIconPressed", 0);
-		UIStateToggleBtn waterBtn = ToolToggle("Water", tools, editor, "WaterIconPressed", 1);
-		UIStateToggleBtn acidBtn = ToolToggle("Acid", tools, editor, "AcidIconPressed", 2);
-		UIStateToggleBtn animaBtn = ToolToggle("Anima", tools, editor, "StarIconPressed", 3);
-		UIStateToggleBtn ratBtn = ToolToggle("Rat", tools, editor, "RatIconPressed", 4);
-		UIStateToggleBtn destroyBtn = ToolToggle("Destroy", tools, editor, "DestroyIconPressed", 5);
-		UIStateToggleBtn cheeseBtn = ToolToggle("Cheese", tools, editor, "SpawnCheeseAndSnap", 6);
-		UIStateToggleBtn reelBtn = ToolToggle("Reel", tools, editor, "SpawnReelAndSnap", 7);
-		UIStateToggleBtn backgroundBtn = ToolToggle("Background", tools, editor, "LabChoosePressed", 8);
+		UIStateToggleBtn staticBtn = ToolToggle("Static", tools, editor, "StaticIconPressed", 0, "leWalls");
+		UIStateToggleBtn waterBtn = ToolToggle("Water", tools, editor, "WaterIconPressed", 1, "leWater");
+		UIStateToggleBtn acidBtn = ToolToggle("Acid", tools, editor, "AcidIconPressed", 2, "leAcid");
+		UIStateToggleBtn animaBtn = ToolToggle("Anima", tools, editor, "StarIconPressed", 3, "leAnima");
+		UIStateToggleBtn ratBtn = ToolToggle("Rat", tools, editor, "RatIconPressed", 4, "leRat");
+		UIStateToggleBtn destroyBtn = ToolToggle("Destroy", tools, editor, "DestroyIconPressed", 5, "leDestroyToken");
+		UIStateToggleBtn cheeseBtn = ToolToggle("Cheese", tools, editor, "SpawnCheeseAndSnap", 6, "leCheese");
+		UIStateToggleBtn reelBtn = ToolToggle("Reel", tools, editor, "SpawnReelAndSnap", 7, "leReel");
+		UIStateToggleBtn backgroundBtn = ToolToggle("Background", tools, editor, "LabChoosePressed", 8, "leLab");
 		PackedSprite labIcon = Kit.Add<PackedSprite>(Kit.Obj("LabIcon", backgroundBtn.gameObject, 1));
 
 		// lab (background) choice
 		UIBistateInteractivePanel labs = Kit.Panel<UIBistateInteractivePanel>("Labs", gui, 0.3f, false, -7, -8);
 		UIRadioBtn[] labButtons = new UIRadioBtn[4];
 		for (int i = 0; i < 4; i++)
-			labButtons[i] = Kit.Control<UIRadioBtn>("Lab" + (i + 1), labs.gameObject, editor, "Lab" + (i + 1) + "ButtonPressed", i * 2);
+			labButtons[i] = Kit.Control<UIRadioBtn>("Lab" + (i + 1), labs.gameObject, editor, "Lab" + (i + 1) + "ButtonPressed", i * 2, 0, "leLab" + (i + 1));
 
 		// brick shapes A..G; a shape opens the type menu, a type takes that brick into the hand
 		GameObject bricks = Kit.Obj("Bricks", gui, 0, -8);
@@ -102,7 +99,7 @@ public static class SceneEditor
 		for (int i = 0; i < 7; i++)
 		{
 			string letter = ((char)('A' + i)).ToString();
-			UIButton b = Kit.Button("Brick" + letter, bricks, editor, "Brick" + letter + "ButtonPressed", i * 2 - 6);
+			UIButton b = Kit.Button("Brick" + letter, bricks, editor, "Brick" + letter + "ButtonPressed", i * 2 - 6, 0, "leShape" + letter);
 			brickButtons[i] = Kit.SpriteElement(b.gameObject, b);
 		}
 		GameObject typeMenu = Kit.Obj("TypeMenu", gui, 0, -6);
@@ -110,22 +107,23 @@ public static class SceneEditor
 		Kit.Add<S_BrickTypesBackground>(typeMenu);
 		string[] typeNames = { "Normal", "Jelly", "Crumbling", "Exploding", "Voltage", "Moving", "Indestructible" };
 		for (int i = 0; i < typeNames.Length; i++)
-			Kit.Button(typeNames[i], typeMenu, editor, typeNames[i] + "BrickTypeSelected", i * 1.5f - 4.5f, 1);
+			Kit.Button(typeNames[i], typeMenu, editor, typeNames[i] + "BrickTypeSelected", i * 1.5f - 4.5f, 1, "le" + typeNames[i]);
 
 		// mode toggle: the puzzle panel (brick allowance, destroy count) or the arcade panel (brick types)
-		UIStateToggleBtn mode = Kit.Toggle("Mode", gui, editor, "TogglePanels", 0, "Puzzle", "Arcade");
+		UIStateToggleBtn mode = Labelled(Kit.Toggle("Mode", gui, editor, "TogglePanels", 0, "Puzzle", "Arcade"), "leMode");
 		mode.transform.localPosition = new Vector3(10, 8, 0);
 
 		UIBistateInteractivePanel puzzle = Kit.Panel<UIBistateInteractivePanel>("Puzzle", gui, 0.3f, true, 10, 4);
 		S_PuzzleBrickListItem[] listItems = new S_PuzzleBrickListItem[4];
 		for (int i = 0; i < listItems.Length; i++)
 			listItems[i] = ListItem("Item" + i, puzzle.gameObject, i * 2 - 3);
-		Kit.Button("Left", puzzle.gameObject, editor, "PuzzleLeftButtonPressed", -5);
-		Kit.Button("Right", puzzle.gameObject, editor, "PuzzleRightButtonPressed", 5);
+		Kit.Button("Left", puzzle.gameObject, editor, "PuzzleLeftButtonPressed", -5, 0, "menuLeft");
+		Kit.Button("Right", puzzle.gameObject, editor, "PuzzleRightButtonPressed", 5, 0, "menuRight");
 
 		UIPanel destroys = Kit.Panel<UIPanel>("Destroys", gui, 0.3f, true, 10, 1);
-		UIButton destroysPlus = Kit.Button("Plus", destroys.gameObject, editor, "PlusPressedDestroyTimes", 1);
-		UIButton destroysMinus = Kit.Button("Minus", destroys.gameObject, editor, "MinusPressedDestroyTimes", -1);
+		Kit.Label("Title", destroys.gameObject, "leDestroyUses", 0, 1);
+		UIButton destroysPlus = Kit.Button("Plus", destroys.gameObject, editor, "PlusPressedDestroyTimes", 1, 0, "lePlus");
+		UIButton destroysMinus = Kit.Button("Minus", destroys.gameObject, editor, "MinusPressedDestroyTimes", -1, 0, "leMinus");
 		TextMesh destroysLabel = Kit.Text3D("Count", destroys.gameObject, "0");
 
 		UIBistateInteractivePanel arcade = Kit.Panel<UIBistateInteractivePanel>("Arcade", gui, 0.3f, true, 10, -2);
@@ -133,14 +131,15 @@ public static class SceneEditor
 		UIStateToggleBtn[] arcadeToggles = new UIStateToggleBtn[arcadeNames.Length];
 		for (int i = 0; i < arcadeNames.Length; i++)
 		{
-			arcadeToggles[i] = Kit.Toggle(arcadeNames[i], arcade.gameObject, editor, arcadeNames[i] + "Toggle", 1, s_onOff);
+			arcadeToggles[i] = Labelled(Kit.Toggle(arcadeNames[i], arcade.gameObject, editor, arcadeNames[i] + "Toggle", 1, s_onOff), "le" + typeNames[i]);
 			arcadeToggles[i].transform.localPosition = new Vector3(i * 2 - 4, 0, 0);
 		}
 
 		// level width (15..99)
 		GameObject size = Kit.Obj("Size", gui, 10, -5);
-		UIButton sizePlus = Kit.Button("Plus", size, editor, "PlusPressedLevelSize", 1);
-		UIButton sizeMinus = Kit.Button("Minus", size, editor, "MinusPressedLevelSize", -1);
+		Kit.Label("Title", size, "leWidth", 0, 1);
+		UIButton sizePlus = Kit.Button("Plus", size, editor, "PlusPressedLevelSize", 1, 0, "lePlus");
+		UIButton sizeMinus = Kit.Button("Minus", size, editor, "MinusPressedLevelSize", -1, 0, "leMinus");
 		TextMesh sizeLabel = Kit.Text3D("Width", size, "15");
 
 		// modal windows, in the order the editor indexes them: Info, Quit, QuitAndSave, Save, ClearAll, Overwrite, Warning
@@ -149,43 +148,43 @@ public static class SceneEditor
 		UIPanel[] panels = new UIPanel[7];
 		S_ButtonMapping[] mappings = new S_ButtonMapping[7];
 
-		panels[0] = Window("Info", windows, "Level editor help");
+		panels[0] = Window("Info", windows, "leHelp");
 		Kit.Label("Text", panels[0].gameObject, "editorInfo", 0, 1);
 		mappings[0] = WindowMapping(panels[0], S_ButtonMapping.MappingType.LE_WINDOW_INFO,
-			Kit.Button("Ok", panels[0].gameObject, editor, "CancelButtonPressedFromAnyWindow"));
+			Kit.Button("Ok", panels[0].gameObject, editor, "CancelButtonPressedFromAnyWindow", 0, 0, "editorOk"));
 
-		panels[1] = Window("Quit", windows, "Quit to the menu?");
+		panels[1] = Window("Quit", windows, "leQuitQuestion");
 		mappings[1] = WindowMapping(panels[1], S_ButtonMapping.MappingType.LE_WINDOW_QUIT,
-			Kit.Button("Ok", panels[1].gameObject, editor, "OkButtonPressedFromQuitToMenuWindow", -2),
-			Kit.Button("Save", panels[1].gameObject, editor, "SaveButtonPressedFromQuitWindow", 0),
-			Kit.Button("Cancel", panels[1].gameObject, editor, "CancelButtonPressedFromAnyWindow", 2));
+			Kit.Button("Ok", panels[1].gameObject, editor, "OkButtonPressedFromQuitToMenuWindow", -2, 0, "editorOk"),
+			Kit.Button("Save", panels[1].gameObject, editor, "SaveButtonPressedFromQuitWindow", 0, 0, "leSave"),
+			Kit.Button("Cancel", panels[1].gameObject, editor, "CancelButtonPressedFromAnyWindow", 2, 0, "editorCancel"));
 
-		panels[2] = Window("QuitAndSave", windows, "Quit the game?");
+		panels[2] = Window("QuitAndSave", windows, "leQuitGameQuestion");
 		mappings[2] = WindowMapping(panels[2], S_ButtonMapping.MappingType.LE_WINDOW_QUITSAVE,
-			Kit.Button("Ok", panels[2].gameObject, editor, "OkButtonPressedFromQuitGameWindow", -2),
-			Kit.Button("Save", panels[2].gameObject, editor, "SaveButtonPressedFromQuitWindow", 0),
-			Kit.Button("Cancel", panels[2].gameObject, editor, "CancelButtonPressedFromAnyWindow", 2));
+			Kit.Button("Ok", panels[2].gameObject, editor, "OkButtonPressedFromQuitGameWindow", -2, 0, "editorOk"),
+			Kit.Button("Save", panels[2].gameObject, editor, "SaveButtonPressedFromQuitWindow", 0, 0, "leSave"),
+			Kit.Button("Cancel", panels[2].gameObject, editor, "CancelButtonPressedFromAnyWindow", 2, 0, "editorCancel"));
 
-		panels[3] = Window("Save", windows, "Level name:");
+		panels[3] = Window("Save", windows, "leLevelName");
 		UITextField nameField = Kit.Control<UITextField>("Name", panels[3].gameObject, null, null, 0, 1);
-		UIButton saveBtn = Kit.Button("Save", panels[3].gameObject, editor, "SaveButtonPressedFromSaveWindow", -1);
-		UIButton saveCancel = Kit.Button("Cancel", panels[3].gameObject, editor, "CancelButtonPressedFromAnyWindow", 1);
+		UIButton saveBtn = Kit.Button("Save", panels[3].gameObject, editor, "SaveButtonPressedFromSaveWindow", -1, 0, "leSave");
+		UIButton saveCancel = Kit.Button("Cancel", panels[3].gameObject, editor, "CancelButtonPressedFromAnyWindow", 1, 0, "editorCancel");
 		mappings[3] = TextFieldMapping(panels[3].gameObject, nameField, saveBtn, saveCancel);
 
-		panels[4] = Window("ClearAll", windows, "Clear the whole level?");
+		panels[4] = Window("ClearAll", windows, "leClearQuestion");
 		mappings[4] = WindowMapping(panels[4], S_ButtonMapping.MappingType.LE_WINDOW_CLEAR,
-			Kit.Button("Ok", panels[4].gameObject, editor, "OkButtonPressedFromClearAllWindow", -1),
-			Kit.Button("Cancel", panels[4].gameObject, editor, "CancelButtonPressedFromAnyWindow", 1));
+			Kit.Button("Ok", panels[4].gameObject, editor, "OkButtonPressedFromClearAllWindow", -1, 0, "editorOk"),
+			Kit.Button("Cancel", panels[4].gameObject, editor, "CancelButtonPressedFromAnyWindow", 1, 0, "editorCancel"));
 
-		panels[5] = Window("Overwrite", windows, "A level of that name exists. Overwrite it?");
+		panels[5] = Window("Overwrite", windows, "leOverwriteQuestion");
 		mappings[5] = WindowMapping(panels[5], S_ButtonMapping.MappingType.LE_WINDOW_OVERWRITE,
-			Kit.Button("Ok", panels[5].gameObject, editor, "OkButtonPressedFromOverwriteWarningWindow", -1),
-			Kit.Button("Cancel", panels[5].gameObject, editor, "CancelPressedFromOverwriteWarningWindow", 1));
+			Kit.Button("Ok", panels[5].gameObject, editor, "OkButtonPressedFromOverwriteWarningWindow", -1, 0, "editorOk"),
+			Kit.Button("Cancel", panels[5].gameObject, editor, "CancelPressedFromOverwriteWarningWindow", 1, 0, "editorCancel"));
 
-		panels[6] = Window("Warning", windows, "");
+		panels[6] = Window("Warning", windows, null);
 		TextMesh warningText = Kit.Text3D("Text", panels[6].gameObject, "", 0, 1);
 		mappings[6] = WindowMapping(panels[6], S_ButtonMapping.MappingType.LE_WINDOW_UNIVERSAL,
-			Kit.Button("Ok", panels[6].gameObject, editor, "OkButtonPressedFromUniversalWarningWindow"));
+			Kit.Button("Ok", panels[6].gameObject, editor, "OkButtonPressedFromUniversalWarningWindow", 0, 0, "editorOk"));
 
 		Kit.SetAll(editor, "levelEditorButtonMapping", editorMapping, "objectsToHideOnSceneLoad", new[] { gui },
 			"normalToggle", arcadeToggles[0], "jellyToggle", arcadeToggles[1], "crumblingToggle", arcadeToggles[2],
@@ -203,9 +202,9 @@ public static class SceneEditor
 	}
 
 	// A tool toggle of the side bar (states On/Off, Off at the start), one row per index.
-	static UIStateToggleBtn ToolToggle(string name, GameObject parent, MonoBehaviour target, string method, int row)
+	static UIStateToggleBtn ToolToggle(string name, GameObject parent, MonoBehaviour target, string method, int row, string labelKey)
 	{
-		UIStateToggleBtn t = Kit.Toggle(name, parent, target, method, 1, s_onOff);
+		UIStateToggleBtn t = Labelled(Kit.Toggle(name, parent, target, method, 1, s_onOff), labelKey);
 		t.transform.localPosition = new Vector3(0, 8 - row * 2, 0);
 		return t;
 	}
@@ -218,18 +217,18 @@ public static class SceneEditor
 		main.scriptWithMethodToInvoke = item;
 		main.methodToInvoke = "MainPressed";
 		GameObject plusMinus = Kit.Obj("PlusMinus", main.gameObject, 0, 1);
-		Kit.Button("Plus", plusMinus, item, "PlusPressed", 0.5f);
-		Kit.Button("Minus", plusMinus, item, "MinusPressed", -0.5f);
+		Kit.Button("Plus", plusMinus, item, "PlusPressed", 0.5f, 0, "lePlus");
+		Kit.Button("Minus", plusMinus, item, "MinusPressed", -0.5f, 0, "leMinus");
 		Kit.SetAll(item, "typeSprite", Kit.Add<PackedSprite>(Kit.Obj("Type", main.gameObject)), "shapeSprite", Kit.Add<PackedSprite>(Kit.Obj("Shape", main.gameObject)),
 			"quantityText", Kit.Text3D("Quantity", main.gameObject, "", 0, -0.6f), "plusMinusMenu", plusMinus,
 			"puzzleItemCollider", main.GetComponent<BoxCollider>());
 		return item;
 	}
 
-	static UIPanel Window(string name, GameObject parent, string title)
+	static UIPanel Window(string name, GameObject parent, string titleKey)
 	{
 		UIPanel p = Kit.Panel<UIPanel>(name, parent, 0.3f, false);
-		Kit.Text3D("Title", p.gameObject, title, 0, 2);
+		if (titleKey != null) Kit.Label("Title", p.gameObject, titleKey, 0, 2);
 		return p;
 	}
 
@@ -288,6 +287,13 @@ public static class SceneEditor
 	}
 
 	#region Small helpers of this file
+	// A toggle's text from the localisation table.
+	static UIStateToggleBtn Labelled(UIStateToggleBtn toggle, string key)
+	{
+		Kit.SetAll(toggle.GetComponent<S_GUI_TextMeshElement>(), "useLocals", true, "localsKey", key);
+		return toggle;
+	}
+
 	// The save window's navigation (S_ButtonMappingTextField): the name field first, then the buttons, in a row.
 	static S_ButtonMappingTextField TextFieldMapping(GameObject go, UITextField field, params Component[] buttons)
 	{

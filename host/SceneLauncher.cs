@@ -66,6 +66,7 @@ public static partial class Scenes
 			"currentMappingType", S_ButtonMapping.MappingType.LOADER);
 
 		Kit.Add(Kit.Obj("InputImages"), typeof(S_InputImagesManager));
+		Kit.Add<S_FPSCounter>(Kit.Obj("FPSCounter"));
 
 		GameObject audio = Kit.Obj("Audio");
 		Kit.Add<AudioController>(audio, "AudioCategories", AudioCategories());
@@ -97,6 +98,8 @@ public static partial class Scenes
 			Kit.SetAll(loader, "vSyncControlsRoot", loaderGo.transform.Find("VSync").gameObject, "antiAliasingControlsRoot", loaderGo.transform.Find("AA").gameObject,
 				"texturesControlsRoot", loaderGo.transform.Find("Textures").gameObject, "effectsControlsRoot", loaderGo.transform.Find("Effects").gameObject);
 		UIButton launch = Kit.Button("Launch", loaderGo, loader, "Launch", 0, -250, "loaderLaunch");
+		// The extras button shows the game's folder in the file browser.
+		Kit.Button("Extras", loaderGo, settings, "ShowExtrasFolder", 250, -250, "loaderExtras");
 		buttons.Add(launch.transform);
 		inputManager.currentMapping = LoaderMapping(loaderGo, buttons.ToArray());
 	}

@@ -67,45 +67,46 @@ public static class SceneLevel
 		Cat(root);
 
 		// In-game GUI (away from the cameras' views; the buttons are clicked by path or through the input mapping).
-		GameObject gui = Kit.Obj("LevelGUI", (GameObject)null, 1000, 0);
+		GameObject gui = Kit.Obj("LevelGUI", (GameObject)null, 10000, 0);
 		GameObject managerGo = Kit.Obj("BrickManager", root);
 		S_Brick_Manager manager = Kit.Add<S_Brick_Manager>(managerGo);
 
 		GameObject tools = Kit.Obj("Tools", gui);
 		UIStateToggleBtn play = Kit.Toggle("Play", tools, manager, "PlayOrSpeedButtonPressed", 0, "Play", "Normal", "Fast");
-		UIButton undo = Kit.Button("Undo", tools, manager, "UndoFromButton", 0, -1);
-		UIButton repeat = Kit.Button("Repeat", tools, manager, "RepeatLevelFromButton", 0, -2);
-		UIButton pause = Kit.Button("Pause", tools, manager, "ShowPauseMenu", 0, -3);
-		UIButton destroy = Kit.Button("Destroy", tools, manager, "DestroyModeFromButton", 0, -4);
-		UIButton move = Kit.Button("MoveMode", tools, manager, "ChangeMoveMode", 0, -5);
-		UIButton activePause = Kit.Button("ActivePause", tools, manager, "ToggleActivePause", 0, -6);
-		TextMesh destroyTimes = Kit.Text3D("DestroyTimes", tools, "00", 1, -4);
-		S_ButtonMapping gameMapping = SceneMap.Mapping(Kit.Obj("GameMapping", tools), S_ButtonMapping.MappingType.GAME, play.transform, undo.transform, repeat.transform,
-			pause.transform, destroy.transform, move.transform, activePause.transform);
+		Kit.AddText(play.gameObject, "levelPlay");
+		UIButton undo = Kit.Button("Undo", tools, manager, "UndoFromButton", 0, -60, "levelUndo");
+		UIButton repeat = Kit.Button("Repeat", tools, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat");
+		UIButton pause = Kit.Button("Pause", tools, manager, "ShowPauseMenu", 0, -180, "levelPause");
+		UIButton destroy = Kit.Button("Destroy", tools, manager, "DestroyModeFromButton", 0, -240, "levelDestroy");
+		UIButton move = Kit.Button("MoveMode", tools, manager, "ChangeMoveMode", 0, -300, "levelMove");
+		UIButton activePause = Kit.Button("ActivePause", tools, manager, "ToggleActivePause", 0, -360, "levelActivePause");
+		TextMesh destroyTimes = Kit.Text3D("DestroyTimes", tools, "00", 100, -240);
+		S_ButtonMapping gameMapping = Kit.ListMapping(Kit.Obj("GameMapping", tools), S_ButtonMapping.MappingType.GAME,
+			new Component[] { play, undo, repeat, pause, destroy, move, activePause });
 		gameMapping.goToStartPositionOnStart = false;
 
-		GameObject miniMapPanel = Kit.Obj("MiniMap", gui, 0, 5);
+		GameObject miniMapPanel = Kit.Obj("MiniMap", gui, 0, 300);
 		GameObject icon = s_icon != null ? s_icon : (s_icon = Engine.Prefab("MiniMapIcon"));
 		Kit.Add<S_MiniMap>(miniMapPanel, "p_iconsParent", miniMapPanel.transform, "p_animaIconPrefab", icon, "p_destroyIconPrefab", icon, "p_mouseIconPrefab", icon,
 			"p_ratIconPrefab", icon, "p_cheeseIconPrefab", icon, "p_highlight", Kit.Obj("Highlight", miniMapPanel));
 
-		GameObject pausePanel = Kit.Obj("PauseMenu", gui, 5, 0);
-		S_ButtonMapping pauseMapping = SceneMap.Mapping(Kit.Obj("Mapping", pausePanel), S_ButtonMapping.MappingType.GAME_PAUSE,
-			Kit.Button("Resume", pausePanel, manager, "HidePauseMenu", 0, 0).transform, Kit.Button("Options", pausePanel, manager, "ShowOptionsFromButton", 0, -1).transform,
-			Kit.Button("Repeat", pausePanel, manager, "RepeatLevelFromButton", 0, -2).transform, Kit.Button("Quit", pausePanel, manager, "QuitLevelFromButton", 0, -3).transform);
-		GameObject optionsPanel = Kit.Obj("Options", gui, 10, 0);
-		S_ButtonMapping optionsMapping = SceneMap.Mapping(Kit.Obj("Mapping", optionsPanel), S_ButtonMapping.MappingType.GAME_PAUSE_OPTIONS,
-			Kit.Button("Back", optionsPanel, manager, "HideOptionsFromButton").transform);
-		GameObject winPanel = Kit.Obj("Win", gui, 15, 0);
-		S_ButtonMapping winMapping = SceneMap.Mapping(Kit.Obj("Mapping", winPanel), S_ButtonMapping.MappingType.WIN_PANEL,
-			Kit.Button("Continue", winPanel, manager, "ContinueFromButton", 0, 0).transform, Kit.Button("Next", winPanel, manager, "NextLevelFromButton", 0, -1).transform,
-			Kit.Button("Repeat", winPanel, manager, "RepeatLevelFromButton", 0, -2).transform);
-		GameObject gameOverPanel = Kit.Obj("GameOver", gui, 20, 0);
-		S_ButtonMapping gameOverMapping = SceneMap.Mapping(Kit.Obj("Mapping", gameOverPanel), S_ButtonMapping.MappingType.GAMEOVER_PANEL,
-			Kit.Button("Repeat", gameOverPanel, manager, "RepeatLevelFromButton", 0, 0).transform, Kit.Button("Quit", gameOverPanel, manager, "QuitLevelFromButton", 0, -1).transform);
-		GameObject editorPanel = Kit.Obj("GameOverEditor", gui, 25, 0);
-		S_ButtonMapping editorMapping = SceneMap.Mapping(Kit.Obj("Mapping", editorPanel), S_ButtonMapping.MappingType.GAMEOVER_EDITOR_PANEL,
-			Kit.Button("BackToEditor", editorPanel, manager, "ContinueFromButton", 0, 0).transform, Kit.Button("Repeat", editorPanel, manager, "RepeatLevelFromButton", 0, -1).transform);
+		GameObject pausePanel = Kit.Obj("PauseMenu", gui, 500, 0);
+		S_ButtonMapping pauseMapping = Kit.ListMapping(Kit.Obj("Mapping", pausePanel), S_ButtonMapping.MappingType.GAME_PAUSE, new Component[] {
+			Kit.Button("Resume", pausePanel, manager, "HidePauseMenu", 0, 0, "levelResume"), Kit.Button("Options", pausePanel, manager, "ShowOptionsFromButton", 0, -60, "levelOptions"),
+			Kit.Button("Repeat", pausePanel, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat"), Kit.Button("Quit", pausePanel, manager, "QuitLevelFromButton", 0, -180, "levelQuit") });
+		GameObject optionsPanel = Kit.Obj("Options", gui, 1000, 0);
+		S_ButtonMapping optionsMapping = Kit.ListMapping(Kit.Obj("Mapping", optionsPanel), S_ButtonMapping.MappingType.GAME_PAUSE_OPTIONS,
+			new Component[] { Kit.Button("Back", optionsPanel, manager, "HideOptionsFromButton", 0, 0, "menuBack") });
+		GameObject winPanel = Kit.Obj("Win", gui, 1500, 0);
+		S_ButtonMapping winMapping = Kit.ListMapping(Kit.Obj("Mapping", winPanel), S_ButtonMapping.MappingType.WIN_PANEL, new Component[] {
+			Kit.Button("Continue", winPanel, manager, "ContinueFromButton", 0, 0, "levelContinue"), Kit.Button("Next", winPanel, manager, "NextLevelFromButton", 0, -60, "levelNext"),
+			Kit.Button("Repeat", winPanel, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat") });
+		GameObject gameOverPanel = Kit.Obj("GameOver", gui, 2000, 0);
+		S_ButtonMapping gameOverMapping = Kit.ListMapping(Kit.Obj("Mapping", gameOverPanel), S_ButtonMapping.MappingType.GAMEOVER_PANEL, new Component[] {
+			Kit.Button("Repeat", gameOverPanel, manager, "RepeatLevelFromButton", 0, 0, "levelRepeat"), Kit.Button("Quit", gameOverPanel, manager, "QuitLevelFromButton", 0, -60, "levelQuit") });
+		GameObject editorPanel = Kit.Obj("GameOverEditor", gui, 2500, 0);
+		S_ButtonMapping editorMapping = Kit.ListMapping(Kit.Obj("Mapping", editorPanel), S_ButtonMapping.MappingType.GAMEOVER_EDITOR_PANEL, new Component[] {
+			Kit.Button("BackToEditor", editorPanel, manager, "ContinueFromButton", 0, 0, "levelBackToEditor"), Kit.Button("Repeat", editorPanel, manager, "RepeatLevelFromButton", 0, -60, "levelRepeat") });
 
 		// Merged meshes of walls, liquid frames, water and acid, and the 19 wall shapes.
 		Mesh[] wallMeshes = new Mesh[19];

@@ -40,19 +40,20 @@ public static class SceneMap
 		GameObject managerGo = Kit.Obj("MapManager", root);
 		S_ButtonMappingMap mapMapping = Kit.Add<S_ButtonMappingMap>(Kit.Obj("MapMapping", managerGo), "thisMapping", S_ButtonMapping.MappingType.MAP);
 
-		// The blueprint card (its close button and mapping) and the map buttons.
-		GameObject gui = Kit.Obj("MapGUI");
+		// The blueprint card (its close button and mapping) and the map buttons, far from the cameras' views (UI controls are sized in
+		// pixels); they are clicked by path.
+		GameObject gui = Kit.Obj("MapGUI", (GameObject)null, -10000, 0);
 		GameObject card = Kit.Obj("BluePrint", gui);
-		TextMesh title = Kit.Text3D("Title", card, "", 0, 3);
-		TextMesh desc = Kit.Text3D("Description", card, "", 0, 1);
-		GameObject holder = Kit.Obj("Holder", card, 0, -2);
+		TextMesh title = Kit.Text3D("Title", card, "", 0, 200);
+		TextMesh desc = Kit.Text3D("Description", card, "", 0, 100);
+		GameObject holder = Kit.Obj("Holder", card, 0, -100);
 		S_MapManager manager = Kit.Add<S_MapManager>(managerGo, "worldMaps", worlds, "mainCamera", cam, "p_mapButtonMapping", mapMapping,
 			"p_bluePrintPanel", card, "p_bluePrintTitle", title, "p_bluePrintDescription", desc, "p_bluePrintHolder", holder.transform);
-		UIButton close = Kit.Button("Close", card, manager, "HideBluePrint", 0, -4);
-		Kit.Set(manager, "p_bluePrintButtonMapping", Mapping(Kit.Obj("BluePrintMapping", card), S_ButtonMapping.MappingType.BLUE_PRINT, close.transform));
-		Kit.Button("Back", gui, manager, "ReturnToMainMenu");
-		Kit.Button("PreviousWorld", gui, manager, "PreviousWorld");
-		Kit.Button("NextWorld", gui, manager, "NextWorldPressed");
+		UIButton close = Kit.Button("Close", card, manager, "HideBluePrint", 0, -300, "mapClose");
+		Kit.Set(manager, "p_bluePrintButtonMapping", Kit.ListMapping(Kit.Obj("BluePrintMapping", card), S_ButtonMapping.MappingType.BLUE_PRINT, new Component[] { close }));
+		Kit.Button("Back", gui, manager, "ReturnToMainMenu", 0, 0, "mapBack");
+		Kit.Button("PreviousWorld", gui, manager, "PreviousWorld", 0, -60, "mapPrevious");
+		Kit.Button("NextWorld", gui, manager, "NextWorldPressed", 0, -120, "mapNext");
 	}
 
 	// A cog of the map (S_WorldMap.p_cogPrefab): UIButton3D, collider, renderer, its "ShowCog" clip, level label and "new" particles.
@@ -91,19 +92,5 @@ public static class SceneMap
 		Kit.Add<S_MapFeature>(go, "unlockAfterLevel", unlockAfterLevel, "rotateTime", 4f, "featureTransform", feature.transform, "unknownFeatureTransform", unknown.transform,
 			"featureRenderers", new[] { featureRenderer }, "unknownFeatureRenderer", unknownRenderer, "featureAnimation", featureAnim, "unknownFeatureAnimation", unknownAnim,
 			"titleKey", key, "descKey", key + "Desc", "featureBluePrintPrefab", s_bluePrint);
-	}
-
-	// A button mapping over the given controls in a column (up/down neighbours), none of them sliders.
-	public static S_ButtonMapping Mapping(GameObject go, S_ButtonMapping.MappingType type, params Transform[] elements)
-	{
-		int n = elements.Length;
-		Transform[] neighbours = new Transform[n * 4];
-		for (int i = 0; i < n; i++)
-		{
-			if (i > 0) neighbours[i * 4 + (int)S_ButtonMapping.MappingMovement.UP] = elements[i - 1];
-			if (i < n - 1) neighbours[i * 4 + (int)S_ButtonMapping.MappingMovement.DOWN] = elements[i + 1];
-		}
-		return Kit.Add<S_ButtonMapping>(go, "thisMapping", type, "uiElements", elements, "isSlider", new bool[n], "uiElementsNeighbours", neighbours,
-			"secondaryUIElementsNeighbours", new Transform[n * 4], "thirdlyUIElementsNeighbours", new Transform[n * 4]);
 	}
 }

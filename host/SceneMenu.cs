@@ -39,6 +39,7 @@ public static partial class Scenes
 		Camera cam = Kit.Add<Camera>(camGo, "orthographic", true, "depth", 5f);
 		Kit.Add<S_GUICamera_MouseCraft>(camGo, "orthoCamera", cam, "dontDestroyOnLoad", true, "p_thisTransform", camGo.transform,
 			"menuGUIObject", Kit.None<GameObject>());
+		if (!S_GUIManager.instance().guiCamera) S_GUIManager.instance().guiCamera = cam; // the kept GUI camera replaces the launcher's, gone with its scene
 
 		// The level loader (kept) with its loading panel, logo and tip panels and the tooltip it lends.
 		GameObject ll = Kit.Obj("LevelLoader");
@@ -81,7 +82,6 @@ public static partial class Scenes
 		Kit.Add<S_OpenLink_Manager>(Kit.Obj("OpenLink"));
 		Kit.Add<S_BreakingBadController>(Kit.Obj("BreakingBad"));
 		Kit.Add<S_AssetsLoader>(Kit.Obj("AssetsLoader"));
-		Kit.Add<S_FPSCounter>(Kit.Obj("FPSCounter"));
 		Kit.Add(Kit.Obj("InputImages"), typeof(S_InputImagesManager));
 	}
 

@@ -32,15 +32,15 @@ public static class SceneVideo
 		// The black panel that fades the picture in and out (shown only when the video asks for a fade, and on a skip).
 		UIPanel fade = Kit.Panel<UIPanel>("Fade", root, 0.5f, true);
 		fade.transform.localPosition = new Vector3(0, 0, -1);
-		S_GUI_SpriteElement fadeElement = Kit.Add<S_GUI_SpriteElement>(fade.gameObject, "elementTransform", fade.transform,
-			"sprite", Kit.Add<PackedSprite>(fade.gameObject), "scaleType", S_GUI_Element.GUIScaleType.NOT_SCALE, "dontSetPosition", true);
+		Kit.Add<MeshRenderer>(fade.gameObject);
+		S_GUI_SpriteElement fadeElement = Kit.SpriteElement(fade.gameObject, Kit.Add<PackedSprite>(fade.gameObject, "width", 2880f, "height", 1800f));
 
 		S_Video video = (S_Video)Kit.Add(root, videoClass, "subtitlesPrefabs", new GameObject[5], "fadePanel", fade, "fadeSpriteScript", fadeElement,
 			"videoGameObject", picture, "videoSpriteScript", pictureElement, "audioSource", audio);
 		if (video is S_Video_FFMPEG)
 			Kit.Set(video, "moviePlayerScript", Kit.Add<MoviePlayer>(picture));
 
-		UIButton skip = Kit.Button("Skip", root, video, "SkipVideo", 6, -4);
+		UIButton skip = Kit.Button("Skip", root, video, "SkipVideo", 700, -450, "videoSkip");
 		Kit.Set(video, "buttonMappingScript", Kit.ListMapping(Kit.Obj("Mapping", root), S_ButtonMapping.MappingType.VIDEO_PLAYBACK, new Component[] { skip }));
 	}
 }

@@ -163,10 +163,10 @@ public class UIManager : MonoBehaviour
 		lastPos = pos;
 	}
 
-	// the control under the screen point, through the UI cameras (every camera, highest depth first, if none were added)
+	// the control under the screen point, through the live UI cameras (every camera, highest depth first, if none)
 	IUIObject HitTest(Vector3 screenPos, out RaycastHit hit)
 	{
-		EZCameraSettings[] cams = uiCameras;
+		EZCameraSettings[] cams = System.Array.FindAll(uiCameras, cs => cs != null && cs.camera);
 		if (cams.Length == 0)
 		{
 			Camera[] all = Camera.allCameras;
@@ -175,8 +175,6 @@ public class UIManager : MonoBehaviour
 		}
 		foreach (EZCameraSettings cs in cams)
 		{
-			if (cs == null || cs.camera == null)
-				continue;
 			if (Physics.Raycast(cs.camera.ScreenPointToRay(screenPos), out hit, cs.rayDepth, cs.mask))
 			{
 				IUIObject control = ControlOn(hit.collider.gameObject);

@@ -1,0 +1,78 @@
+// The level editor job through the host's scenes, frame loop and typed commands: a level built in the editor is
+// saved as a .mcl file, the custom levels menu lists it, and Play loads it into the level scene.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class EditorTests : IDisposable
+{
+	const string Menu = "GUICamera/MainMenu(Clone)/";
+	readonly string home = Path.Combine(Path.GetTempPath(), "editor-test-" + Guid.NewGuid().ToString("N"));
+
+	public EditorTests()
+	{
+		Directory.CreateDirectory(home);
+		Environment.SetEnvironmentVariable("HOME", home);
+		Program.Start(null);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(home, true);
+	}
+
+	static string Run(params string[] lines)
+	{
+		string output = "";
+		foreach (string line in lines) output += Commands.Run(line) + "\n";
+		return output;
+	}
+
+	// The pointer onto cell (x, y) of the editor's grid (from a nearby point, so that it counts as moved), then a select.
+	static void PlaceAt(int x, int y)
+	{
+		S_Brick_ManagerEditor editor = S_Brick_ManagerEditor.instance();
+		Vector3 p = editor.cameraLayer2.WorldToScreenPoint(editor.CalculateBrickPosition(new Vector2(x, y), null));
+		int px = Mathf.RoundToInt(p.x), py = Mathf.RoundToInt(p.y);
+		Run("cursor " + (px + 3) + " " + (py + 5), "frames 1", "cursor " + px + " " + py, "frames 1", "press Mouse_Select");
+	}
+
+	[Fact]
+	public void ALevelBuiltInTheEditorIsSavedListedAndPlayed()
+	{
+		Run("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Create", "seconds 4");
+		Assert.Equal("levelEditor", Application.loadedLevelName);
+
+		// A floor under the cheese, the cheese on it, the reel, then the name typed over "new level" in the save window.
+		Run("click EditorGUI/Tools/Static");
+		for (int x = 10; x < 15; x++) PlaceAt(x, 0);
+		Run("click EditorGUI/Tools/Static", "click EditorGUI/Tools/Cheese");
+		PlaceAt(12, 1);
+		Run("click EditorGUI/Tools/Reel");
+		PlaceAt(2, 1);
+		Run("click EditorGUI/Top/Save", "seconds 1", @"type \b\b\b\b\b\b\b\b\bMyLevel\n", "seconds 3");
+
+		string file = Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_MyLevel.mcl");
+		Assert.StartsWith(home, file);
+		Assert.True(File.Exists(file));
+		string xml = S_MclFileCreator.GetXmlTextFromLevelName("MyLevel");
+		Assert.Contains("<level mode=\"puzzle\" labnumber=\"1\">", xml);
+		Assert.Contains("<cheese x=\"12\" y=\"1\"/>", xml);
+		Assert.Contains("<reel x=\"2\" y=\"1\"/>", xml);
+		for (int x = 10; x < 15; x++) Assert.Contains("<solidElement x=\"" + x + "\" y=\"0\"/>", xml);
+		Assert.Contains("<brickType value=\"0\"/>", xml);
+
+		// Back to the menu: the custom levels menu lists it, and Play loads it into its lab's level scene.
+		Run("click EditorGUI/Top/Quit", "seconds 1", "click EditorGUI/Windows/Quit/Ok", "seconds 4", "click " + Menu + "Main/Editor", "frames 2");
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Contains(Menu + "Editor/List/LevelItem(Clone)/NameBig: MyLevel", Commands.Show());
+		Run("click " + Menu + "Editor/Buttons/Play", "seconds 4");
+		Assert.Equal("universalLevel1", Application.loadedLevelName);
+		Assert.Equal("MyLevel", S_LevelLoader.instance().currentLevelName);
+		Assert.Equal(xml, S_LevelLoader.instance().currentLevelToLoadXmlString);
+		Assert.Equal(new Vector2(12, 1), S_Cheese.instance().GetArrayIndex());
+		Assert.Equal(new Vector2(2, 1), S_Reel.instance().GetArrayIndex());
+	}
+}

@@ -1,0 +1,83 @@
+// A premade level played through the host's scenes, frame loop and typed commands: menu, map, a cog, a brick
+// from the rail, the mice released, the summary and the result in save.xml.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : IDisposable
+{
+	readonly string home = Path.Combine(Path.GetTempPath(), "level-test-" + Guid.NewGuid().ToString("N"));
+
+	public LevelTests()
+	{
+		Directory.CreateDirectory(home);
+		Environment.SetEnvironmentVariable("HOME", home);
+		Program.Start(null);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(home, true);
+	}
+
+	static string Run(params string[] lines)
+	{
+		string output = "";
+		foreach (string line in lines) output += Commands.Run(line) + "\n";
+		return output;
+	}
+
+	// The typed command that puts the pointer over a world point seen by a camera.
+	static string CursorAt(Camera cam, Vector3 world)
+	{
+		Vector3 s = cam.WorldToScreenPoint(world);
+		return "cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
+	}
+
+	[Fact]
+	public void ACogOnTheMapPlaysItsLevelToTheSummaryAndTheResultIsSaved()
+	{
+		// The first level is finished already, so Play leads to the map and the map shows the cogs of levels 1 and 2.
+		string save = S_Settings.Instance.GetSaveGamePath();
+		Directory.CreateDirectory(Path.GetDirectoryName(save));
+		File.WriteAllText(save, "<save><puzzle><level worldNumber=\"0\" levelNumber=\"0\" animaCollected=\"1\" miceNumber=\"3\" maximumAnima=\"1\" />"
+			+ "</puzzle><stats /><version versionNumber=\"4\" /></save>");
+		Run("click Loader/Launch", "key Space", "seconds 4", "click GUICamera/MainMenu(Clone)/Main/Play", "seconds 3");
+		Assert.Equal("mapa", Application.loadedLevelName);
+		Assert.Contains("Label: 2", Run("show"));
+
+		// Level 2: its cog is the second one of world 1.
+		Camera mapCamera = Engine.Find("Map/MapCamera").GetComponent<Camera>();
+		Run(CursorAt(mapCamera, SceneMap.CogPosition(1)), "frames 2", "mouse 0", "seconds 4");
+		Assert.Equal("universalLevel1", Application.loadedLevelName);
+		Assert.Equal(1, S_LevelLoader.instance().GetLevelNumber());
+
+		// Its pit is at columns 6 and 7: the square brick from the rail (select picks the highlighted one), moved
+		// above the pit with the mouse and dropped there with the mouse button.
+		S_Brick_Manager manager = S_Brick_Manager.instance();
+		Run("press Keyboard_Select", "frames 5");
+		Assert.True(manager.IsBrickInHand());
+		Run(CursorAt(manager.GetBrickCamera(), manager.CalculateBrickPosition(new Vector2(6, 8), null)), "frames 2", "mouse 0", "seconds 2");
+		Assert.False(manager.IsBrickInHand());
+		Assert.Equal(new Vector2(6, 0), manager.GetArrayIndex(6, 0) is S_BrickTile tile ? tile.GetArrayIndex() : Vector2.one);
+
+		// A click on the reel puts the cheese out and the mice leave the reel; all three reach the cheese.
+		Run("click Reel(Clone)", "seconds 15");
+		Assert.True(manager.GetLevelEnded());
+		Assert.Equal(3, manager.GetMouseList().Count);
+		string shown = Run("seconds 3", "show");
+		Assert.Contains("SummaryScreen(Clone)/Body/Frames/Stats: 3/3", shown);
+
+		LevelInfo saved = S_SaveManager.instance.GetLevelInfo(0, 1);
+		Assert.NotNull(saved);
+		Assert.Equal(3, saved.miceSurvived);
+		Assert.Contains("levelNumber=\"1\"", File.ReadAllText(save));
+
+		// After the summary the level leaves for the map by itself, where the cog of level 3 has appeared.
+		Run("seconds 20");
+		Assert.Equal("mapa", Application.loadedLevelName);
+		Assert.Contains("Label: 3", Run("show"));
+	}
+}
