@@ -28,6 +28,8 @@ public static partial class Scenes
 		new[] { "Effects", "Effects", "effectsTextMesh", "effectsTitleTextMesh", "effectsLeftButton", "effectsRightButton", "loaderEffects" },
 	};
 
+	const int CursorLayer = 31;
+
 	static void BuildLauncher()
 	{
 		Camera cam = Kit.OrthoCamera("Camera", null, 300);
@@ -50,9 +52,11 @@ public static partial class Scenes
 
 		Kit.Add<S_GUIManager>(Kit.Obj("GUIManager"), "guiCamera", cam);
 
-		// The software cursor: a camera of its own (kept across scenes) with the pointer sprite and its ray.
-		Camera cursorCam = Kit.OrthoCamera("CursorCamera", null, 300, 10);
+		// The software cursor: a camera of its own (kept across scenes) that sees only the pointer sprite (on a layer
+		// of its own, so the camera never takes the scene's mouse events) and its ray.
+		Camera cursorCam = Kit.OrthoCamera("CursorCamera", null, 300, 10, 1 << CursorLayer);
 		GameObject pointer = Kit.Obj("Pointer", cursorCam.gameObject, 0, 0, 1);
+		pointer.layer = CursorLayer;
 		MeshRenderer pointerRenderer = Kit.Add<MeshRenderer>(pointer);
 		PackedSprite pointerSprite = Kit.Add<PackedSprite>(pointer, "width", 32f, "height", 32f);
 		GameObject ray = Kit.Obj("Ray", pointer);

@@ -27,7 +27,7 @@ public static class SceneLevel
 		GameObject root = Kit.Obj("Level");
 		// Tuning values; the first copy is kept across loads (DontDestroyOnLoad keeps a whole root, so it is a root of its own).
 		Kit.Add<S_GlobalVariables>(Kit.Obj("GlobalVariables"));
-		S_StatsInLevel statsInLevel = Kit.Add<S_StatsInLevel>(Kit.Obj("StatsInLevel", root));
+		Kit.Add<S_StatsInLevel>(Kit.Obj("StatsInLevel", root));
 
 		// Cameras: the main camera (moved by the camera drag) carries the brick camera and the rail.
 		Camera mainCamera = Kit.OrthoCamera("MainCamera", root, CameraSize, -1, 0);
@@ -66,12 +66,13 @@ public static class SceneLevel
 
 		Cat(root);
 
-		// In-game GUI (away from the cameras' views; the buttons are clicked by path or through the input mapping).
-		GameObject gui = Kit.Obj("LevelGUI", (GameObject)null, 10000, 0);
+		// In-game GUI, in the GUI camera's pixels (origin at the screen's centre, on the GUI layer): the tool column at the
+		// left edge, the menus below the field. The field's own cameras do not see it.
+		GameObject gui = Kit.Obj("LevelGUI");
 		GameObject managerGo = Kit.Obj("BrickManager", root);
 		S_Brick_Manager manager = Kit.Add<S_Brick_Manager>(managerGo);
 
-		GameObject tools = Kit.Obj("Tools", gui);
+		GameObject tools = Kit.Obj("Tools", gui, -860, 420);
 		UIStateToggleBtn play = Kit.Toggle("Play", tools, manager, "PlayOrSpeedButtonPressed", 0, "Play", "Normal", "Fast");
 		Kit.AddText(play.gameObject, "levelPlay");
 		UIButton undo = Kit.Button("Undo", tools, manager, "UndoFromButton", 0, -60, "levelUndo");
@@ -85,28 +86,30 @@ public static class SceneLevel
 			new Component[] { play, undo, repeat, pause, destroy, move, activePause });
 		gameMapping.goToStartPositionOnStart = false;
 
-		GameObject miniMapPanel = Kit.Obj("MiniMap", gui, 0, 300);
+		GameObject miniMapPanel = Kit.Obj("MiniMap", gui, 0, 480);
 		GameObject icon = s_icon != null ? s_icon : (s_icon = Engine.Prefab("MiniMapIcon"));
 		Kit.Add<S_MiniMap>(miniMapPanel, "p_iconsParent", miniMapPanel.transform, "p_animaIconPrefab", icon, "p_destroyIconPrefab", icon, "p_mouseIconPrefab", icon,
 			"p_ratIconPrefab", icon, "p_cheeseIconPrefab", icon, "p_highlight", Kit.Obj("Highlight", miniMapPanel));
 
-		GameObject pausePanel = Kit.Obj("PauseMenu", gui, 500, 0);
+		GameObject pausePanel = Kit.Obj("PauseMenu", gui, 0, -200);
 		S_ButtonMapping pauseMapping = Kit.ListMapping(Kit.Obj("Mapping", pausePanel), S_ButtonMapping.MappingType.GAME_PAUSE, new Component[] {
 			Kit.Button("Resume", pausePanel, manager, "HidePauseMenu", 0, 0, "levelResume"), Kit.Button("Options", pausePanel, manager, "ShowOptionsFromButton", 0, -60, "levelOptions"),
 			Kit.Button("Repeat", pausePanel, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat"), Kit.Button("Quit", pausePanel, manager, "QuitLevelFromButton", 0, -180, "levelQuit") });
-		GameObject optionsPanel = Kit.Obj("Options", gui, 1000, 0);
+		GameObject optionsPanel = Kit.Obj("Options", gui, 0, -200);
 		S_ButtonMapping optionsMapping = Kit.ListMapping(Kit.Obj("Mapping", optionsPanel), S_ButtonMapping.MappingType.GAME_PAUSE_OPTIONS,
 			new Component[] { Kit.Button("Back", optionsPanel, manager, "HideOptionsFromButton", 0, 0, "menuBack") });
-		GameObject winPanel = Kit.Obj("Win", gui, 1500, 0);
+		GameObject winPanel = Kit.Obj("Win", gui, 0, -400);
 		S_ButtonMapping winMapping = Kit.ListMapping(Kit.Obj("Mapping", winPanel), S_ButtonMapping.MappingType.WIN_PANEL, new Component[] {
-			Kit.Button("Continue", winPanel, manager, "ContinueFromButton", 0, 0, "levelContinue"), Kit.Button("Next", winPanel, manager, "NextLevelFromButton", 0, -60, "levelNext"),
-			Kit.Button("Repeat", winPanel, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat") });
-		GameObject gameOverPanel = Kit.Obj("GameOver", gui, 2000, 0);
+			Kit.Button("Continue", winPanel, manager, "ContinueFromButton", -200, 0, "levelContinue"), Kit.Button("Next", winPanel, manager, "NextLevelFromButton", 0, 0, "levelNext"),
+			Kit.Button("Repeat", winPanel, manager, "RepeatLevelFromButton", 200, 0, "levelRepeat") });
+		GameObject gameOverPanel = Kit.Obj("GameOver", gui, 0, -400);
 		S_ButtonMapping gameOverMapping = Kit.ListMapping(Kit.Obj("Mapping", gameOverPanel), S_ButtonMapping.MappingType.GAMEOVER_PANEL, new Component[] {
-			Kit.Button("Repeat", gameOverPanel, manager, "RepeatLevelFromButton", 0, 0, "levelRepeat"), Kit.Button("Quit", gameOverPanel, manager, "QuitLevelFromButton", 0, -60, "levelQuit") });
-		GameObject editorPanel = Kit.Obj("GameOverEditor", gui, 2500, 0);
+			Kit.Button("Repeat", gameOverPanel, manager, "RepeatLevelFromButton", -100, 0, "levelRepeat"), Kit.Button("Quit", gameOverPanel, manager, "QuitLevelFromButton", 100, 0, "levelQuit") });
+		GameObject editorPanel = Kit.Obj("GameOverEditor", gui, 0, -400);
 		S_ButtonMapping editorMapping = Kit.ListMapping(Kit.Obj("Mapping", editorPanel), S_ButtonMapping.MappingType.GAMEOVER_EDITOR_PANEL, new Component[] {
-			Kit.Button("BackToEditor", editorPanel, manager, "ContinueFromButton", 0, 0, "levelBackToEditor"), Kit.Button("Repeat", editorPanel, manager, "RepeatLevelFromButton", 0, -60, "levelRepeat") });
+			Kit.Button("BackToEditor", editorPanel, manager, "ContinueFromButton", -100, 0, "levelBackToEditor"), Kit.Button("Repeat", editorPanel, manager, "RepeatLevelFromButton", 100, 0, "levelRepeat") });
+
+		S_Helper.MoveToLayerRecursively(gui.transform, LayerMask.NameToLayer("GUI"));
 
 		// Merged meshes of walls, liquid frames, water and acid, and the 19 wall shapes.
 		Mesh[] wallMeshes = new Mesh[19];

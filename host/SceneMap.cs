@@ -40,9 +40,9 @@ public static class SceneMap
 		GameObject managerGo = Kit.Obj("MapManager", root);
 		S_ButtonMappingMap mapMapping = Kit.Add<S_ButtonMappingMap>(Kit.Obj("MapMapping", managerGo), "thisMapping", S_ButtonMapping.MappingType.MAP);
 
-		// The blueprint card (its close button and mapping) and the map buttons, far from the cameras' views (UI controls are sized in
-		// pixels); they are clicked by path.
-		GameObject gui = Kit.Obj("MapGUI", (GameObject)null, -10000, 0);
+		// The blueprint card (its close button and mapping) and the map buttons, in the GUI camera's pixels (origin at the screen's
+		// centre, on the GUI layer, which the map camera does not see): the buttons at the bottom left.
+		GameObject gui = Kit.Obj("MapGUI");
 		GameObject card = Kit.Obj("BluePrint", gui);
 		TextMesh title = Kit.Text3D("Title", card, "", 0, 200);
 		TextMesh desc = Kit.Text3D("Description", card, "", 0, 100);
@@ -51,9 +51,10 @@ public static class SceneMap
 			"p_bluePrintPanel", card, "p_bluePrintTitle", title, "p_bluePrintDescription", desc, "p_bluePrintHolder", holder.transform);
 		UIButton close = Kit.Button("Close", card, manager, "HideBluePrint", 0, -300, "mapClose");
 		Kit.Set(manager, "p_bluePrintButtonMapping", Kit.ListMapping(Kit.Obj("BluePrintMapping", card), S_ButtonMapping.MappingType.BLUE_PRINT, new Component[] { close }));
-		Kit.Button("Back", gui, manager, "ReturnToMainMenu", 0, 0, "mapBack");
-		Kit.Button("PreviousWorld", gui, manager, "PreviousWorld", 0, -60, "mapPrevious");
-		Kit.Button("NextWorld", gui, manager, "NextWorldPressed", 0, -120, "mapNext");
+		Kit.Button("Back", gui, manager, "ReturnToMainMenu", -860, -360, "mapBack");
+		Kit.Button("PreviousWorld", gui, manager, "PreviousWorld", -860, -420, "mapPrevious");
+		Kit.Button("NextWorld", gui, manager, "NextWorldPressed", -860, -480, "mapNext");
+		S_Helper.MoveToLayerRecursively(gui.transform, LayerMask.NameToLayer("GUI"));
 	}
 
 	// A cog of the map (S_WorldMap.p_cogPrefab): UIButton3D, collider, renderer, its "ShowCog" clip, level label and "new" particles.

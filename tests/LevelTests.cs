@@ -61,7 +61,8 @@ public class LevelTests : IDisposable
 		Assert.True(manager.IsBrickInHand());
 		Run(CursorAt(manager.GetBrickCamera(), manager.CalculateBrickPosition(new Vector2(6, 8), null)), "frames 2", "mouse 0", "seconds 2");
 		Assert.False(manager.IsBrickInHand());
-		Assert.Equal(new Vector2(6, 0), manager.GetArrayIndex(6, 0) is S_BrickTile tile ? tile.GetArrayIndex() : Vector2.one);
+		Assert.IsType<S_BrickTile>(manager.GetArrayIndex(6, 0));
+		Assert.IsType<S_BrickTile>(manager.GetArrayIndex(7, 1));
 
 		// A click on the reel puts the cheese out and the mice leave the reel; all three reach the cheese.
 		Run("click Reel(Clone)", "seconds 15");

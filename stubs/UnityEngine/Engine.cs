@@ -54,6 +54,7 @@ namespace UnityEngine
 			ResumeCoroutines(Phase.EndOfFrame);
 			ProcessDestroys();
 			ProcessLoads();
+			ProcessDestroys(); // what a new scene's Awake destroyed never starts
 			s_coroutines.RemoveAll(c => c.m_done);
 		}
 

@@ -1,0 +1,185 @@
+// Menu-side jobs through the host's scenes and typed commands: achievements, leaderboards, videos, credits, custom
+// levels, the loading tip, the extras folder, quit, and each build's start.
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// A run of the program with HOME in a temporary folder: the launcher is up after the constructor.
+public class MenuRun : IDisposable
+{
+	protected const string Menu = "GUICamera/MainMenu(Clone)/";
+	protected readonly string home = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
+
+	public MenuRun()
+	{
+		Directory.CreateDirectory(home);
+		Environment.SetEnvironmentVariable("HOME", home);
+		Program.Start(null);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(home, true);
+	}
+
+	protected static string Run(params string[] lines)
+	{
+		return string.Concat(lines.Select(line => Commands.Run(line) + "\n"));
+	}
+
+	protected static string ToMenu() { return Run("click Loader/Launch", "key Space", "seconds 4", "show"); }
+
+	protected static string SavePath { get { return S_Settings.Instance.GetSaveGamePath(); } }
+
+	// The pointer rests on the object at path; then the texts on screen.
+	protected static string Hover(string path)
+	{
+		Vector3 p = S_GUICamera_MouseCraft.instance().orthoCamera.WorldToScreenPoint(Engine.Find(path).transform.position);
+		return Run(string.Format(CultureInfo.InvariantCulture, "cursor {0} {1}", p.x, p.y), "frames 2", "show");
+	}
+
+	// A custom level file: 8-byte big-endian length, the XML as UTF-16, no preview.
+	protected static void WriteLevel(string name, string mode, string lab = "1")
+	{
+		byte[] xml = Encoding.Unicode.GetBytes("<level mode=\"" + mode + "\" labnumber=\"" + lab + "\"><width value=\"15\"/><mice number=\"3\"/><destroyTimes value=\"0\"/></level>");
+		byte[] header = BitConverter.GetBytes((long)xml.Length).Reverse().ToArray();
+		File.WriteAllBytes(Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_" + name + ".mcl"), header.Concat(xml).ToArray());
+	}
+
+	// The host program itself in a process of its own, reading the commands from a file: what it printed.
+	protected string Host(params string[] lines)
+	{
+		string file = Path.Combine(home, "commands.txt");
+		File.WriteAllLines(file, lines);
+		ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath) { RedirectStandardOutput = true };
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		start.ArgumentList.Add(file);
+		using (Process p = Process.Start(start))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+}
+
+public class MenuTests : MenuRun
+{
+	[Fact]
+	public void AStatCrossingAGoalPopsTheAchievementUpAndTheViewListsItCompleted()
+	{
+		ToMenu();
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 1, true, true);
+		Assert.Contains("AchievementPopUp/Name: First steps", Run("seconds 1", "show"));
+		Run("click " + Menu + "Main/Achievements", "frames 2");
+		Assert.Contains("LevelLoader/Tooltip/Label: First steps : completed", Hover(Menu + "Achievements/Slot0"));
+	}
+
+	[Fact]
+	public void LeaderboardsPageThroughTheBoardsOfEachType()
+	{
+		File.WriteAllLines(SavePath.Replace("save.xml", "leaderboards.txt"), Enumerable.Range(1, 11).Select(i => "ANIMA_SHARDS\tp" + i + "\t" + (100 + i)));
+		ToMenu();
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.ANIMA_SHARDS, 7, true, true);
+		string me = LeaderboardService.UserName;
+		string around = Run("click " + Menu + "Main/Leaderboards", "frames 3", "show");
+		Assert.Contains("Type: Around you", around);
+		Assert.Contains("Entries/Row0: 12. " + me, around);
+		string global = Run("click " + Menu + "Leaderboards/Right", "frames 3", "show");
+		Assert.Contains("Type: Global", global);
+		Assert.Contains("Entries/Row0: 1. p11", global);
+		Assert.Contains("Leaderboards/Down: Down", global);
+		string second = Run("click " + Menu + "Leaderboards/Down", "frames 3", "show");
+		Assert.Contains("Entries/Row1: 12. " + me, second);
+		Assert.DoesNotContain("Row2:", second);
+		Assert.DoesNotContain("Leaderboards/Down:", second);
+		Assert.Contains("Type: Friends", Run("click " + Menu + "Leaderboards/Right", "frames 3", "show"));
+		Assert.Contains(Menu + "Main/Leaderboards: Leaderboards", Run("click " + Menu + "Leaderboards/Back", "show"));
+	}
+
+	[Fact]
+	public void AVideoButtonPlaysTheVideoSceneAndReturnsToTheMenu()
+	{
+		ToMenu();
+		Run("click " + Menu + "Main/Videos", "frames 2", "click " + Menu + "Videos/Video1", "seconds 2");
+		Assert.Equal("videoPlayer_ffmpeg", Application.loadedLevelName);
+		string shown = Run("click GUICamera/VideoPlayer/Skip", "seconds 4", "show");
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Contains(Menu + "Main/Videos: Videos", shown);
+	}
+
+	[Fact]
+	public void CreditsPageForwardAndBack()
+	{
+		ToMenu();
+		string first = Run("click " + Menu + "Main/Credits", "frames 2", "show");
+		Assert.Contains("TeamLabel(Clone): Design", first);
+		string second = Run("click " + Menu + "Credits/Next", "show");
+		Assert.Contains("TeamLabel(Clone): Production", second);
+		Assert.DoesNotContain("Credits/Next:", second);
+		Assert.Contains("TeamLabel(Clone): Design", Run("click " + Menu + "Credits/Previous", "show"));
+	}
+
+	[Fact]
+	public void CustomLevelsAreFilteredDeletedAfterConfirmingAndSubmittedToTheFileBrowser()
+	{
+		WriteLevel("Alpha", "puzzle");
+		WriteLevel("Beta", "arcade");
+		string output = Host("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2",
+			"click " + Menu + "Editor/Arcade", "show", "click " + Menu + "Editor/Puzzle", "show", "click " + Menu + "Editor/Buttons/Share",
+			"click " + Menu + "Editor/Buttons/Delete", "seconds 1", "click " + Menu + "Editor/DeleteConfirm/Yes", "seconds 1", "show");
+		string[] shows = output.Split("texts on screen");
+		Assert.Contains(": Beta", shows[1]);
+		Assert.DoesNotContain(": Alpha", shows[1]);
+		Assert.Contains(": Alpha", shows[2]);
+		Assert.DoesNotContain(": Beta", shows[2]);
+		Assert.Matches(@"\[file browser\] explorer.exe /select,.*level_Alpha\.mcl", output);
+		Assert.DoesNotContain(": Alpha", shows[3]);
+		Assert.Equal(new[] { "level_Beta.mcl" }, Directory.GetFiles(S_Settings.Instance.GetLevelEditorPath()).Select(Path.GetFileName));
+	}
+
+	[Fact]
+	public void TheLoadingScreenShowsATip()
+	{
+		ToMenu();
+		Match tip = Regex.Match(Run("click " + Menu + "Main/Play", "frames 10", "show"), "LevelLoader/Loading/Tip/Text: (.+)");
+		Assert.Contains(tip.Groups[1].Value, Enumerable.Range(1, 5).Select(i => S_Locals.instance.GetCurrentLanguageString("tip" + i)));
+	}
+
+	[Fact]
+	public void ExtrasShowsTheGameFolderInTheFileBrowser()
+	{
+		Assert.Contains("[file browser] explorer.exe /select," + Application.dataPath + "\n", Host("click Loader/Extras"));
+	}
+
+	[Fact]
+	public void QuitFromTheMainMenuEndsTheGame()
+	{
+		ToMenu();
+		Run("click " + Menu + "Main/Quit");
+		Assert.True(Engine.QuitRequested);
+	}
+
+	// The console builds' input managers throw by design; the program goes on to the menu all the same.
+	[Theory]
+	[InlineData("steam")]
+	[InlineData("casual")]
+	[InlineData("mac")]
+	[InlineData("dalvetra")]
+	[InlineData("ouya")]
+	[InlineData("wiiu")]
+	[InlineData("xbox")]
+	public void EachBuildStartsAndReachesTheMainMenu(string build)
+	{
+		Program.Start(build);
+		Assert.Contains(Menu + "Main/Play: Play", ToMenu());
+		Assert.Equal("menu", Application.loadedLevelName);
+	}
+}

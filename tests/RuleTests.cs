@@ -1,0 +1,198 @@
+// The rules, branches and error paths the menu-side jobs rest on, by part, through the booted program's own objects:
+// save, settings, localisation, custom level files, achievements, main menu and videos.
+using System;
+using System.Buffers.Binary;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+
+public class RuleTests : MenuRun
+{
+	const string PlainSave = "<save><puzzle><level worldNumber=\"0\" levelNumber=\"0\" animaCollected=\"2\" miceNumber=\"3\" maximumAnima=\"3\" />"
+		+ "<level worldNumber=\"0\" levelNumber=\"1\" animaCollected=\"0\" miceNumber=\"1\" maximumAnima=\"2\" /></puzzle>"
+		+ "<stats><LEVELS_COMPLETED count=\"2\" /><ANIMA_SHARDS count=\"2\" /></stats><version versionNumber=\"4\" /></save>";
+
+	// The same save, encrypted with the game's key.
+	const string EncryptedSave = "<save>TK0bfOE2CrBYVeniOaLey5w+s2ik6s6oD2xpmWKhxpMbFhZ+snGK7C6AUJUNN9p94lPf2ursQxx5P0OYCjYTSD9fj2Os4xBhdXI7wZB/t658QvlWMbbD4zjOpjz6/EwZPg9R9pyDtBkcicdggk0nbXYC9a4WXz8pKLG74rfx+Y89Rg95604PA71Zca5CSaSeL6VyL6IsxnyVO+IA4uv8ssYj19CF+IoDOppwZfci7iXuYLX7FzSSsJlfacDJU8OEdbof4qeSeA7rdLGD96SUmH+2vvT7g3ZViwMuBf/w+75mjN0+yI1K0KRvzBI+U9To96eD2wrkQ2p1qKtPXfn/Jjon7iLiRDTD3UYZSW1o/JlgpGH7I+MpqeDhmj6rOuXOpteTitIdcFnvg6V46kH3UQ==</save>";
+
+	static XmlDocument SettingsFile()
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.Load(S_Settings.Instance.filePath);
+		return doc;
+	}
+
+	static string Setting(string name) { return SettingsFile().GetElementsByTagName(name)[0].InnerText; }
+
+	static string Value(string shown, string row) { return Regex.Match(shown, "Loader/" + row + "/Value: (.*)").Groups[1].Value; }
+
+	// ---- Save
+
+	[Fact]
+	public void ALevelResultReplacesTheSavedOneOnlyWithMoreMiceOrTheSameMiceAndMoreAnima()
+	{
+		ToMenu();
+		S_SaveManager save = S_SaveManager.instance;
+		Func<int, int, bool> add = (mice, anima) => save.AddLevelInfoToList(new LevelInfo { worldNumber = 1, levelNumber = 5, miceSurvived = mice, animaCollected = anima, maximumAmountOfAnima = 3 });
+		Assert.True(add(2, 1));
+		Assert.False(add(1, 3));
+		Assert.False(add(2, 1));
+		Assert.True(add(2, 2));
+		Assert.True(add(3, 0));
+		Assert.Equal(new[] { 3, 0 }, new[] { save.GetLevelInfo(1, 5).miceSurvived, save.GetLevelInfo(1, 5).animaCollected });
+	}
+
+	// The scene's save manager is set to encrypt (its inspector flag) before it starts: a plain save still loads.
+	[Theory]
+	[InlineData(PlainSave)]
+	[InlineData(EncryptedSave)]
+	public void APlainSaveLoadsAndAnEncryptedOneDecrypts(string file)
+	{
+		File.WriteAllText(SavePath, file);
+		Run("click Loader/Launch", "key Space");
+		while (S_SaveManager.instance == null) Engine.Frame();
+		S_SaveManager.instance.encryptedSave = true;
+		Run("seconds 4");
+		Assert.Equal(1, S_SaveManager.instance.GetLevelInfo(0, 1).miceSurvived);
+		Assert.Equal(2, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED));
+	}
+
+	[Fact]
+	public void ASaveWithAnArcadeElementIsCleared()
+	{
+		File.WriteAllText(SavePath, PlainSave.Replace("</puzzle>", "</puzzle><arcade />"));
+		ToMenu();
+		Assert.Null(S_SaveManager.instance.GetLevelInfo(0, 1));
+		string saved = File.ReadAllText(SavePath);
+		Assert.DoesNotContain("<level", saved);
+		Assert.DoesNotContain("arcade", saved);
+	}
+
+	// ---- Settings
+
+	[Fact]
+	public void UnknownSettingsFallBackToTheDefaults()
+	{
+		File.WriteAllText(S_Settings.Instance.filePath, "<settings><languageKey>xx</languageKey><inputType>joystick</inputType><quality>9</quality>"
+			+ "<screenMode>maybe</screenMode><resolution width=\"123\" height=\"45\" /></settings>");
+		Program.Start(null);
+		Run("click Loader/Launch", "frames 2");
+		Resolution highest = Screen.resolutions.Last();
+		XmlAttributeCollection size = SettingsFile().GetElementsByTagName("resolution")[0].Attributes;
+		Assert.Equal(new[] { "eng", "mouse", "1", "True", highest.width + "x" + highest.height },
+			new[] { Setting("languageKey"), Setting("inputType"), Setting("quality"), Setting("screenMode"), size["width"].Value + "x" + size["height"].Value });
+	}
+
+	[Fact]
+	public void CustomQualityWritesItsOwnElementsAndReadsThemBack()
+	{
+		string chosen = Run("click Loader/VSync/Left", "click Loader/AA/Right", "click Loader/Effects/Left", "show");
+		Run("click Loader/Launch", "frames 2");
+		Assert.Equal(new[] { "3", "0", "2", "False" }, new[] { Setting("quality"), Setting("vSync"), Setting("antiAliasing"), Setting("effects") });
+		Program.Start(null);
+		string read = Run("show");
+		foreach (string row in new[] { "Quality", "VSync", "AA", "Effects" })
+			Assert.Equal(Value(chosen, row), Value(read, row));
+	}
+
+	// ---- Localisation
+
+	[Fact]
+	public void AMissingKeyShowsTheErrorMarkAndBlankTipsAreNeverShown()
+	{
+		Assert.Equal("I am error!", S_Locals.instance.GetCurrentLanguageString("noSuchKey"));
+		string table = File.ReadAllText(Kit.DataPath("Data/locals.xml"));
+		string folder = Kit.GameFolder;
+		Kit.GameFolder = Path.Combine(home, "game");
+		try
+		{
+			Directory.CreateDirectory(Path.Combine(Kit.GameFolder, "Data"));
+			File.WriteAllText(Kit.DataPath("Data/locals.xml"), Regex.Replace(table, "(\"tip[2-5]\"><col lang=\"eng\">)[^<]*", "$1 "));
+			Program.Start(null);
+			Run("click Loader/Launch");
+			for (int i = 0; i < 20; i++)
+				Assert.Equal("Rotate a brick before you drop it.", S_Locals.instance.GetLocalTip("eng"));
+		}
+		finally { Kit.GameFolder = folder; }
+	}
+
+	// ---- Custom level files
+
+	[Fact]
+	public void ALevelFileIsItsXmlLengthThenTheXmlAsUtf16ThenThePng()
+	{
+		ToMenu();
+		string xml = "<level mode=\"puzzle\" labnumber=\"2\"><width value=\"15\"/></level>";
+		S_MclFileCreator.SaveLevelData(xml, new Texture2D(4, 3), "round");
+		byte[] file = File.ReadAllBytes(Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_round.mcl"));
+		int n = xml.Length * 2;
+		Assert.Equal(n, BinaryPrimitives.ReadInt64BigEndian(file));
+		Assert.Equal(Encoding.Unicode.GetBytes(xml), file.Skip(8).Take(n));
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, file.Skip(8 + n).Take(4));
+		Assert.Equal(xml, S_MclFileCreator.GetXmlTextFromLevelName("round"));
+		Assert.Equal(4, S_MclFileCreator.GetImageFromLevelName("round").width);
+		Assert.Equal(1, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.LEVELS_DESIGNED));
+	}
+
+	[Fact]
+	public void AnOddLengthXmlBlockIsAnError()
+	{
+		File.WriteAllBytes(Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_odd.mcl"), new byte[] { 0, 0, 0, 0, 0, 0, 0, 3, 60, 0, 108 });
+		Assert.Throws<ArgumentException>(() => S_MclFileCreator.GetXmlTextFromLevelName("odd"));
+	}
+
+	// ---- Achievements
+
+	[Fact]
+	public void AchievementsPopUpOnceAndNotForTotalsLoadedFromTheSave()
+	{
+		File.WriteAllText(SavePath, PlainSave.Replace("count=\"2\"", "count=\"20\""));
+		ToMenu();
+		Assert.DoesNotContain("AchievementPopUp/Name:", Run("seconds 1", "show"));
+		Transform popUp = Engine.Find("AchievementPopUp").transform;
+		float rest = popUp.localPosition.y;
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 80, false, true);
+		Assert.Contains("AchievementPopUp/Name: Head of the lab", Run("seconds 1", "show"));
+		Assert.True(popUp.localPosition.y > rest);
+		Run("seconds 2");
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 81, false, true);
+		Run("seconds 1");
+		Assert.Equal(rest, popUp.localPosition.y);
+	}
+
+	// ---- Menus
+
+	[Fact]
+	public void CancellingTheFirstLeaderboardPageLeavesTheView()
+	{
+		ToMenu();
+		Assert.Contains("Leaderboards/Loading/Text: Loading...", Run("click " + Menu + "Main/Leaderboards", "frames 3", "show"));
+		Assert.Contains(Menu + "Main/Play: Play", Run("click " + Menu + "Leaderboards/Loading/Cancel", "show"));
+	}
+
+	[Fact]
+	public void PlayStartsWithTheIntroUntilTheFirstLevelIsFinishedThenGoesToTheMap()
+	{
+		ToMenu();
+		Run("click " + Menu + "Main/Play", "seconds 3");
+		Assert.Equal("videoPlayer_ffmpeg", Application.loadedLevelName);
+		File.WriteAllText(SavePath, PlainSave);
+		Program.Start(null);
+		ToMenu();
+		Run("click " + Menu + "Main/Play", "seconds 3");
+		Assert.Equal("mapa", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void VideosUnlockWithTheLevelsFinishedInTheSave()
+	{
+		File.WriteAllText(SavePath, PlainSave.Replace("levelNumber=\"1\"", "levelNumber=\"19\""));
+		string shown = ToMenu() + Run("click " + Menu + "Main/Videos", "frames 2", "show");
+		Assert.Contains("Videos/Video2: Anima", shown);
+		Assert.Contains("Videos/Video3: Locked", shown);
+	}
+}
