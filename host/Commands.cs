@@ -94,7 +94,7 @@ public static class Commands
 		string[] names = b < s_mouseButtons.Length ? s_mouseButtons[b] : new string[0];
 		Engine.SetMouseButton(b, true);
 		foreach (string n in names) Engine.SetButton(n, true);
-		Step(1);
+		Step(3); // a click lasts a few frames, so a collider under it also gets OnMouseDrag
 		Engine.SetMouseButton(b, false);
 		foreach (string n in names) Engine.SetButton(n, false);
 		Step(1);
