@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 public static class Builds
 {
-	public static readonly string[] Names = { "steam", "casual", "mac", "dalvetra", "ouya", "wiiu", "xbox" };
 
 	// build name -> the classes its scenes hold instead of their bases
 	static readonly Dictionary<string, Type[]> s_table = new Dictionary<string, Type[]>

@@ -20,7 +20,7 @@ public static partial class Scenes
 			UIButton[] mainButtons = new UIButton[items.Length];
 			for (int i = 0; i < items.Length; i++) mainButtons[i] = Kit.Button(items[i][0], main, menu, items[i][1], 0, 300 - i * 80, items[i][2]);
 
-			GameObject options = Options(root, menu, out S_ButtonMapping optionsMapping);
+			GameObject options = Options(root, menu, "GoToMainMenuFromOptions", S_ButtonMapping.MappingType.OPTIONS_MENU, out S_ButtonMapping optionsMapping);
 			GameObject editor = CustomLevels(root, menu, out S_ButtonMapping editorMapping);
 			GameObject videos = Videos(root, menu, out S_ButtonMapping videosMapping);
 			GameObject achievements = Achievements(root, menu, out S_ButtonMapping achievementsMapping);
@@ -44,7 +44,8 @@ public static partial class Scenes
 		return panel;
 	}
 
-	static GameObject Options(GameObject root, S_MainMenu menu, out S_ButtonMapping mapping)
+	// The options panel; its Back calls backMethod on back (the main menu, or the level manager in the pause menu).
+	internal static GameObject Options(GameObject root, MonoBehaviour back, string backMethod, S_ButtonMapping.MappingType type, out S_ButtonMapping mapping)
 	{
 		GameObject panel = SubPanel(root, "Options", "optionsTitle");
 		S_OptionsController options = Kit.Add<S_OptionsController>(panel);
@@ -69,10 +70,10 @@ public static partial class Scenes
 		UIButton left = Kit.Button("LanguageLeft", panel, options, "ChangeLanguageLeft", -50, -150, "menuLeft");
 		TextMesh language = Kit.Label("Language", panel, "", 100, -150);
 		UIButton right = Kit.Button("LanguageRight", panel, options, "ChangeLanguageRight", 250, -150, "menuRight");
-		UIButton back = Kit.Button("Back", panel, menu, "GoToMainMenuFromOptions", 0, -300, "menuBack");
+		UIButton backButton = Kit.Button("Back", panel, back, backMethod, 0, -300, "menuBack");
 		Kit.SetAll(options, "sfxVolumeSlider", sfx, "musicVolumeSlider", music, "tooltipsToggleBtn", tooltips, "tutorialsToggleBtn", tutorials,
 			"leftLanguageButton", left.gameObject, "rightLanguageButton", right.gameObject, "languageLabel", language);
-		mapping = Kit.ListMapping(panel, S_ButtonMapping.MappingType.OPTIONS_MENU, new Component[] { sfx, music, tooltips, tutorials, left, right, back },
+		mapping = Kit.ListMapping(panel, type, new Component[] { sfx, music, tooltips, tutorials, left, right, backButton },
 			new[] { true, true, false, false, false, false, false });
 		return panel;
 	}

@@ -12,7 +12,7 @@ public static class Program
 		foreach (string a in args)
 		{
 			if (Builds.IsBuild(a.ToLowerInvariant())) build = a.ToLowerInvariant();
-			else file = a;
+			else file = Path.GetFullPath(a); // before Start moves the working folder
 		}
 		Start(build);
 		Console.WriteLine("started" + (build != null ? " (" + build + " build)" : "") + ": scene " + Application.loadedLevelName + "; " + Commands.Help);

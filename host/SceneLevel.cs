@@ -94,17 +94,15 @@ public static class SceneLevel
 		GameObject pausePanel = Kit.Obj("PauseMenu", gui, 0, -200);
 		S_ButtonMapping pauseMapping = Kit.ListMapping(Kit.Obj("Mapping", pausePanel), S_ButtonMapping.MappingType.GAME_PAUSE, new Component[] {
 			Kit.Button("Resume", pausePanel, manager, "HidePauseMenu", 0, 0, "levelResume"), Kit.Button("Options", pausePanel, manager, "ShowOptionsFromButton", 0, -60, "levelOptions"),
-			Kit.Button("Repeat", pausePanel, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat"), Kit.Button("Quit", pausePanel, manager, "QuitLevelFromButton", 0, -180, "levelQuit") });
-		GameObject optionsPanel = Kit.Obj("Options", gui, 0, -200);
-		S_ButtonMapping optionsMapping = Kit.ListMapping(Kit.Obj("Mapping", optionsPanel), S_ButtonMapping.MappingType.GAME_PAUSE_OPTIONS,
-			new Component[] { Kit.Button("Back", optionsPanel, manager, "HideOptionsFromButton", 0, 0, "menuBack") });
+			Kit.Button("Repeat", pausePanel, manager, "RepeatLevelFromButton", 0, -120, "levelRepeat"), Kit.Button("Quit", pausePanel, manager, "ContinueFromButton", 0, -180, "levelQuit") });
+		GameObject optionsPanel = Scenes.Options(gui, manager, "HideOptionsFromButton", S_ButtonMapping.MappingType.GAME_PAUSE_OPTIONS, out S_ButtonMapping optionsMapping);
 		GameObject winPanel = Kit.Obj("Win", gui, 0, -400);
 		S_ButtonMapping winMapping = Kit.ListMapping(Kit.Obj("Mapping", winPanel), S_ButtonMapping.MappingType.WIN_PANEL, new Component[] {
 			Kit.Button("Continue", winPanel, manager, "ContinueFromButton", -200, 0, "levelContinue"), Kit.Button("Next", winPanel, manager, "NextLevelFromButton", 0, 0, "levelNext"),
 			Kit.Button("Repeat", winPanel, manager, "RepeatLevelFromButton", 200, 0, "levelRepeat") });
 		GameObject gameOverPanel = Kit.Obj("GameOver", gui, 0, -400);
 		S_ButtonMapping gameOverMapping = Kit.ListMapping(Kit.Obj("Mapping", gameOverPanel), S_ButtonMapping.MappingType.GAMEOVER_PANEL, new Component[] {
-			Kit.Button("Repeat", gameOverPanel, manager, "RepeatLevelFromButton", -100, 0, "levelRepeat"), Kit.Button("Quit", gameOverPanel, manager, "QuitLevelFromButton", 100, 0, "levelQuit") });
+			Kit.Button("Repeat", gameOverPanel, manager, "RepeatLevelFromButton", -100, 0, "levelRepeat"), Kit.Button("Quit", gameOverPanel, manager, "ContinueFromButton", 100, 0, "levelQuit") });
 		GameObject editorPanel = Kit.Obj("GameOverEditor", gui, 0, -400);
 		S_ButtonMapping editorMapping = Kit.ListMapping(Kit.Obj("Mapping", editorPanel), S_ButtonMapping.MappingType.GAMEOVER_EDITOR_PANEL, new Component[] {
 			Kit.Button("BackToEditor", editorPanel, manager, "ContinueFromButton", -100, 0, "levelBackToEditor"), Kit.Button("Repeat", editorPanel, manager, "RepeatLevelFromButton", 100, 0, "levelRepeat") });

@@ -2229,6 +2229,8 @@ public class S_Brick_Manager : S_Mono
 	{
 		CleanBrickButtons();
 		
+		S_BrickHolder brickHolder = S_BrickHolder.instance();
+		
 		foreach (S_BrickButton button in new List<S_BrickButton>(brickButtons))
 		{
 			S_LevelState.BrickButtonInfo buttonInfo = levelState.GetButtonInfoFromReference(button);
@@ -2238,9 +2240,12 @@ public class S_Brick_Manager : S_Mono
 				button.SetBrickQuantity(buttonInfo.quantity);
 				button.UndoActions();
 			}
+			else
+			{
+				// Not on the rail when the state was saved: an undo since has brought it back.
+				brickHolder.RemoveBrick(button.gameObject, false);
+			}
 		}
-		
-		S_BrickHolder brickHolder = S_BrickHolder.instance();
 		
 		foreach (S_LevelState.BrickButtonInfo buttonInfo in levelState.buttons)
 		{

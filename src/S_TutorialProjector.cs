@@ -19,6 +19,7 @@ public class S_TutorialProjector : S_Mono
 	[SerializeField] protected float p_frameTime = 2f;			//Seconds each frame shows while animating
 	[SerializeField] protected float p_moveDuration = 1.5f;		//Seconds of a move between path positions
 	[SerializeField] protected bool p_animating = true;			//Whether the frames advance by themselves
+	[SerializeField] protected GameObject[] p_pathBubbles;		//Text bubble of each path position (shown while there), then one for a move off the path
 
 	private Transform p_thisTransform;
 	private int p_pathIndex = 0;
@@ -51,6 +52,7 @@ public class S_TutorialProjector : S_Mono
 		{
 			thisTransform.position = pathPositions[0];
 		}
+		ShowBubble(0);
 
 		StartCoroutine(AnimateFrames());
 	}
@@ -137,14 +139,33 @@ public class S_TutorialProjector : S_Mono
 			return;
 		}
 
-		GoToPosition(pathPositions[p_pathIndex], 0f, p_moveDuration, EaseType.EaseInOutBack, SlowDownPropeller);
+		Move(pathPositions[p_pathIndex], 0f, p_moveDuration, EaseType.EaseInOutBack, SlowDownPropeller);
+		ShowBubble(p_pathIndex);
 	}
 
 	/// <summary>
-	/// Flies to position in duration seconds after the wait time, the propeller spinning fast,
-	/// turning to yRotation on the way; onComplete is called on arrival.
+	/// Only the bubble at index stays up (none, past the bubbles given).
+	/// </summary>
+	private void ShowBubble(int index)
+	{
+		for (int i = 0; i < p_pathBubbles.Length; i++)
+		{
+			p_pathBubbles[i].SetActive(i == index);
+		}
+	}
+
+	/// <summary>
+	/// Flies off the path to position (showing the off-path bubble) in duration seconds after the
+	/// wait time, the propeller spinning fast, turning to yRotation on the way; onComplete is
+	/// called on arrival.
 	/// </summary>
 	public void GoToPosition(Vector3 position, float yRotation, float duration, EaseType easeType, TweenDelegate.TweenCallback onComplete)
+	{
+		Move(position, yRotation, duration, easeType, onComplete);
+		ShowBubble(pathPositions.Length);
+	}
+
+	private void Move(Vector3 position, float yRotation, float duration, EaseType easeType, TweenDelegate.TweenCallback onComplete)
 	{
 		// A move still running is replaced by this one.
 		HOTween.Kill(thisTransform);

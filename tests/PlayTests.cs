@@ -1,0 +1,199 @@
+// In-level jobs through the host's scenes, frame loop and typed commands, on custom levels played from the custom
+// levels menu (or premade ones from the map): bricks from the rail, brick kinds in play, release, hazards, destroy
+// and move modes, undo and the pause menu, the new-feature presenter, a lost level and the low-effects scenes.
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// A custom level played from the custom levels menu.
+public class PlayRun : MenuRun
+{
+	protected static S_Brick_Manager M { get { return S_Brick_Manager.instance(); } }
+
+	// A lab width x 10 cells: a floor three cells deep but for the pit columns, the cheese at (width - 3, 3), the reel at (1, 3 + ledge)
+	// on a ledge over columns 0 to 4; more elements (<star x= y=/>, <brick x= y= shape= type= rotation=/>,
+	// <puzzleBrick shape= type= quantity=/> ...) in extra.
+	protected void Play(string extra, int destroys = 0, string pit = "", int ledge = 0, int mice = 3, int width = 15)
+	{
+		StringBuilder xml = new StringBuilder("<level mode=\"puzzle\" labnumber=\"1\"><width value=\"" + width + "\"/><reel x=\"1\" y=\"" + (3 + ledge) + "\"/>");
+		xml.Append("<cheese x=\"" + (width - 3) + "\" y=\"3\"/><mice number=\"" + mice + "\"/><destroyTimes value=\"" + destroys + "\"/>" + extra);
+		for (int x = 0; x < width; x++)
+			for (int y = 0; y < (x < 5 ? 3 + ledge : 3); y++)
+				if (!pit.Split(',').Contains(x.ToString())) xml.Append("<solidElement x=\"" + x + "\" y=\"" + y + "\"/>");
+		byte[] text = Encoding.Unicode.GetBytes(xml + "</level>");
+		File.WriteAllBytes(Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_t.mcl"), System.BitConverter.GetBytes((long)text.Length).Reverse().Concat(text).ToArray());
+		ToMenu();
+		Run("click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Play", "seconds 4");
+	}
+
+	// A premade level from the map, with these levels of world 1 finished in the save (all 20: world 1 complete).
+	protected void PlayPremade(int finished, int world, int level)
+	{
+		StringBuilder save = new StringBuilder("<save><puzzle>");
+		for (int l = 0; l < finished; l++) save.Append("<level worldNumber=\"0\" levelNumber=\"" + l + "\" animaCollected=\"0\" miceNumber=\"3\" maximumAnima=\"0\" />");
+		Directory.CreateDirectory(Path.GetDirectoryName(SavePath));
+		File.WriteAllText(SavePath, save + (finished == 20 ? "<world number=\"0\" />" : "") + "</puzzle><stats /><version versionNumber=\"4\" /></save>");
+		ToMenu();
+		Run("click " + Menu + "Main/Play", "seconds 3", world > 0 ? "click MapGUI/NextWorld" : "", "seconds 2");
+		Vector3 s = Engine.Find("Map/MapCamera").GetComponent<Camera>().WorldToScreenPoint(new Vector3(world * SceneMap.WorldSpacing, 0, 0) + SceneMap.CogPosition(level));
+		Run("cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y), "frames 2", "mouse 0", "seconds 4");
+	}
+
+	// Liquid three cells deep in columns x0 to x1 (kind "water" or "acid").
+	protected static string Pool(int x0, int x1, string kind)
+	{
+		StringBuilder xml = new StringBuilder();
+		for (int x = x0; x <= x1; x++)
+			for (int y = 0; y < 3; y++) xml.Append("<" + kind + "Element x=\"" + x + "\" y=\"" + y + "\"/>");
+		return xml.ToString();
+	}
+
+	// The typed command that puts the pointer on a cell of the field, or on an object the brick camera sees.
+	protected static string Cell(float x, float y) { return At(M.CalculateBrickPosition(new Vector2(x, y), null)); }
+
+	protected static string At(Vector3 world)
+	{
+		Vector3 s = M.GetBrickCamera().WorldToScreenPoint(world);
+		return "cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
+	}
+}
+
+public class PlayTests : PlayRun
+{
+	static string Label(S_BrickButton b) { return Kit.Get<TextMesh>(b, "p_brickQuantityLabel").text; }
+
+	// Picked from the rail with the mouse, the L turns with the right button, goes back to its button on a click outside the
+	// field, and dropped over the floor it lands there standing up.
+	[Fact]
+	public void ABrickPickedFromTheRailWithTheMouseIsRotatedReturnedAndDropped()
+	{
+		Play("<puzzleBrick shape=\"3\" type=\"0\" quantity=\"2\"/>");
+		Run("seconds 2");
+		S_BrickButton button = M.brickButtons[0];
+		Run(At(button.transform.position), "frames 2", "mouse 0", Cell(7, 6), "frames 2", "mouse 1");
+		Assert.Equal(1, M.BrickInHandScript.p_rotationIndex);
+		Run(Cell(7, 12), "frames 2", "mouse 0");
+		Assert.False(M.IsBrickInHand());
+		Assert.Equal("02", Label(button));
+		Run(At(button.transform.position), "frames 2", "mouse 0", Cell(7, 6), "frames 2", "mouse 1", "frames 2", "mouse 0", "seconds 2");
+		Assert.Equal("01", Label(button));
+		foreach (Vector2 cell in new[] { new Vector2(7, 3), new Vector2(7, 4), new Vector2(7, 5), new Vector2(8, 3) })
+			Assert.IsType<S_BrickTile>(M.GetArrayIndex(cell));
+	}
+
+	// Under a ledge four cells high the fall kills; a rubber brick dropped below turns it into a bounce.
+	[Fact]
+	public void ARubberBrickUnderALedgeBouncesTheMiceThroughToTheCheese()
+	{
+		Play("<puzzleBrick shape=\"0\" type=\"1\" quantity=\"1\"/>", ledge: 4);
+		Run("press Keyboard_Select", "frames 5", Cell(6, 8), "frames 2", "mouse 0", "seconds 2", "press Keyboard_Release", "seconds 16");
+		Assert.Contains("SummaryScreen(Clone)/Body/Frames/Stats: 3/3", Run("show"));
+	}
+
+	// The release button lets the mice go, the play button then doubles the speed, and the active pause holds them still.
+	[Fact]
+	public void TheMiceAreReleasedSpedUpAndHeldByTheActivePause()
+	{
+		Play("");
+		Run("press Keyboard_Release", "seconds 2", "click LevelGUI/Tools/Play");
+		Assert.Equal(2f, Time.timeScale);
+		Assert.Equal("Fast", Kit.Get<UIStateToggleBtn>(M, "p_playSpeedToggle").StateName);
+		Run("press Keyboard_ActivePause");
+		Vector3[] held = Object.FindObjectsOfType<S_Mouse>().Select(m => m.transform.position).ToArray();
+		Run("seconds 2");
+		Assert.Equal(held, Object.FindObjectsOfType<S_Mouse>().Select(m => m.transform.position).ToArray());
+		Run("click LevelGUI/Tools/ActivePause", "seconds 8");
+		Assert.True(M.GetLevelEnded());
+		Assert.Equal(3, M.GetMouseCount());
+	}
+
+	// On their way the mice take the anima shard and the destroy token and swim across a pool.
+	[Fact]
+	public void TheMiceCollectAnimaAndADestroyTokenAndSwimAcrossWater()
+	{
+		Play("<star x=\"4\" y=\"3\"/><destroy x=\"5\" y=\"3\"/>" + Pool(7, 8, "water"), pit: "7,8");
+		Assert.Contains("LevelGUI/Tools/DestroyTimes: 01", Run("press Keyboard_Release", "seconds 7", "show"));
+		Assert.Contains("SummaryScreen(Clone)/Body/Frames/Stats: 3/3 / 1/1", Run("seconds 11", "show"));
+	}
+
+	// Destroy mode takes the brick under the pointer and counts down; move mode (its count at 0) picks up a moving brick.
+	[Fact]
+	public void DestroyModeRemovesABrickAndMoveModeTakesUpAMovingOne()
+	{
+		Play("<brick x=\"7\" y=\"3\" shape=\"1\" type=\"0\" rotation=\"0\"/><brick x=\"10\" y=\"3\" shape=\"1\" type=\"5\" rotation=\"0\"/>", destroys: 1);
+		Assert.Contains("DestroyTimes: 01", Run("show"));
+		Run("click LevelGUI/Tools/Destroy", Cell(7.2f, 3), "frames 2", Cell(7, 3), "frames 2", "mouse 0", "seconds 1");
+		Assert.Null(M.GetArrayIndex(7, 3));
+		Assert.Contains("DestroyTimes: 00", Run("show"));
+		Run("press Keyboard_ModeChange", "frames 2", "press Keyboard_Select", "frames 5");
+		Assert.IsType<S_MovingBrick>(M.BrickInHandScript);
+		Run(Cell(4, 8), "frames 2", "mouse 0", "seconds 2");
+		Assert.IsType<S_MovingBrickTile>(M.GetArrayIndex(4, 3));
+		Assert.Null(M.GetArrayIndex(10, 3));
+	}
+
+	// Two drops use up the button, a mouse takes the shard; two undos put the mice back on the reel, the shard back and one
+	// button of two on the rail. The pause menu stops time, its options are the game's, its Quit leaves for the menu.
+	[Fact]
+	public void UndoRollsTheLevelBackAndThePauseMenuOffersOptionsAndQuit()
+	{
+		Play("<star x=\"4\" y=\"3\"/><puzzleBrick shape=\"1\" type=\"0\" quantity=\"2\"/>");
+		Run("press Keyboard_Select", "frames 5", Cell(9, 8), "frames 2", "mouse 0", "press Keyboard_Release", "seconds 4");
+		Run("press Keyboard_Select", "frames 5", Cell(11, 8), "frames 2", "mouse 0", "seconds 2");
+		Assert.Equal(1, M.GetNumberOfCollectedAnima());
+		Run("click LevelGUI/Tools/Undo", "frames 5", "click LevelGUI/Tools/Undo", "seconds 2");
+		Assert.All(Object.FindObjectsOfType<S_Mouse>(), m => Assert.Equal(S_Mouse.MouseState.ON_REEL, m.GetCurrentState()));
+		Assert.Equal(3, M.GetMouseCount());
+		Assert.Equal(0, M.GetNumberOfCollectedAnima());
+		Assert.Single(Object.FindObjectsOfType<S_Star>());
+		Assert.False(M.IsActiveArrayContainingBricks());
+		Assert.Equal("02", Kit.Get<TextMesh>(Assert.Single(M.brickButtons), "p_brickQuantityLabel").text);
+
+		Assert.Contains("LevelGUI/PauseMenu/Resume: Resume", Run("press Keyboard_Escape", "frames 3", "show"));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Contains("LevelGUI/Options/Language: English", Run("click LevelGUI/PauseMenu/Options", "show"));
+		Run("click LevelGUI/Options/Tutorials", "click LevelGUI/Options/Back", "click LevelGUI/PauseMenu/Quit", "seconds 4");
+		Assert.True(S_Settings.Instance.tutorialsDisabled);
+		Assert.Contains("<tutorialsDisabled>True", File.ReadAllText(S_Settings.Instance.filePath));
+		Assert.Equal("menu", Application.loadedLevelName);
+	}
+
+	// The first level of the second lab presents the moving brick: picked up, its card shows and the stat rises; OK dismisses it.
+	[Fact]
+	public void TheNewFeatureIsPickedUpShownAndDismissed()
+	{
+		PlayPremade(20, 1, 0);
+		Assert.Equal("universalLevel2", Application.loadedLevelName);
+		S_BrickPresenter presenter = M.p_newFeaturePresenter.GetComponent<S_BrickPresenter>();
+		Assert.Contains("Moving brick", Run(At(presenter.transform.position), "frames 2", "mouse 0", "seconds 7", "show"));
+		Assert.Equal(1, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.FEATURES_UNLOCKED));
+		Run("click " + Engine.PathOf(presenter.dismissButton.gameObject), "seconds 2");
+		Assert.True(presenter == null);
+		Assert.Equal(S_ButtonMapping.MappingType.GAME, S_InputManager.instance().currentMappingType);
+	}
+
+	// Released without a brick over the pit of level 2, every mouse falls to its death: the game-over panel, nothing saved.
+	[Fact]
+	public void WhenAllMiceDieTheGameOverPanelShowsAndNoResultIsSaved()
+	{
+		PlayPremade(1, 0, 1);
+		Assert.Equal(1, S_LevelLoader.instance().GetLevelNumber());
+		Assert.Contains("LevelGUI/GameOver/Quit: Quit level", Run("press Keyboard_Release", "seconds 16", "show"));
+		Assert.Null(S_SaveManager.instance.GetLevelInfo(0, 1));
+		Assert.DoesNotContain("levelNumber=\"1\"", File.ReadAllText(SavePath));
+	}
+
+	// With the launcher's effects off the level loads its _Low scene, whose active pause shows its plane.
+	[Fact]
+	public void WithoutEffectsTheLowSceneIsPlayed()
+	{
+		Run("click Loader/Effects/Left");
+		Play("");
+		Assert.Equal("universalLevel1_Low", Application.loadedLevelName);
+		Assert.Null(Engine.Find("Level/PostProcess/ActivePausePlane"));
+		Run("press Keyboard_ActivePause");
+		Assert.NotNull(Engine.Find("Level/PostProcess/ActivePausePlane"));
+	}
+}
