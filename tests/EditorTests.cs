@@ -1,35 +1,11 @@
 // The level editor job through the host's scenes, frame loop and typed commands: a level built in the editor is
 // saved as a .mcl file, the custom levels menu lists it, and Play loads it into the level scene.
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class EditorTests : IDisposable
+public class EditorTests : HostRun
 {
-	const string Menu = "GUICamera/MainMenu(Clone)/";
-	readonly string home = Path.Combine(Path.GetTempPath(), "editor-test-" + Guid.NewGuid().ToString("N"));
-
-	public EditorTests()
-	{
-		Directory.CreateDirectory(home);
-		Environment.SetEnvironmentVariable("HOME", home);
-		Program.Start(null);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(home, true);
-	}
-
-	static string Run(params string[] lines)
-	{
-		string output = "";
-		foreach (string line in lines) output += Commands.Run(line) + "\n";
-		return output;
-	}
-
 	// The pointer onto cell (x, y) of the editor's grid (from a nearby point, so that it counts as moved), then a select.
 	static void PlaceAt(int x, int y)
 	{

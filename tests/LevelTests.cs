@@ -1,41 +1,11 @@
 // A premade level played through the host's scenes, frame loop and typed commands: menu, map, a cog, a brick
 // from the rail, the mice released, the summary and the result in save.xml.
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class LevelTests : IDisposable
+public class LevelTests : HostRun
 {
-	readonly string home = Path.Combine(Path.GetTempPath(), "level-test-" + Guid.NewGuid().ToString("N"));
-
-	public LevelTests()
-	{
-		Directory.CreateDirectory(home);
-		Environment.SetEnvironmentVariable("HOME", home);
-		Program.Start(null);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(home, true);
-	}
-
-	static string Run(params string[] lines)
-	{
-		string output = "";
-		foreach (string line in lines) output += Commands.Run(line) + "\n";
-		return output;
-	}
-
-	// The typed command that puts the pointer over a world point seen by a camera.
-	static string CursorAt(Camera cam, Vector3 world)
-	{
-		Vector3 s = cam.WorldToScreenPoint(world);
-		return "cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
-	}
-
 	[Fact]
 	public void ACogOnTheMapPlaysItsLevelToTheSummaryAndTheResultIsSaved()
 	{

@@ -5,56 +5,27 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// A run of the program with HOME in a temporary folder: the launcher is up after the constructor.
-public class MenuRun : IDisposable
+public class MenuTests : HostRun
 {
-	protected const string Menu = "GUICamera/MainMenu(Clone)/";
-	protected readonly string home = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
-
-	public MenuRun()
-	{
-		Directory.CreateDirectory(home);
-		Environment.SetEnvironmentVariable("HOME", home);
-		Program.Start(null);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(home, true);
-	}
-
-	protected static string Run(params string[] lines)
-	{
-		return string.Concat(lines.Select(line => Commands.Run(line) + "\n"));
-	}
-
-	protected static string ToMenu() { return Run("click Loader/Launch", "key Space", "seconds 4", "show"); }
-
-	protected static string SavePath { get { return S_Settings.Instance.GetSaveGamePath(); } }
-
 	// The pointer rests on the object at path; then the texts on screen.
-	protected static string Hover(string path)
+	static string Hover(string path)
 	{
 		Vector3 p = S_GUICamera_MouseCraft.instance().orthoCamera.WorldToScreenPoint(Engine.Find(path).transform.position);
 		return Run(string.Format(CultureInfo.InvariantCulture, "cursor {0} {1}", p.x, p.y), "frames 2", "show");
 	}
 
-	// A custom level file: 8-byte big-endian length, the XML as UTF-16, no preview.
-	protected static void WriteLevel(string name, string mode, string lab = "1")
+	// A custom level file with this mode and lab, no preview.
+	static void WriteLevel(string name, string mode, string lab = "1")
 	{
-		byte[] xml = Encoding.Unicode.GetBytes("<level mode=\"" + mode + "\" labnumber=\"" + lab + "\"><width value=\"15\"/><mice number=\"3\"/><destroyTimes value=\"0\"/></level>");
-		byte[] header = BitConverter.GetBytes((long)xml.Length).Reverse().ToArray();
-		File.WriteAllBytes(Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_" + name + ".mcl"), header.Concat(xml).ToArray());
+		WriteLevelFile(name, "<level mode=\"" + mode + "\" labnumber=\"" + lab + "\"><width value=\"15\"/><mice number=\"3\"/><destroyTimes value=\"0\"/></level>");
 	}
 
 	// The host program itself in a process of its own, reading the commands from a file: what it printed.
-	protected string Host(params string[] lines)
+	string Host(params string[] lines)
 	{
 		string file = Path.Combine(home, "commands.txt");
 		File.WriteAllLines(file, lines);
@@ -68,10 +39,7 @@ public class MenuRun : IDisposable
 			return output;
 		}
 	}
-}
 
-public class MenuTests : MenuRun
-{
 	[Fact]
 	public void AStatCrossingAGoalPopsTheAchievementUpAndTheViewListsItCompleted()
 	{

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PlayRuleTests : PlayRun
+public class PlayRuleTests : HostRun
 {
 	const string O = "<puzzleBrick shape=\"1\" type=\"{0}\" quantity=\"{1}\"/>";
 
@@ -53,10 +53,10 @@ public class PlayRuleTests : PlayRun
 	{
 		Play(string.Concat(Enumerable.Range(0, 7).Select(s => "<puzzleBrick shape=\"" + s + "\" type=\"0\" quantity=\"1\"/>")));
 		float before = M.brickButtons[0].transform.position.x;
-		Run("seconds 2", At(new Vector3(-2.1f, 8, 0)), "frames 2", At(new Vector3(-2, 8, 0)), "frames 2");
+		Run("seconds 2", CursorAt(new Vector3(-2.1f, 8, 0)), "frames 2", CursorAt(new Vector3(-2, 8, 0)), "frames 2");
 		Engine.SetMouseButton(0, true);
 		Engine.SetButton("Mouse_Select", true);
-		Run("frames 2", At(new Vector3(4, 8, 0)), "frames 2");
+		Run("frames 2", CursorAt(new Vector3(4, 8, 0)), "frames 2");
 		Engine.SetMouseButton(0, false);
 		Engine.SetButton("Mouse_Select", false);
 		Run("seconds 1");

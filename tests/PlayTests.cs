@@ -3,64 +3,10 @@
 // and move modes, undo and the pause menu, the new-feature presenter, a lost level and the low-effects scenes.
 using System.IO;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
-// A custom level played from the custom levels menu.
-public class PlayRun : MenuRun
-{
-	protected static S_Brick_Manager M { get { return S_Brick_Manager.instance(); } }
-
-	// A lab width x 10 cells: a floor three cells deep but for the pit columns, the cheese at (width - 3, 3), the reel at (1, 3 + ledge)
-	// on a ledge over columns 0 to 4; more elements (<star x= y=/>, <brick x= y= shape= type= rotation=/>,
-	// <puzzleBrick shape= type= quantity=/> ...) in extra.
-	protected void Play(string extra, int destroys = 0, string pit = "", int ledge = 0, int mice = 3, int width = 15)
-	{
-		StringBuilder xml = new StringBuilder("<level mode=\"puzzle\" labnumber=\"1\"><width value=\"" + width + "\"/><reel x=\"1\" y=\"" + (3 + ledge) + "\"/>");
-		xml.Append("<cheese x=\"" + (width - 3) + "\" y=\"3\"/><mice number=\"" + mice + "\"/><destroyTimes value=\"" + destroys + "\"/>" + extra);
-		for (int x = 0; x < width; x++)
-			for (int y = 0; y < (x < 5 ? 3 + ledge : 3); y++)
-				if (!pit.Split(',').Contains(x.ToString())) xml.Append("<solidElement x=\"" + x + "\" y=\"" + y + "\"/>");
-		byte[] text = Encoding.Unicode.GetBytes(xml + "</level>");
-		File.WriteAllBytes(Path.Combine(S_Settings.Instance.GetLevelEditorPath(), "level_t.mcl"), System.BitConverter.GetBytes((long)text.Length).Reverse().Concat(text).ToArray());
-		ToMenu();
-		Run("click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Play", "seconds 4");
-	}
-
-	// A premade level from the map, with these levels of world 1 finished in the save (all 20: world 1 complete).
-	protected void PlayPremade(int finished, int world, int level)
-	{
-		StringBuilder save = new StringBuilder("<save><puzzle>");
-		for (int l = 0; l < finished; l++) save.Append("<level worldNumber=\"0\" levelNumber=\"" + l + "\" animaCollected=\"0\" miceNumber=\"3\" maximumAnima=\"0\" />");
-		Directory.CreateDirectory(Path.GetDirectoryName(SavePath));
-		File.WriteAllText(SavePath, save + (finished == 20 ? "<world number=\"0\" />" : "") + "</puzzle><stats /><version versionNumber=\"4\" /></save>");
-		ToMenu();
-		Run("click " + Menu + "Main/Play", "seconds 3", world > 0 ? "click MapGUI/NextWorld" : "", "seconds 2");
-		Vector3 s = Engine.Find("Map/MapCamera").GetComponent<Camera>().WorldToScreenPoint(new Vector3(world * SceneMap.WorldSpacing, 0, 0) + SceneMap.CogPosition(level));
-		Run("cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y), "frames 2", "mouse 0", "seconds 4");
-	}
-
-	// Liquid three cells deep in columns x0 to x1 (kind "water" or "acid").
-	protected static string Pool(int x0, int x1, string kind)
-	{
-		StringBuilder xml = new StringBuilder();
-		for (int x = x0; x <= x1; x++)
-			for (int y = 0; y < 3; y++) xml.Append("<" + kind + "Element x=\"" + x + "\" y=\"" + y + "\"/>");
-		return xml.ToString();
-	}
-
-	// The typed command that puts the pointer on a cell of the field, or on an object the brick camera sees.
-	protected static string Cell(float x, float y) { return At(M.CalculateBrickPosition(new Vector2(x, y), null)); }
-
-	protected static string At(Vector3 world)
-	{
-		Vector3 s = M.GetBrickCamera().WorldToScreenPoint(world);
-		return "cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
-	}
-}
-
-public class PlayTests : PlayRun
+public class PlayTests : HostRun
 {
 	static string Label(S_BrickButton b) { return Kit.Get<TextMesh>(b, "p_brickQuantityLabel").text; }
 
@@ -72,12 +18,12 @@ public class PlayTests : PlayRun
 		Play("<puzzleBrick shape=\"3\" type=\"0\" quantity=\"2\"/>");
 		Run("seconds 2");
 		S_BrickButton button = M.brickButtons[0];
-		Run(At(button.transform.position), "frames 2", "mouse 0", Cell(7, 6), "frames 2", "mouse 1");
+		Run(CursorAt(button.transform.position), "frames 2", "mouse 0", Cell(7, 6), "frames 2", "mouse 1");
 		Assert.Equal(1, M.BrickInHandScript.p_rotationIndex);
 		Run(Cell(7, 12), "frames 2", "mouse 0");
 		Assert.False(M.IsBrickInHand());
 		Assert.Equal("02", Label(button));
-		Run(At(button.transform.position), "frames 2", "mouse 0", Cell(7, 6), "frames 2", "mouse 1", "frames 2", "mouse 0", "seconds 2");
+		Run(CursorAt(button.transform.position), "frames 2", "mouse 0", Cell(7, 6), "frames 2", "mouse 1", "frames 2", "mouse 0", "seconds 2");
 		Assert.Equal("01", Label(button));
 		foreach (Vector2 cell in new[] { new Vector2(7, 3), new Vector2(7, 4), new Vector2(7, 5), new Vector2(8, 3) })
 			Assert.IsType<S_BrickTile>(M.GetArrayIndex(cell));
@@ -167,7 +113,7 @@ public class PlayTests : PlayRun
 		PlayPremade(20, 1, 0);
 		Assert.Equal("universalLevel2", Application.loadedLevelName);
 		S_BrickPresenter presenter = M.p_newFeaturePresenter.GetComponent<S_BrickPresenter>();
-		Assert.Contains("Moving brick", Run(At(presenter.transform.position), "frames 2", "mouse 0", "seconds 7", "show"));
+		Assert.Contains("Moving brick", Run(CursorAt(presenter.transform.position), "frames 2", "mouse 0", "seconds 7", "show"));
 		Assert.Equal(1, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.FEATURES_UNLOCKED));
 		Run("click " + Engine.PathOf(presenter.dismissButton.gameObject), "seconds 2");
 		Assert.True(presenter == null);

@@ -10,7 +10,7 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-public class RuleTests : MenuRun
+public class RuleTests : HostRun
 {
 	const string PlainSave = "<save><puzzle><level worldNumber=\"0\" levelNumber=\"0\" animaCollected=\"2\" miceNumber=\"3\" maximumAnima=\"3\" />"
 		+ "<level worldNumber=\"0\" levelNumber=\"1\" animaCollected=\"0\" miceNumber=\"1\" maximumAnima=\"2\" /></puzzle>"
@@ -18,15 +18,6 @@ public class RuleTests : MenuRun
 
 	// The same save, encrypted with the game's key.
 	const string EncryptedSave = "<save>TK0bfOE2CrBYVeniOaLey5w+s2ik6s6oD2xpmWKhxpMbFhZ+snGK7C6AUJUNN9p94lPf2ursQxx5P0OYCjYTSD9fj2Os4xBhdXI7wZB/t658QvlWMbbD4zjOpjz6/EwZPg9R9pyDtBkcicdggk0nbXYC9a4WXz8pKLG74rfx+Y89Rg95604PA71Zca5CSaSeL6VyL6IsxnyVO+IA4uv8ssYj19CF+IoDOppwZfci7iXuYLX7FzSSsJlfacDJU8OEdbof4qeSeA7rdLGD96SUmH+2vvT7g3ZViwMuBf/w+75mjN0+yI1K0KRvzBI+U9To96eD2wrkQ2p1qKtPXfn/Jjon7iLiRDTD3UYZSW1o/JlgpGH7I+MpqeDhmj6rOuXOpteTitIdcFnvg6V46kH3UQ==</save>";
-
-	static XmlDocument SettingsFile()
-	{
-		XmlDocument doc = new XmlDocument();
-		doc.Load(S_Settings.Instance.filePath);
-		return doc;
-	}
-
-	static string Setting(string name) { return SettingsFile().GetElementsByTagName(name)[0].InnerText; }
 
 	static string Value(string shown, string row) { return Regex.Match(shown, "Loader/" + row + "/Value: (.*)").Groups[1].Value; }
 

@@ -1,42 +1,9 @@
 // Start-up jobs through the host's scenes, frame loop and typed commands: launcher settings, logo to menu, options.
-using System;
-using System.IO;
-using System.Xml;
 using UnityEngine;
 using Xunit;
 
-public class StartTests : IDisposable
+public class StartTests : HostRun
 {
-	const string Menu = "GUICamera/MainMenu(Clone)/";
-	readonly string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-
-	public StartTests()
-	{
-		Directory.CreateDirectory(home);
-		Environment.SetEnvironmentVariable("HOME", home);
-		Program.Start(null);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(home, true);
-	}
-
-	static string Run(params string[] lines)
-	{
-		string output = "";
-		foreach (string line in lines) output += Commands.Run(line) + "\n";
-		return output;
-	}
-
-	static string Setting(string name)
-	{
-		XmlDocument doc = new XmlDocument();
-		doc.Load(S_Settings.Instance.filePath);
-		return doc.GetElementsByTagName(name)[0].InnerText;
-	}
-
 	[Fact]
 	public void LauncherChoicesAreSavedAndLaunchReachesTheLogo()
 	{

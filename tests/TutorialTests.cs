@@ -1,30 +1,11 @@
 // The start tutorial of world 1 level 1, played as a new player meets it: its bubbles follow the player's steps
 // (the cheese, the reel, the square brick into the hollow at columns 8 and 9) to the won level.
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class TutorialTests : IDisposable
+public class TutorialTests : HostRun
 {
-	readonly string home = Path.Combine(Path.GetTempPath(), "tutorial-test-" + Guid.NewGuid().ToString("N"));
-
-	public TutorialTests()
-	{
-		Directory.CreateDirectory(home);
-		Environment.SetEnvironmentVariable("HOME", home);
-		Program.Start(null);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(home, true);
-	}
-
-	static string Run(params string[] lines) { return string.Join("\n", lines.Select(Commands.Run)); }
-
 	// Runs frames until the screen shows text (at most 20 s) and returns what it shows.
 	static string WaitFor(string text)
 	{
@@ -35,12 +16,6 @@ public class TutorialTests : IDisposable
 	}
 
 	static string Bubble(int i) { return "TutorialStart(Clone)/Projector/Body/Bubbles/Bubble" + i + ": "; }
-
-	static string CursorAt(Vector3 world)
-	{
-		Vector3 s = S_Brick_Manager.instance().GetBrickCamera().WorldToScreenPoint(world);
-		return "cursor " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
-	}
 
 	[Fact]
 	public void TheStartTutorialFollowsThePlayerToTheWonFirstLevel()
