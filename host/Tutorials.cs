@@ -135,6 +135,8 @@ public static class LevelTutorials
 	}
 
 	// A new brick kind dropped beside the cheese: picked up (click it, or Select) it flies up and its card fades in; OK dismisses it.
+	// The card is GUI (pixels, GUI layer) and waits 1000 below the brick: PickUp's "+1000" brings it next to the GUI camera's
+	// centre (the level's field and the GUI both sit around the origin), where the cursor can be sent to its OK.
 	public static GameObject MovingBrickPresenter()
 	{
 		if (s_presenter != null) return s_presenter;
@@ -144,14 +146,14 @@ public static class LevelTutorials
 			Renderer brick = Kit.Add<MeshRenderer>(Kit.Obj("Brick", go));
 			GameObject glare = Kit.Obj("Glare", go, 0, 0, 0.5f);
 			Renderer glareRenderer = Kit.Add<MeshRenderer>(glare);
-			S_GUI_SpriteElement box = Kit.Sprite("Dialogue", go, 8, 5, 0, -4);
-			Renderer title = Kit.Label("Title", box.gameObject, "wikiFeature2", 0, 1.5f).GetComponent<Renderer>();
-			Renderer desc = Kit.Label("Description", box.gameObject, "wikiFeature2Desc", 0, 0.5f).GetComponent<Renderer>();
+			S_GUI_SpriteElement box = Kit.Sprite("Dialogue", go, 800, 500, 0, -1000);
+			Renderer title = Kit.Label("Title", box.gameObject, "wikiFeature2", 0, 150).GetComponent<Renderer>();
+			Renderer desc = Kit.Label("Description", box.gameObject, "wikiFeature2Desc", 0, 50).GetComponent<Renderer>();
 			title.enabled = desc.enabled = false;
 			S_BrickPresenter presenter = Kit.Add<S_BrickPresenter>(go);
-			UIButton ok = Kit.Button("Ok", box.gameObject, presenter, "StartHideCoroutine", 0, -1.5f, "editorOk");
-			ok.GetComponent<BoxCollider>().size = new Vector3(2, 1, 1);   // world units here, not pixels
+			UIButton ok = Kit.Button("Ok", box.gameObject, presenter, "StartHideCoroutine", 0, -150, "editorOk");
 			ok.transform.localScale = Vector3.zero;
+			S_Helper.MoveToLayerRecursively(box.transform, LayerMask.NameToLayer("GUI"));
 			box.gameObject.SetActive(false);
 			Kit.SetAll(presenter, "presenterMapping", Kit.ListMapping(Kit.Obj("PresenterMapping", go), S_ButtonMapping.MappingType.BRICK_PRESENTER, new Component[] { go.transform }),
 				"bluePrintMapping", Kit.ListMapping(Kit.Obj("BluePrintMapping", box.gameObject), S_ButtonMapping.MappingType.BLUE_PRINT, new Component[] { ok }),

@@ -107,6 +107,8 @@ public class PlayTests : HostRun
 	}
 
 	// The first level of the second lab presents the moving brick: picked up, its card shows and the stat rises; OK dismisses it.
+	// With the mouse; then, the level repeated, with the keyboard: Select picks it up, an arrow hands the card to the keyboard
+	// (the mouse moved last) and Select presses OK, to which the cursor was sent, in the GUI camera's view.
 	[Fact]
 	public void TheNewFeatureIsPickedUpShownAndDismissed()
 	{
@@ -115,7 +117,15 @@ public class PlayTests : HostRun
 		S_BrickPresenter presenter = M.p_newFeaturePresenter.GetComponent<S_BrickPresenter>();
 		Assert.Contains("Moving brick", Run(CursorAt(presenter.transform.position), "frames 2", "mouse 0", "seconds 7", "show"));
 		Assert.Equal(1, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.FEATURES_UNLOCKED));
-		Run("click " + Engine.PathOf(presenter.dismissButton.gameObject), "seconds 2");
+		Run(CursorAt(S_GUIManager.instance().guiCamera, presenter.okButtonTransform.position), "frames 2", "mouse 0", "seconds 2");
+		Assert.True(presenter == null);
+		Assert.Equal(S_ButtonMapping.MappingType.GAME, S_InputManager.instance().currentMappingType);
+
+		Run("click LevelGUI/Tools/Repeat", "seconds 4");
+		presenter = M.p_newFeaturePresenter.GetComponent<S_BrickPresenter>();
+		Assert.Contains("Moving brick", Run("press Keyboard_Select", "seconds 7", "axis Keyboard_MenuMove_Horizontal 1", "frames 2", "axis Keyboard_MenuMove_Horizontal 0", "show"));
+		Assert.True(new Rect(0, 0, 1, 1).Contains(S_GUIManager.instance().guiCamera.WorldToViewportPoint(presenter.okButtonTransform.position)));
+		Run("press Keyboard_Select", "seconds 2");
 		Assert.True(presenter == null);
 		Assert.Equal(S_ButtonMapping.MappingType.GAME, S_InputManager.instance().currentMappingType);
 	}
