@@ -40,6 +40,9 @@ public static partial class Scenes
 		Kit.Add<S_GUICamera_MouseCraft>(camGo, "orthoCamera", cam, "dontDestroyOnLoad", true, "p_thisTransform", camGo.transform,
 			"menuGUIObject", Kit.None<GameObject>());
 		if (!S_GUIManager.instance().guiCamera) S_GUIManager.instance().guiCamera = cam; // the kept GUI camera replaces the launcher's, gone with its scene
+		// The cursor camera, sized from the launcher's camera before the launch set the resolution, takes the GUI camera's scale
+		// (S_GUI_Camera: a unit a pixel), so the cursor that keyboard navigation sends to a button is drawn on it.
+		S_CursorManager.instance().CursorCamera.orthographicSize = Screen.height / 2;
 
 		// The level loader (kept) with its loading panel, logo and tip panels and the tooltip it lends.
 		GameObject ll = Kit.Obj("LevelLoader");

@@ -14,13 +14,6 @@ public class S_Achievement
 	public int quantityToComplete = 1;
 	public bool showProgress = true;			//Whether the tooltip shows "progress / quantity"
 
-	[NonSerialized]
-	private int p_progress = 0;
-
 	// The stat's current total, set by S_AchievementManager; not saved, it comes from the stats.
-	public int Progress
-	{
-		get { return p_progress; }
-		set { p_progress = value; }
-	}
+	public int Progress { get; set; }
 }

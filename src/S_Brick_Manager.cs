@@ -118,7 +118,6 @@ public class S_Brick_Manager : S_Mono
 	protected GameMode					p_gameMode						= GameMode.Puzzle;
 	private List<int>					p_arcadeBrickTypes				= new List<int>();
 	private Vector2						p_reelIndex;
-	private Vector2						p_cheeseIndex;
 	private int							p_numberOfMice					= 3;
 	private List<S_Mouse>				p_miceList						= new List<S_Mouse>();
 	private List<S_Rat>					p_ratList						= new List<S_Rat>();
@@ -169,7 +168,6 @@ public class S_Brick_Manager : S_Mono
 		S_LevelLoader levelLoader = S_LevelLoader.instance();
 		
 		Time.timeScale = 1f;
-		S_StatsInLevel.instance().ResetStats();
 		
 		LoadLevelFromXmlString(levelLoader.currentLevelToLoadXmlString);
 		
@@ -419,8 +417,6 @@ public class S_Brick_Manager : S_Mono
 		
 		SetPositionWithIndex(arrayIndex, cheeseObject.transform);
 		cheeseObject.GetComponent<S_Cheese>().Init(arrayIndex);
-		
-		p_cheeseIndex = arrayIndex;
 	}
 	
 	private void SpawnStaticElement(Vector2 arrayIndex)
@@ -783,7 +779,7 @@ public class S_Brick_Manager : S_Mono
 	
 	public S_ArrayElement GetArrayIndex(int x, int y)
 	{
-		if (x < 0 || y < 0 || x >= p_arrayWidth || y >= ARRAY_HEIGHT)
+		if (CheckIfIndexOutOfBounds(new Vector2(x, y)))
 		{
 			return null;
 		}
@@ -807,7 +803,7 @@ public class S_Brick_Manager : S_Mono
 	/// </summary>
 	public void InsertIntoArray(int x, int y, S_ArrayElement element)
 	{
-		if (x < 0 || y < 0 || x >= p_arrayWidth || y >= ARRAY_HEIGHT)
+		if (CheckIfIndexOutOfBounds(new Vector2(x, y)))
 		{
 			return;
 		}
@@ -838,32 +834,13 @@ public class S_Brick_Manager : S_Mono
 	}
 	
 	/// <summary>
-	/// Called by an element leaving its cell (with null) or taking one. Walls and liquids never
-	/// share a cell, so a removal clears the wall or the liquid there; a brick tile sharing a
-	/// liquid's cell stays.
+	/// S_ArrayElement.RemoveFromArray clears a wall's cell through this (with null); liquids clear
+	/// their own cell in S_LiquidElement.RemoveFromArray, and brick tiles leave through
+	/// DeleteBrickFromArray.
 	/// </summary>
 	public void SetArrayElement(Vector2 arrayIndex, S_ArrayElement element)
 	{
-		if (CheckIfIndexOutOfBounds(arrayIndex))
-		{
-			return;
-		}
-		
-		int x = Mathf.RoundToInt(arrayIndex.x);
-		int y = Mathf.RoundToInt(arrayIndex.y);
-		
-		if (element != null)
-		{
-			InsertIntoArray(x, y, element);
-			return;
-		}
-		
-		if (p_arrayElements[x, y] != null && p_arrayElements[x, y].elementType != S_ArrayElement.Type.BRICK_TILE)
-		{
-			p_arrayElements[x, y] = null;
-		}
-		
-		liquidElements[x, y] = null;
+		InsertIntoArray(Mathf.RoundToInt(arrayIndex.x), Mathf.RoundToInt(arrayIndex.y), element);
 	}
 	
 	protected void RemoveFromLiquidArray(Vector2 arrayIndex)
@@ -1032,22 +1009,29 @@ public class S_Brick_Manager : S_Mono
 	{
 		foreach (S_BrickTile tile in brick.p_brickTileList)
 		{
-			Vector2 indexBelow = tile.GetArrayIndex() - Vector2.up;
-			
-			if (CheckIfIndexOutOfBounds(indexBelow))
-			{
-				return false;
-			}
-			
-			S_ArrayElement element = GetArrayIndex(indexBelow);
-			
-			if (element != null && !(element is S_BrickTile && (element as S_BrickTile).GetBrick() == brick))
+			if (!CheckIfCellFreeForBrick(brick, tile.GetArrayIndex() - Vector2.up))
 			{
 				return false;
 			}
 		}
 		
 		return true;
+	}
+	
+	/// <summary>
+	/// A cell a tile of the brick may take: inside the grid, and empty or holding one of the brick's
+	/// own tiles.
+	/// </summary>
+	private bool CheckIfCellFreeForBrick(S_Brick brick, Vector2 arrayIndex)
+	{
+		if (CheckIfIndexOutOfBounds(arrayIndex))
+		{
+			return false;
+		}
+		
+		S_ArrayElement element = GetArrayIndex(arrayIndex);
+		
+		return element == null || (element is S_BrickTile && (element as S_BrickTile).GetBrick() == brick);
 	}
 	
 	private static int CompareBricksByHeight(S_Brick firstBrick, S_Brick secondBrick)
@@ -1202,16 +1186,7 @@ public class S_Brick_Manager : S_Mono
 	{
 		foreach (S_BrickTile tile in brick.p_brickTileList)
 		{
-			Vector2 tileIndex = mainTileIndex + tile.GetTileOffset();
-			
-			if (CheckIfIndexOutOfBounds(tileIndex))
-			{
-				return false;
-			}
-			
-			S_ArrayElement element = GetArrayIndex(tileIndex);
-			
-			if (element != null && !(element is S_BrickTile && (element as S_BrickTile).GetBrick() == brick))
+			if (!CheckIfCellFreeForBrick(brick, mainTileIndex + tile.GetTileOffset()))
 			{
 				return false;
 			}
@@ -1760,9 +1735,6 @@ public class S_Brick_Manager : S_Mono
 	}
 	
 	public List<S_Rat> GetRatList() {return p_ratList;}
-	public Vector2 GetReelIndex() {return p_reelIndex;}
-	public Vector2 GetCheeseIndex() {return p_cheeseIndex;}
-	public bool GetMiceReleased() {return p_miceReleased;}
 	
 	/// <summary>
 	/// Called when the cheese comes out (S_Cheese.PutCheese): the reel slows down and the mice
@@ -2378,9 +2350,7 @@ public class S_Brick_Manager : S_Mono
 		S_BrickHolder brickHolder = S_BrickHolder.instance();
 		brickHolder.StartCoroutine(brickHolder.HideBricks());
 		
-		S_StatsInLevel statsInLevel = S_StatsInLevel.instance();
-		statsInLevel.AddStatsToGlobal();
-		statsInLevel.ResetStats();
+		S_StatsInLevel.instance().AddStatsToGlobal();
 		
 		S_LevelLoader levelLoader = S_LevelLoader.instance();
 		if (win && levelLoader.playingPremadeLevel)
@@ -2531,9 +2501,7 @@ public class S_Brick_Manager : S_Mono
 		
 		if (!p_gameOverCoroutineStarted)
 		{
-			S_StatsInLevel statsInLevel = S_StatsInLevel.instance();
-			statsInLevel.AddStatsToGlobal();
-			statsInLevel.ResetStats();
+			S_StatsInLevel.instance().AddStatsToGlobal();
 		}
 		
 		S_MusicController.instance().Clear(false);
@@ -2542,12 +2510,6 @@ public class S_Brick_Manager : S_Mono
 	
 	public int GetWorldNumber() {return S_LevelLoader.instance() != null ? S_LevelLoader.instance().GetWorldNumber() : -1;}
 	public int GetLevelNumber() {return S_LevelLoader.instance() != null ? S_LevelLoader.instance().GetLevelNumber() : -1;}
-	public GameMode GetGameMode() {return p_gameMode;}
-	
-	public void SetGameMode(GameMode gameMode)
-	{
-		p_gameMode = gameMode;
-	}
 	
 	#endregion
 	

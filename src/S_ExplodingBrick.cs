@@ -60,12 +60,7 @@ public class S_ExplodingBrick : S_Brick {
 
 			for(int x = -p_explodeRange; x <= p_explodeRange; x++) {
 				for(int y = -p_explodeRange; y <= p_explodeRange; y++) {
-					Vector2 index = tileIndex + new Vector2(x, y);
-					if(brickManagerScript.CheckIfIndexOutOfBounds(index)) {
-						continue;
-					}
-
-					S_BrickTile neighbourTile = brickManagerScript.GetArrayIndex(index) as S_BrickTile;
+					S_BrickTile neighbourTile = brickManagerScript.GetArrayIndex(tileIndex + new Vector2(x, y)) as S_BrickTile;
 					if(neighbourTile != null && neighbourTile.GetBrick() != this && neighbourTile.GetBrick().p_type != BrickType.INDESTRUCTIBLE
 					   && !tilesToDestroy.Contains(neighbourTile)) {
 						tilesToDestroy.Add(neighbourTile);

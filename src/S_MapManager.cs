@@ -58,6 +58,10 @@ public class S_MapManager : MonoBehaviour
 	IEnumerator Start()
 	{
 		S_LevelLoader levelLoader = S_LevelLoader.instance();
+		// The loader names the scene the map came from only once its load has ended.
+		while (levelLoader.LoadingScene)
+			yield return null;
+
 		int lastWorld = levelLoader.GetWorldNumber();
 		bool backFromNewWorldVideo = levelLoader.LastSceneName.StartsWith("videoPlayer")
 			&& S_VideoManager.instance().GetCurrentVideoType() == S_VideoManager.VideoType.NEW_WORLD;
@@ -222,7 +226,7 @@ public class S_MapManager : MonoBehaviour
 
 		while (p_bluePrintShown)
 		{
-			if (Input.anyKeyDown || Input.GetMouseButtonDown(0))
+			if (Input.anyKeyDown)
 			{
 				HideBluePrint();
 			}

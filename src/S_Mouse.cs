@@ -362,7 +362,7 @@ public class S_Mouse : S_Mono {
 				break;
 			case MouseState.BEFORE_TURN:
 				// With no floor any more it falls; otherwise whatever is ahead reacts to the side touch.
-				S_ArrayElement turnElement = GetElement(p_IndexPosition + p_direction);
+				S_ArrayElement turnElement = brickManager.GetArrayIndex(p_IndexPosition + p_direction);
 				if(CheckIfFloorGone()) {
 					UpdatePosition();
 				}
@@ -395,12 +395,12 @@ public class S_Mouse : S_Mono {
 			// Liquid holds the mouse at its surface, so no fall goes on.
 			p_fallCount = 0;
 		}
-		else if(IsIndexFree(p_IndexPosition - Vector2.up)) {
+		else if(brickManager.CheckIfIndexFree(p_IndexPosition - Vector2.up)) {
 			ChangeState(MouseState.FALLING);
 			return;
 		}
 		else {
-			S_ArrayElement floorElement = GetElement(p_IndexPosition - Vector2.up);
+			S_ArrayElement floorElement = brickManager.GetArrayIndex(p_IndexPosition - Vector2.up);
 			if(floorElement) {
 				MouseState touchState = floorElement.OnMouseTouch(S_ArrayElement.MouseTouch.TOUCH_UP, this);
 				if(touchState != MouseState.EMPTY) {
@@ -428,7 +428,7 @@ public class S_Mouse : S_Mono {
 			ChangeState(MouseState.BEFORE_TURN);
 		}
 		else if(!brickManager.CheckIfIndexFree(ahead)) {
-			if(IsIndexFree(p_IndexPosition + Vector2.up) && IsIndexFree(p_IndexPosition + p_escapeRoutes[1])) {
+			if(brickManager.CheckIfIndexFree(p_IndexPosition + Vector2.up) && brickManager.CheckIfIndexFree(p_IndexPosition + p_escapeRoutes[1])) {
 				ChangeState(MouseState.BEFORE_JUMP_UP);
 			}
 			else if(inLiquid) {
@@ -441,7 +441,7 @@ public class S_Mouse : S_Mono {
 		else if(inLiquid && brickManager.CheckIfLiquidElementOnIndex(ahead)) {
 			ChangeState(MouseState.WALK);
 		}
-		else if(IsIndexFree(p_IndexPosition + p_escapeRoutes[2])) {
+		else if(brickManager.CheckIfIndexFree(p_IndexPosition + p_escapeRoutes[2])) {
 			ChangeState(MouseState.BEFORE_JUMP_DOWN);
 		}
 		else {
@@ -624,7 +624,7 @@ public class S_Mouse : S_Mono {
 				continue;
 			}
 
-			if(GetElement(p_IndexPosition)) {
+			if(brickManager.GetArrayIndex(p_IndexPosition)) {
 				DieAndIncreaseStats(MouseDeath.BY_BRICK);
 				yield break;
 			}
@@ -636,7 +636,7 @@ public class S_Mouse : S_Mono {
 	}
 
 	private bool CheckIfFloorGone() {
-		return !brickManager.CheckIfLiquidElementOnIndex(p_IndexPosition) && IsIndexFree(p_IndexPosition - Vector2.up);
+		return !brickManager.CheckIfLiquidElementOnIndex(p_IndexPosition) && brickManager.CheckIfIndexFree(p_IndexPosition - Vector2.up);
 	}
 
 	/// <summary>
@@ -727,9 +727,7 @@ public class S_Mouse : S_Mono {
 		brickManager.RemoveFromMouseList(this);
 
 		Holoville.HOTween.HOTween.Kill(p_mouseTransform);
-		if(brickManager.GetArrayWidth() > 15) {
-			miniMap.DeleteMouseIcon(p_mouseIcon);
-		}
+		miniMap.DeleteMouseIcon(p_mouseIcon);
 		Destroy(gameObject);
 
 		if(animateCat) {
@@ -762,22 +760,19 @@ public class S_Mouse : S_Mono {
 		p_mouseTransform.eulerAngles = p_direction.x < 0 ? new Vector3(0, 180, 0) : Vector3.zero;
 		p_labelsTransform.parent = p_mouseTransform;
 
-		if(brickManager.GetArrayWidth() > 15) {
-			miniMap.ChangeMouseIconDirection(p_mouseIcon, (int)p_direction.x);
-		}
+		miniMap.ChangeMouseIconDirection(p_mouseIcon, (int)p_direction.x);
 	}
 
+	/// <summary>
+	/// The minimap makes an icon only on levels that use it (and hands it to SetIcon).
+	/// </summary>
 	private void AddMiniMapIcon() {
-		if(brickManager.GetArrayWidth() > 15) {
-			miniMap.AddMouseIcon(gameObject);
-			miniMap.SetIcon(p_IndexPosition.x, p_mouseIcon);
-		}
+		miniMap.AddMouseIcon(gameObject);
+		SetMiniMapIcon();
 	}
 
 	private void SetMiniMapIcon() {
-		if(brickManager.GetArrayWidth() > 15) {
-			miniMap.SetIcon(p_IndexPosition.x, p_mouseIcon);
-		}
+		miniMap.SetIcon(p_IndexPosition.x, p_mouseIcon);
 	}
 
 	/// <summary>
@@ -789,17 +784,6 @@ public class S_Mouse : S_Mono {
 	#endregion
 
 	#region Gets and sets
-	private S_ArrayElement GetElement(Vector2 index) {
-		if(brickManager.CheckIfIndexOutOfBounds(index)) {
-			return null;
-		}
-		return brickManager.GetArrayIndex(index);
-	}
-
-	private bool IsIndexFree(Vector2 index) {
-		return !brickManager.CheckIfIndexOutOfBounds(index) && brickManager.CheckIfIndexFree(index);
-	}
-
 	public void SetIndexPosition(Vector2 index) {
 		p_IndexPosition = index;
 	}

@@ -80,14 +80,8 @@ public class S_TutorialProjector : S_Mono
 	/// </summary>
 	public void SetNextFrame()
 	{
-		int framesCount = 0;
-		foreach (Transform frame in framesParent)
-		{
-			framesCount++;
-		}
-
 		p_frameIndex++;
-		if (p_frameIndex >= framesCount)
+		if (p_frameIndex >= framesParent.childCount)
 		{
 			p_frameIndex = 0;
 		}

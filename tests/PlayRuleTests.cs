@@ -247,10 +247,9 @@ public class PlayRuleTests : HostRun
 	public void OnlyAWideLevelShowsTheMiniMapAndScrolls()
 	{
 		Play("<star x=\"18\" y=\"3\"/>", width: 25);
-		Vector3 start = M.GetBrickCameraTransform().position;
 		Assert.Equal(5, Engine.Find("LevelGUI/MiniMap").transform.childCount - 1);   // the highlight, then 3 mice, the shard and the cheese
 		Run("axis Keyboard_MapMove_Horizontal 1", "seconds 2", "axis Keyboard_MapMove_Horizontal 0");
-		Assert.Equal(start.x + 10, M.GetBrickCameraTransform().position.x, 3);
+		Assert.Equal(M.GetCameraEndXPosition(), M.GetBrickCameraTransform().position.x, 3);
 		Program.Start(null);
 		Play("");
 		Assert.Null(Engine.Find("LevelGUI/MiniMap"));

@@ -10,11 +10,7 @@ public class UIButton : AutoSpriteControlBase
 	protected override void OnControlInput(ref POINTER_INFO ptr)
 	{
 		SetStateFor(ptr.evt);
-		if (ptr.evt == whenToInvoke)
-		{
-			InvokeMethod();
-			ValueChanged();
-		}
+		InvokeOn(ptr.evt);
 	}
 
 	// held while pressed or dragged, over when the pointer comes on, normal otherwise
@@ -33,11 +29,7 @@ public class UIButton3D : ControlBase
 {
 	protected override void OnControlInput(ref POINTER_INFO ptr)
 	{
-		if (ptr.evt == whenToInvoke)
-		{
-			InvokeMethod();
-			ValueChanged();
-		}
+		InvokeOn(ptr.evt);
 	}
 }
 
@@ -69,11 +61,8 @@ public class UIRadioBtn : AutoSpriteControlBase
 	protected override void OnControlInput(ref POINTER_INFO ptr)
 	{
 		if (ptr.evt == whenToInvoke)
-		{
 			Value = true;
-			InvokeMethod();
-			ValueChanged();
-		}
+		InvokeOn(ptr.evt);
 	}
 }
 
@@ -110,10 +99,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 	{
 		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && states.Length > 0)
 			curStateIndex = (StateNum + 1) % states.Length;
-		if (ptr.evt == whenToInvoke)
-		{
-			InvokeMethod();
-			ValueChanged();
-		}
+		InvokeOn(ptr.evt);
 	}
 }

@@ -56,6 +56,15 @@ public class ControlBase : AutoSpriteBase, IUIObject
 	{
 	}
 
+	// On the event whenToInvoke: the target method, then the value-changed delegates.
+	protected void InvokeOn(POINTER_INFO.INPUT_EVENT evt)
+	{
+		if (evt != whenToInvoke)
+			return;
+		InvokeMethod();
+		ValueChanged();
+	}
+
 	protected void InvokeMethod()
 	{
 		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))

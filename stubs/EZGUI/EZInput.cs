@@ -7,7 +7,6 @@ public struct POINTER_INFO
 
 	public INPUT_EVENT evt;
 	public IUIObject targetObj;
-	public Vector3 devicePos;
 	// collider is null when the event did not come from a ray hit (UIManager.Click)
 	public RaycastHit hitInfo;
 }

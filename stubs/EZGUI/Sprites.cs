@@ -55,23 +55,13 @@ public class SimpleSprite : SpriteRoot
 
 public class AutoSpriteBase : SpriteRoot
 {
-	int animIndex = -1;
-	string animName;
-
-	// the animation last asked for, by index or by name
-	public int CurAnimIndex { get { return animIndex; } }
-	public string CurAnimName { get { return animName; } }
-
+	// sprites draw nothing, so there is no animation to run
 	public void PlayAnim(int index)
 	{
-		animIndex = index;
-		animName = null;
 	}
 
 	public void PlayAnim(string name)
 	{
-		animName = name;
-		animIndex = -1;
 	}
 }
 

@@ -10,11 +10,6 @@ public class UIScrollList : ControlBase
 	protected List<IUIListObject> items = new List<IUIListObject>();
 	protected float scrollPos;
 
-	public int Count
-	{
-		get { return items.Count; }
-	}
-
 	// 0 shows the first item at the list's centre, 1 the last
 	public float ScrollPosition
 	{

@@ -11,11 +11,7 @@ namespace Holoville.HOTween
 		Linear,
 		EaseInSine, EaseOutSine, EaseInOutSine,
 		EaseInQuad, EaseOutQuad, EaseInOutQuad,
-		EaseInCubic, EaseOutCubic, EaseInOutCubic,
-		EaseInExpo, EaseOutExpo, EaseInOutExpo,
-		EaseInBack, EaseOutBack, EaseInOutBack,
-		EaseInElastic, EaseOutElastic, EaseInOutElastic,
-		EaseInBounce, EaseOutBounce, EaseInOutBounce
+		EaseInBack, EaseOutBack, EaseInOutBack
 	}
 
 	public enum LoopType
@@ -54,8 +50,6 @@ namespace Holoville.HOTween
 			props.Add(new PropData { name = name, value = endValue, relative = isRelative });
 			return this;
 		}
-
-		public TweenParms Prop(string name, ABSTweenPlugin plugin) { return Prop(name, plugin, false); }
 
 		// Drops the properties given so far.
 		public TweenParms NewProp(string name, object endValue)

@@ -216,28 +216,14 @@ namespace Holoville.HOTween
 			}
 		}
 
-		// The "in" curve of each family (Sine, Quad, Cubic, Expo, Back, Elastic, Bounce); "out" and "in-out" mirror it.
+		// The "in" curve of each family (Sine, Quad, Back); "out" and "in-out" mirror it.
 		static float EaseIn(int family, float t)
 		{
 			switch (family) {
 				case 0: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
 				case 1: return t * t;
-				case 2: return t * t * t;
-				case 3: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f);
-				case 4: return t * t * (2.70158f * t - 1.70158f);
-				case 5: return t <= 0f ? 0f : t >= 1f ? 1f : -Mathf.Pow(2f, 10f * t - 10f) * Mathf.Sin((10f * t - 10.75f) * 2f * Mathf.PI / 3f);
-				default: return 1f - BounceOut(1f - t);
+				default: return t * t * (2.70158f * t - 1.70158f);
 			}
-		}
-
-		static float BounceOut(float t)
-		{
-			const float n = 7.5625f, d = 2.75f;
-			if (t < 1f / d) return n * t * t;
-			if (t < 2f / d) { t -= 1.5f / d; return n * t * t + 0.75f; }
-			if (t < 2.5f / d) { t -= 2.25f / d; return n * t * t + 0.9375f; }
-			t -= 2.625f / d;
-			return n * t * t + 0.984375f;
 		}
 	}
 

@@ -36,7 +36,7 @@ public class MoviePlayer : MonoBehaviour
 				lengthSeconds = seconds;
 		}
 		source = text ?? "";
-		// The frames are drawn into the material of this object's renderer.
+		// The frame texture goes on this object's renderer's material; it stays blank, as nothing is decoded.
 		if (frame == null)
 			frame = new Texture2D(16, 16);
 		Renderer target = GetComponent<Renderer>();

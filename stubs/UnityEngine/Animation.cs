@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		// Read-only in Unity; the host sets it.
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 	}
 
@@ -33,8 +32,6 @@ namespace UnityEngine
 		public string name { get; set; }
 		public AnimationClip clip { get { return m_clip; } internal set { m_clip = value; } }
 		public float length { get { return m_clip ? m_clip.length : 0f; } }
-		public float weight { get; set; } = 1f;
-		public int layer { get; set; }
 
 		// The state's own mode, else the clip's, else the component's, else Once.
 		public WrapMode wrapMode
@@ -53,12 +50,6 @@ namespace UnityEngine
 		{
 			get { return m_enabled ? m_timeAtAnchor + Math.Max(0f, Time.time - m_anchorTime) * m_speed : m_timeAtAnchor; }
 			set { m_timeAtAnchor = value; m_anchorTime = Time.time; }
-		}
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
 		}
 
 		public float speed
@@ -108,7 +99,6 @@ namespace UnityEngine
 		List<AnimationState> m_states = new List<AnimationState>();
 		AnimationClip m_clip;
 
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 
 		// The default clip; it is also added under its name, as the inspector does.
@@ -133,11 +123,7 @@ namespace UnityEngine
 			else m_states.Add(new AnimationState(this, clip, newName));
 		}
 
-		public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
-		public int GetClipCount() { return m_states.Count; }
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
-
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
 
 		public bool Play() { return m_clip ? Play(m_clip.name) : false; }
 
@@ -169,10 +155,6 @@ namespace UnityEngine
 		}
 
 		public void Stop() { foreach (AnimationState s in m_states) s.Halt(); }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Halt(); }
-		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states).GetEnumerator(); }
 	}

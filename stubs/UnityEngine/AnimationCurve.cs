@@ -6,13 +6,10 @@ namespace UnityEngine
 {
 	public struct Keyframe
 	{
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 
 		public float time { get; set; }
 		public float value { get; set; }
-		public float inTangent { get; set; }
-		public float outTangent { get; set; }
 	}
 
 	[Serializable]
@@ -21,29 +18,7 @@ namespace UnityEngine
 		List<Keyframe> m_keys = new List<Keyframe>();
 
 		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-		public Keyframe[] keys
-		{
-			get { return m_keys.ToArray(); }
-			set { m_keys = new List<Keyframe>(value ?? new Keyframe[0]); m_keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-		}
-
-		public int length { get { return m_keys.Count; } }
-		public Keyframe this[int index] { get { return m_keys[index]; } }
-		public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-		public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_keys.Count && m_keys[i].time < key.time) i++;
-			if (i < m_keys.Count && m_keys[i].time == key.time) return -1;
-			m_keys.Insert(i, key);
-			return i;
-		}
+		public AnimationCurve(params Keyframe[] keys) { m_keys = new List<Keyframe>(keys); m_keys.Sort((a, b) => a.time.CompareTo(b.time)); }
 
 		// Linear between neighbouring keys, held flat before the first and after the last.
 		public float Evaluate(float time)
@@ -60,13 +35,13 @@ namespace UnityEngine
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
-			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
+			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 
+		// A straight line too: keys carry no tangents here.
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+			return Linear(timeStart, valueStart, timeEnd, valueEnd);
 		}
 	}
 }

@@ -10,9 +10,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(name, true); }
 
-		public static int loadedLevel { get { return Engine.s_loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
-		public static bool isLoadingLevel { get { return Engine.LoadingLevel; } }
 
 		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		}
 
 		public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
-		public bool CompareTag(string t) { return m_go.CompareTag(t); }
 
 		public Renderer renderer { get { return m_go.renderer; } }
 		public Collider collider { get { return m_go.collider; } }
@@ -48,9 +47,5 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value) { m_go.SendMessageUpwards(methodName, value); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_go.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_go.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_go.BroadcastMessage(methodName, parameter, options); }
 	}
 }

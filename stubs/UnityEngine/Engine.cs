@@ -35,8 +35,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.s_frameCount++;
-			Time.s_unscaledDeltaTime = FrameTime;
-			Time.s_unscaledTime += FrameTime;
 			Time.s_deltaTime = FrameTime * Time.s_timeScale;
 			Time.s_time += Time.s_deltaTime;
 			Input.NewFrame();
@@ -123,9 +121,7 @@ namespace UnityEngine
 			s_scenes.Clear();
 			s_pairs.Clear();
 			s_mouseOver = s_mouseDown = null;
-			s_loadedLevel = -1;
 			s_loadedLevelName = "";
-			s_inLoad = false;
 			QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
@@ -271,7 +267,7 @@ namespace UnityEngine
 			foreach (Component c in comps)
 			{
 				RefreshEnabled(c);
-				if (c is MonoBehaviour mb && !c.m_go.activeInHierarchy) StopCoroutines(mb, co => true);
+				if (c is MonoBehaviour mb && !c.m_go.activeInHierarchy) StopCoroutines(mb);
 			}
 		}
 
@@ -535,7 +531,7 @@ namespace UnityEngine
 		static void Kill(Component c)
 		{
 			if (c.m_destroyed) return;
-			if (c is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
+			if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvoke(mb); }
 			c.m_destroyed = true;
 			s_liveDirty = true;
 			if (c.m_placeholders != null) foreach (GameObject p in c.m_placeholders) DestroyNow(p);
@@ -613,29 +609,24 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_coroutines)
-				if (!co.m_done && ReferenceEquals(co.m_owner, owner) && which(co)) co.m_done = true;
+				if (!co.m_done && ReferenceEquals(co.m_owner, owner)) co.m_done = true;
 		}
 
 		// ---------------------------------------------------------------- Invoke
-		class PendingInvoke { public MonoBehaviour owner; public string name; public double due; public float rate; }
+		class PendingInvoke { public MonoBehaviour owner; public string name; public double due; }
 		static readonly List<PendingInvoke> s_invokes = new List<PendingInvoke>();
 
-		internal static void AddInvoke(MonoBehaviour owner, string name, float time, float rate)
+		internal static void AddInvoke(MonoBehaviour owner, string name, float time)
 		{
-			s_invokes.Add(new PendingInvoke { owner = owner, name = name, due = Time.s_time + time, rate = rate });
+			s_invokes.Add(new PendingInvoke { owner = owner, name = name, due = Time.s_time + time });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
+		internal static void CancelInvoke(MonoBehaviour owner)
 		{
-			s_invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return s_invokes.Exists(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
+			s_invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
 		}
 
 		static void RunInvokes()
@@ -644,7 +635,7 @@ namespace UnityEngine
 			{
 				if (!i.owner) { s_invokes.Remove(i); continue; }
 				if (Time.s_time < i.due || !s_invokes.Contains(i)) continue;
-				if (i.rate > 0f) i.due += i.rate; else s_invokes.Remove(i);
+				s_invokes.Remove(i);
 				CallMethod(i.owner, i.name, null, false);
 			}
 		}
@@ -653,10 +644,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
 		struct PendingLoad { public int index; public bool additive; public AsyncOperation op; }
 		static readonly List<PendingLoad> s_loads = new List<PendingLoad>();
-		internal static int s_loadedLevel = -1;
 		internal static string s_loadedLevelName = "";
-		static bool s_inLoad;
-		internal static bool LoadingLevel { get { return s_inLoad || s_loads.Count > 0; } }
 
 		static int SceneIndex(string name) { return s_scenes.FindIndex(s => s.Key == name); }
 
@@ -680,18 +668,14 @@ namespace UnityEngine
 
 		static void DoLoad(int index, bool additive, AsyncOperation op)
 		{
-			s_inLoad = true;
-			if (!additive)
-				foreach (GameObject go in Objects().ToArray())
-					if (go && go.m_transform.m_parent == null && InScene(go) && !go.m_dontDestroy) DestroyNow(go);
 			if (!additive)
 			{
-				s_loadedLevel = index;
+				foreach (GameObject go in Objects().ToArray())
+					if (go && go.m_transform.m_parent == null && InScene(go) && !go.m_dontDestroy) DestroyNow(go);
 				s_loadedLevelName = s_scenes[index].Key;
 			}
 			Deferred(s_scenes[index].Value);
 			if (!additive) SendToAll("OnLevelWasLoaded", index, true);
-			s_inLoad = false;
 			if (op != null) op.m_done = true;
 		}
 

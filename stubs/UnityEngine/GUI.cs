@@ -7,10 +7,7 @@ namespace UnityEngine
 
 		public static GUISkin skin { get { return s_skin ?? (s_skin = new GUISkin()); } set { s_skin = value; } }
 
-		public static void Label(Rect position, string text) { Engine.GuiTexts.Add(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Engine.GuiTexts.Add(text); }
-		public static bool Button(Rect position, string text) { Engine.GuiTexts.Add(text); return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { Engine.GuiTexts.Add(text); return false; }
 	}
 
 	public sealed class GUILayoutOption
@@ -20,17 +17,10 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { Engine.GuiTexts.Add(text); }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Engine.GuiTexts.Add(text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { Engine.GuiTexts.Add(text); return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { Engine.GuiTexts.Add(text); return false; }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
 		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-		public static void Space(float pixels) { }
-		public static void FlexibleSpace() { }
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }

@@ -1,11 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine): GUIStyle, GUIStyleState, GUISkin and the text enums (FontStyle, TextAnchor, TextAlignment).
+// Stand-in for the Unity engine (UnityEngine): GUIStyle, GUIStyleState, GUISkin and the text enums (FontStyle, TextAnchor).
 namespace UnityEngine
 {
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-	public enum TextAlignment { Left, Center, Right }
 
 	public class GUIStyleState
 	{
@@ -36,8 +34,6 @@ namespace UnityEngine
 	public class GUISkin : Object
 	{
 		public GUIStyle label = new GUIStyle { name = "label", normal = new GUIStyleState { textColor = Color.white } };
-		public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
-		public GUIStyle box = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter };
 		public Font font;
 	}
 }

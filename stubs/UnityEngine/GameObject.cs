@@ -38,7 +38,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
 		public int layer { get { return m_layer; } set { m_layer = value; } }
-		public bool CompareTag(string t) { return m_tag == t; }
 
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
@@ -151,11 +150,6 @@ namespace UnityEngine
 				any |= Engine.SendMessage(t.m_go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
 			if (!any && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
 		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, false, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { BroadcastMessage(methodName, parameter, true, options); }
 
 		void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
 		{

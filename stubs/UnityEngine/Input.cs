@@ -73,7 +73,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return IsMouse(key) ? s_mouse[key - KeyCode.Mouse0] : s_keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return IsMouse(key) ? GetMouseButtonDown(key - KeyCode.Mouse0) : s_keys.Contains(key) && !s_prevKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return IsMouse(key) ? GetMouseButtonUp(key - KeyCode.Mouse0) : !s_keys.Contains(key) && s_prevKeys.Contains(key); }
 		static bool IsMouse(KeyCode key) { return key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6; }
 
 		public static bool GetMouseButton(int button) { return s_mouse[button]; }
@@ -82,16 +81,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return s_mousePosition; } }
 		public static string inputString { get { return s_inputString; } }
-
-		public static bool anyKey
-		{
-			get
-			{
-				if (s_keys.Count > 0 || s_buttons.Count > 0) return true;
-				foreach (bool b in s_mouse) if (b) return true;
-				return false;
-			}
-		}
 
 		public static bool anyKeyDown
 		{

@@ -22,14 +22,5 @@ namespace UnityEngine
 			for (int i = 0; i < 32; i++) if (s_names[i] != null && s_names[i] == layerName) return i;
 			return -1;
 		}
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_names[layer] ?? "" : ""; }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-			return mask;
-		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Material, a shader and its named colors, textures and floats (kept, never drawn).
+// Stand-in for the Unity engine (UnityEngine): Material, a shader and its named colors and textures (kept, never drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
 		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
 		Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
-		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
 		public Material() { shader = Shader.Find("Diffuse"); }
 
@@ -22,7 +21,6 @@ namespace UnityEngine
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
 			m_scales = new Dictionary<string, Vector2>(source.m_scales);
 			m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
-			m_floats = new Dictionary<string, float>(source.m_floats);
 		}
 
 		// Shader source text: the shader is named by its 'Shader "Name"' header, or by the whole text.
@@ -40,7 +38,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
 		// A color never set reads white.
 		public Color GetColor(string propertyName) { Color c; return m_colors.TryGetValue(propertyName, out c) ? c : Color.white; }
@@ -49,9 +46,6 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
 		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_scales[propertyName] = scale; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
-		public float GetFloat(string propertyName) { float f; return m_floats.TryGetValue(propertyName, out f) ? f : 0f; }
-		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
 	}
 }

@@ -7,14 +7,13 @@ namespace UnityEngine
 	public class MovieTexture : Texture
 	{
 		float m_duration = 1f;
-		float m_startTime, m_pausedAt;
-		bool m_started, m_paused;
+		float m_startTime;
+		bool m_started;
 
 		public MovieTexture() { audioClip = new AudioClip { length = m_duration }; }
 
 		public AudioClip audioClip { get; private set; }
 		public bool loop { get; set; }
-		public bool isReadyToPlay { get { return true; } }
 
 		// Unity's duration is read-only; the host may set it.
 		public float duration
@@ -23,19 +22,15 @@ namespace UnityEngine
 			set { m_duration = value; audioClip.length = value; }
 		}
 
-		public bool isPlaying { get { return m_started && !m_paused && (loop || Elapsed < m_duration); } }
-
-		float Elapsed { get { return m_paused ? m_pausedAt : Time.time - m_startTime; } }
+		public bool isPlaying { get { return m_started && (loop || Time.time - m_startTime < m_duration); } }
 
 		public void Play()
 		{
-			if (m_started && m_paused) { m_startTime = Time.time - m_pausedAt; m_paused = false; return; }
 			if (isPlaying) return;
-			m_started = true; m_paused = false; m_startTime = Time.time;
+			m_started = true; m_startTime = Time.time;
 		}
 
-		public void Pause() { if (isPlaying) { m_pausedAt = Elapsed; m_paused = true; } }
-		public void Stop() { m_started = false; m_paused = false; }
+		public void Stop() { m_started = false; }
 
 		// The stand-in cannot decode video: a file whose text is a number gives the duration in seconds, any other file 1 s.
 		internal static MovieTexture FromFile(string file)

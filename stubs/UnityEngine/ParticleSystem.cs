@@ -8,17 +8,14 @@ namespace UnityEngine
 		float m_playTime, m_stopTime;
 
 		public bool enableEmission { get; set; } = true;
-		public float emissionRate { get; set; } = 10f;
 		public float startLifetime { get; set; } = 5f;
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
 
 		// A non-looping system stops emitting after duration; its last particles live startLifetime more.
 		float EndOfLife { get { return loop ? float.PositiveInfinity : m_playTime + duration + startLifetime; } }
 
 		public bool isPlaying { get { return m_playing && Time.time < EndOfLife; } }
-		public bool isStopped { get { return !isPlaying; } }
 
 		public bool IsAlive() { return IsAlive(true); }
 
@@ -42,15 +39,6 @@ namespace UnityEngine
 		{
 			if (m_playing) { m_stopTime = isPlaying ? Time.time : EndOfLife - startLifetime; m_playing = false; }
 			if (withChildren) foreach (ParticleSystem p in Children()) p.Stop(false);
-		}
-
-		public void Clear() { Clear(true); }
-
-		// Removes the live particles: a stopped system is no longer alive.
-		public void Clear(bool withChildren)
-		{
-			if (!m_playing) m_everPlayed = false;
-			if (withChildren) foreach (ParticleSystem p in Children()) p.Clear(false);
 		}
 
 		ParticleSystem[] Children()

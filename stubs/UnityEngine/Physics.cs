@@ -3,15 +3,7 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
-
-		public static bool Raycast(Ray ray) { return Raycast(ray, out RaycastHit h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance) { return Raycast(ray, out RaycastHit h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray, out RaycastHit h, distance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 
 		// The nearest hit along the ray.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
@@ -25,7 +17,6 @@ namespace UnityEngine
 				if (!Slab(ray.origin, ray.direction, b.min, b.max, distance, out float t) || t >= best) continue;
 				best = t;
 				hitInfo.m_collider = c;
-				hitInfo.m_distance = t;
 				hitInfo.m_point = ray.GetPoint(t);
 			}
 			return hitInfo.m_collider != null;

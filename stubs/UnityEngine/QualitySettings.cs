@@ -19,8 +19,6 @@ namespace UnityEngine
 
 		public static int GetQualityLevel() { return s_level; }
 
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
 			s_level = Mathf.Clamp(index, 0, s_names.Length - 1);

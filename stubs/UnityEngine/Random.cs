@@ -5,10 +5,7 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static int s_seed = Environment.TickCount;
-		static System.Random s_rng = new System.Random(s_seed);
-
-		public static int seed { get { return s_seed; } set { s_seed = value; s_rng = new System.Random(value); } }
+		static System.Random s_rng = new System.Random(Environment.TickCount);
 
 		// A float in [0, 1], both ends included.
 		public static float value { get { return s_rng.Next(0, 0x1000001) / (float)0x1000000; } }

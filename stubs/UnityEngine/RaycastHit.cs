@@ -5,10 +5,8 @@ namespace UnityEngine
 	{
 		internal Collider m_collider;
 		internal Vector3 m_point;
-		internal float m_distance;
 		public Collider collider { get { return m_collider; } }
 		public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
 		public Vector3 point { get { return m_point; } set { m_point = value; } }
-		public float distance { get { return m_distance; } set { m_distance = value; } }
 	}
 }

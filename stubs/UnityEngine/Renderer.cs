@@ -8,8 +8,6 @@ namespace UnityEngine
 		bool m_enabled = true;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-		public bool castShadows { get; set; } = true;
-		public bool receiveShadows { get; set; } = true;
 
 		// A renderer that was never given materials holds one blank material.
 		Material[] Shared() { return m_materials ?? (m_materials = new Material[] { new Material() }); }
@@ -69,12 +67,7 @@ namespace UnityEngine
 				Vector3 size = Vector3.one, localCenter = Vector3.zero;
 				TextMesh text = GetComponent<TextMesh>();
 				if (text != null) text.GetLocalBounds(out localCenter, out size);
-				Vector3 s = t.lossyScale;
-				Quaternion r = t.rotation;
-				Vector3 ax = r * new Vector3(size.x * s.x, 0f, 0f), ay = r * new Vector3(0f, size.y * s.y, 0f), az = r * new Vector3(0f, 0f, size.z * s.z);
-				Vector3 full = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
-					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
-				return new Bounds(t.position + r * Vector3.Scale(localCenter, s), full);
+				return Bounds.Around(t, t.position + t.rotation * Vector3.Scale(localCenter, t.lossyScale), size);
 			}
 		}
 	}

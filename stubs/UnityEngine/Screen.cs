@@ -36,7 +36,6 @@ namespace UnityEngine
 		}
 
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
 
 		internal static void Reset() { width = 1280; height = 720; fullScreen = false; lockCursor = false; showCursor = true; }
 	}

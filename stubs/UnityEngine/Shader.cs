@@ -17,7 +17,5 @@ namespace UnityEngine
 			if (!s_shaders.TryGetValue(name, out s) || !s) s_shaders[name] = s = new Shader { name = name };
 			return s;
 		}
-
-		public bool isSupported { get { return true; } }
 	}
 }

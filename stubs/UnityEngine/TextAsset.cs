@@ -13,8 +13,6 @@ namespace UnityEngine
 		public TextAsset(string text) { m_text = text ?? ""; m_bytes = Encoding.UTF8.GetBytes(m_text); }
 		public TextAsset(byte[] bytes, string name) { m_bytes = bytes ?? new byte[0]; this.name = name; }
 
-		public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
-
 		// Decoded as UTF-8 unless a byte order mark says otherwise; the mark is not part of the text.
 		public string text
 		{

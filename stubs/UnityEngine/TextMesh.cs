@@ -19,15 +19,11 @@ namespace UnityEngine
 
 		public string text { get { return m_text; } set { m_text = value ?? ""; } }
 		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
-		public TextAlignment alignment { get; set; } = TextAlignment.Left;
 		public float characterSize { get; set; } = 1f;
 		public float lineSpacing { get; set; } = 1f;
-		public float offsetZ { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public Font font { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool richText { get; set; } = true;
 
 		// Rough local box of the text: a line is a tenth of the font size times characterSize high, a character half as wide;
 		// placed around the pivot as the anchor says.

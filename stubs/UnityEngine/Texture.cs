@@ -11,6 +11,5 @@ namespace UnityEngine
 		public virtual int height { get { return m_height; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public int anisoLevel { get; set; } = 1;
 	}
 }

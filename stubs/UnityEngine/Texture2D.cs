@@ -26,7 +26,6 @@ namespace UnityEngine
 			if (!HasAlpha(format)) for (int i = 3; i < m_data.Length; i += 4) m_data[i] = 255;
 		}
 
-		public TextureFormat format { get { return m_format; } }
 		public int mipmapCount { get; private set; }
 
 		static bool HasAlpha(TextureFormat f) { return f != TextureFormat.RGB24 && f != TextureFormat.RGB565 && f != TextureFormat.DXT1; }
@@ -61,19 +60,6 @@ namespace UnityEngine
 			m_data[i + 3] = HasAlpha(m_format) ? ToByte(color.a) : (byte)255;
 		}
 
-		public Color[] GetPixels()
-		{
-			Color[] c = new Color[m_width * m_height];
-			for (int y = 0; y < m_height; y++) for (int x = 0; x < m_width; x++) c[y * m_width + x] = GetPixel(x, y);
-			return c;
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			if (colors == null || colors.Length != m_width * m_height) throw new ArgumentException("Array size must be width*height of the texture.");
-			for (int y = 0; y < m_height; y++) for (int x = 0; x < m_width; x++) SetPixel(x, y, colors[y * m_width + x]);
-		}
-
 		// Bilinear sample at normalized coordinates, texel centres at (i + 0.5) / size, addressed by wrapMode.
 		public Color GetPixelBilinear(float u, float v)
 		{
@@ -86,8 +72,6 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// Reads a PNG: the texture takes the image's size and pixels (a PNG it cannot decode, e.g. interlaced, keeps only the size).
 		// Any other data returns false and leaves the texture as it was.

@@ -3,15 +3,13 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double s_time, s_unscaledTime; // summed in double so that n fixed steps reach n * step
-		internal static float s_deltaTime, s_unscaledDeltaTime;
+		internal static double s_time; // summed in double so that n fixed steps reach n * step
+		internal static float s_deltaTime;
 		internal static float s_timeScale = 1f, s_fixedDeltaTime = 0.02f;
 		internal static int s_frameCount;
 
 		public static float time { get { return (float)s_time; } }
 		public static float deltaTime { get { return s_deltaTime; } }
-		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
-		public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
 		public static int frameCount { get { return s_frameCount; } }
 
 		public static float timeScale
@@ -24,8 +22,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_time = s_unscaledTime = 0.0;
-			s_deltaTime = s_unscaledDeltaTime = 0f;
+			s_time = 0.0;
+			s_deltaTime = 0f;
 			s_timeScale = 1f;
 			s_fixedDeltaTime = 0.02f;
 			s_frameCount = 0;

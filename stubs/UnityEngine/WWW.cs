@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		byte[] m_bytes = new byte[0];
-		Texture2D m_texture;
 
 		public WWW(string url)
 		{
@@ -26,23 +25,8 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string error { get; private set; }
-		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { return Encoding.UTF8.GetString(m_bytes); } }
-
-		public Texture2D texture
-		{
-			get
-			{
-				if (m_texture == null)
-				{
-					m_texture = new Texture2D(2, 2);
-					m_texture.LoadImage(m_bytes);
-				}
-				return m_texture;
-			}
-		}
 
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(m_bytes); }
 
