@@ -125,6 +125,8 @@ namespace UnityEngine
 
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
+
 		public bool Play() { return m_clip ? Play(m_clip.name) : false; }
 
 		// Stops the other clips and plays this one from its start, unless it is playing already (then it goes on).

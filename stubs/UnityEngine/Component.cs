@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Component, the base of everything attached to a GameObject.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,15 +26,10 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return m_go.rigidbody; } }
 		public AudioSource audio { get { return m_go.audio; } }
 		public Animation animation { get { return m_go.animation; } }
-		public Camera camera { get { return m_go.camera; } }
 
-		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_go.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 
@@ -43,9 +37,5 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { m_go.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { m_go.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_go.SendMessageUpwards(methodName, value, options); }
 	}
 }

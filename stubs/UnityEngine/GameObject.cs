@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject (components, activation, tag/layer, messages by name).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -35,7 +34,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
 		public int layer { get { return m_layer; } set { m_layer = value; } }
 
@@ -138,25 +136,11 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
 
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, false, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { SendMessageUpwards(methodName, value, true, options); }
-
-		void SendMessageUpwards(string methodName, object value, bool hasValue, SendMessageOptions options)
+		public void SendMessageUpwards(string methodName, SendMessageOptions options)
 		{
 			bool any = false;
 			for (Transform t = m_transform; t != null; t = t.m_parent)
-				any |= Engine.SendMessage(t.m_go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
-		}
-
-		void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
-		{
-			List<GameObject> all = new List<GameObject>();
-			Engine.CollectHierarchy(this, all);
-			bool any = false;
-			foreach (GameObject go in all) any |= Engine.SendMessage(go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
+				any |= Engine.SendMessage(t.m_go, methodName, null, false, SendMessageOptions.DontRequireReceiver);
 			if (!any && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
 		}
 	}

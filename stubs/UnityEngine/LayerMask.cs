@@ -12,8 +12,6 @@ namespace UnityEngine
 			s_names[8] = "GUI"; s_names[9] = "Layer_0"; s_names[10] = "Layer_1_Bricks";
 		}
 
-		public int value { get { return m_mask; } set { m_mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_mask = intVal; return m; }
 

@@ -30,8 +30,6 @@ namespace UnityEngine
 			m_started = true; m_startTime = Time.time;
 		}
 
-		public void Stop() { m_started = false; }
-
 		// The stand-in cannot decode video: a file whose text is a number gives the duration in seconds, any other file 1 s.
 		internal static MovieTexture FromFile(string file)
 		{

@@ -6,7 +6,6 @@ namespace UnityEngine
 		internal Collider m_collider;
 		internal Vector3 m_point;
 		public Collider collider { get { return m_collider; } }
-		public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
 		public Vector3 point { get { return m_point; } set { m_point = value; } }
 	}
 }

@@ -76,7 +76,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
 	}
 
 	public class ParticleSystemRenderer : Renderer { }

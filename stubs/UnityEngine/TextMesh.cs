@@ -8,7 +8,6 @@ namespace UnityEngine
 		public Font() { }
 		public Font(string name) { this.name = name; }
 
-		public Material material { get; set; }
 		public int fontSize { get; set; } = 13;
 	}
 

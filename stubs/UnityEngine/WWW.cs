@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): WWW; "file://" URLs are read at once, any other URL fails with "no network".
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -26,7 +25,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return true; } }
 		public string error { get; private set; }
-		public string text { get { return Encoding.UTF8.GetString(m_bytes); } }
 
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(m_bytes); }
 
