@@ -16,26 +16,13 @@ public static partial class Scenes
 		Engine.RegisterScene(Launcher, BuildLauncher);
 		Engine.RegisterScene("logo", BuildLogo);
 		Engine.RegisterScene("menu", BuildMenu);
-		RegisterLevelScenes();
-	}
-
-	// The other scenes (mapa, universalLevel1..4 and their _Low twins, levelEditor, levelEditor_Low,
-	// videoPlayer_ffmpeg, videoPlayer, the build-specific names): registered in their own files, which
-	// implement this method.
-	static partial void RegisterLevelScenes();
-
-	// The one implementation of the hook (a partial method has only one): each scene file registers its names.
-	static partial void RegisterLevelScenes()
-	{
+		// The other scenes (mapa, universalLevel1..4 and their _Low twins, levelEditor, levelEditor_Low,
+		// videoPlayer_ffmpeg, videoPlayer, the build-specific names): each file registers its names.
 		SceneMap.Register();
 		SceneLevel.Register();
 		SceneEditor.Register();
 		SceneVideo.Register();
 	}
-
-	// Hook for the tutorial prefabs: fills the S_TutorialSet list (set 0 mouse/keyboard, set 1 pad; 22 slots
-	// each) of one language's tutorial manager. Left blank when nobody implements it.
-	static partial void FillTutorials(string languageKey, System.Collections.Generic.List<S_TutorialSet> sets);
 
 	public static readonly string[] LanguageKeys = { "eng", "pl" };
 
@@ -45,7 +32,7 @@ public static partial class Scenes
 		return Engine.Prefab("Tutorials_" + languageKey, go =>
 		{
 			System.Collections.Generic.List<S_TutorialSet> sets = new System.Collections.Generic.List<S_TutorialSet> { new S_TutorialSet(), new S_TutorialSet() };
-			FillTutorials(languageKey, sets);
+			FillTutorials(sets);
 			Kit.Add<S_TutorialManager>(go, "tutorialArraysList", sets);
 		});
 	}

@@ -7,7 +7,8 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static partial void FillTutorials(string languageKey, List<S_TutorialSet> sets)
+	// The tutorial prefabs of a tutorial manager's sets (set 0 mouse/keyboard, set 1 pad; 22 slots each).
+	static void FillTutorials(List<S_TutorialSet> sets)
 	{
 		for (int s = 0; s < sets.Count; s++)
 		{
