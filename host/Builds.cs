@@ -22,6 +22,9 @@ public static class Builds
 
 	public static bool IsBuild(string name) { return s_table.ContainsKey(name); }
 
+	// A console build (its own input manager, which takes no launcher input) has no launcher: it starts on the logo scene.
+	public static bool HasLauncher { get { return Map(typeof(S_InputManager)) == typeof(S_InputManager); } }
+
 	// The class a scene of the current build holds for this one: a replacement derived from it (the
 	// input images manager of Ouya replaces the base images manager's usual subclass), else the type itself.
 	public static Type Map(Type type)

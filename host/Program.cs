@@ -29,7 +29,7 @@ public static class Program
 	}
 
 	// Puts the engine back to its start, registers the scenes for the build (null: the base classes),
-	// loads the launcher and runs its first frames.
+	// loads the launcher (a console build: the logo) and runs its first frames.
 	public static void Start(string build)
 	{
 		Engine.Reset();
@@ -44,7 +44,7 @@ public static class Program
 		Directory.SetCurrentDirectory(Path.GetDirectoryName(Application.dataPath));
 		PutFileBrowserOnPath();
 		Scenes.RegisterAll();
-		Engine.LoadFirstScene(Scenes.Launcher);
+		Engine.LoadFirstScene(Builds.HasLauncher ? Scenes.Launcher : "logo");
 		Engine.Frame();
 		Engine.Frame();
 	}

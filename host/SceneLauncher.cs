@@ -34,47 +34,9 @@ public static partial class Scenes
 	{
 		Camera cam = Kit.OrthoCamera("Camera", null, 300);
 		cam.gameObject.tag = "MainCamera";
-
-		// Settings first: S_InputManager and S_VideoManager read it in their Awake.
-		S_Settings settings = Kit.Add<S_Settings>(Kit.Obj("Settings"), "menuGUIPrefab", MainMenuPrefab());
-
-		GameObject[] tutorialManagers = new GameObject[LanguageKeys.Length];
-		for (int i = 0; i < LanguageKeys.Length; i++) tutorialManagers[i] = TutorialManagerPrefab(LanguageKeys[i]);
-		Kit.Add<S_Locals>(Kit.Obj("Locals"),
-			"localsFile", Kit.Text("Data/locals.xml"),
-			"languageKeys", LanguageKeys,
-			"languageNames", new[] { "English", "Polski" },
-			"languageEnums", new[] { SystemLanguage.English, SystemLanguage.Polish },
-			"langaugeFontModificator", new[] { 1f, 1f },
-			"langaugeTutorialScreenModificator", new[] { 1f, 1f },
-			"overrideFontStyle", new[] { false, false },
-			"tutorialManagers", tutorialManagers);
-
-		Kit.Add<S_GUIManager>(Kit.Obj("GUIManager"), "guiCamera", cam);
-
-		// The software cursor: a camera of its own (kept across scenes) that sees only the pointer sprite (on a layer
-		// of its own, so the camera never takes the scene's mouse events) and its ray.
-		Camera cursorCam = Kit.OrthoCamera("CursorCamera", null, 300, 10, 1 << CursorLayer);
-		GameObject pointer = Kit.Obj("Pointer", cursorCam.gameObject, 0, 0, 1);
-		pointer.layer = CursorLayer;
-		MeshRenderer pointerRenderer = Kit.Add<MeshRenderer>(pointer);
-		PackedSprite pointerSprite = Kit.Add<PackedSprite>(pointer, "width", 32f, "height", 32f);
-		GameObject ray = Kit.Obj("Ray", pointer);
-		S_CursorManager cursor = Kit.Add<S_CursorManager>(cursorCam.gameObject, "cursorMovementSpeed", 1500f, "guiCamera", cam,
-			"cursorTransform", pointer.transform, "rayTransform", ray.transform, "cursorRenderer", pointerRenderer, "cursorSprite", pointerSprite);
-
-		// Input: the UI library's manager sits on the kept input object, so it keeps the input reader across scenes.
-		GameObject input = Kit.Obj("Input");
-		UIManager ui = Kit.Add<UIManager>(input);
-		S_InputManager inputManager = Kit.Add<S_InputManager>(input, "uiManagerScript", ui, "cursorManager", cursor,
-			"currentMappingType", S_ButtonMapping.MappingType.LOADER);
-
-		Kit.Add(Kit.Obj("InputImages"), typeof(S_InputImagesManager));
-		Kit.Add<S_FPSCounter>(Kit.Obj("FPSCounter"));
-
-		GameObject audio = Kit.Obj("Audio");
-		Kit.Add<AudioController>(audio, "AudioCategories", AudioCategories());
-		Object.DontDestroyOnLoad(audio);
+		S_Settings settings = KeptObjects(cam);
+		// The launcher's own input object goes with its scene: the input type is chosen here.
+		S_InputManager inputManager = InputObject("destroyOnSceneLoad", true, "currentMappingType", S_ButtonMapping.MappingType.LOADER);
 
 		// The launcher screen.
 		GameObject loaderGo = Kit.Obj("Loader");
@@ -106,6 +68,59 @@ public static partial class Scenes
 		Kit.Button("Extras", loaderGo, settings, "ShowExtrasFolder", 250, -250, "loaderExtras");
 		buttons.Add(launch.transform);
 		inputManager.currentMapping = LoaderMapping(loaderGo, buttons.ToArray());
+	}
+
+	// The objects the game keeps across scenes (settings, localisation, GUI, cursor, input images, FPS counter, audio): in the
+	// launcher, or in the logo scene of a build that has no launcher.
+	static S_Settings KeptObjects(Camera cam)
+	{
+		// Settings first: S_InputManager and S_VideoManager read it in their Awake.
+		S_Settings settings = Kit.Add<S_Settings>(Kit.Obj("Settings"), "menuGUIPrefab", MainMenuPrefab());
+
+		GameObject[] tutorialManagers = new GameObject[LanguageKeys.Length];
+		for (int i = 0; i < LanguageKeys.Length; i++) tutorialManagers[i] = TutorialManagerPrefab(LanguageKeys[i]);
+		Kit.Add<S_Locals>(Kit.Obj("Locals"),
+			"localsFile", Kit.Text("Data/locals.xml"),
+			"languageKeys", LanguageKeys,
+			"languageNames", new[] { "English", "Polski" },
+			"languageEnums", new[] { SystemLanguage.English, SystemLanguage.Polish },
+			"langaugeFontModificator", new[] { 1f, 1f },
+			"langaugeTutorialScreenModificator", new[] { 1f, 1f },
+			"overrideFontStyle", new[] { false, false },
+			"tutorialManagers", tutorialManagers);
+
+		Kit.Add<S_GUIManager>(Kit.Obj("GUIManager"), "guiCamera", cam);
+
+		// The software cursor: a camera of its own (kept across scenes) that sees only the pointer sprite (on a layer
+		// of its own, so the camera never takes the scene's mouse events) and its ray.
+		Camera cursorCam = Kit.OrthoCamera("CursorCamera", null, 300, 10, 1 << CursorLayer);
+		GameObject pointer = Kit.Obj("Pointer", cursorCam.gameObject, 0, 0, 1);
+		pointer.layer = CursorLayer;
+		MeshRenderer pointerRenderer = Kit.Add<MeshRenderer>(pointer);
+		PackedSprite pointerSprite = Kit.Add<PackedSprite>(pointer, "width", 32f, "height", 32f);
+		GameObject ray = Kit.Obj("Ray", pointer);
+		Kit.Add<S_CursorManager>(cursorCam.gameObject, "cursorMovementSpeed", 1500f, "guiCamera", cam,
+			"cursorTransform", pointer.transform, "rayTransform", ray.transform, "cursorRenderer", pointerRenderer, "cursorSprite", pointerSprite);
+
+		Kit.Add(Kit.Obj("InputImages"), typeof(S_InputImagesManager));
+		Kit.Add<S_FPSCounter>(Kit.Obj("FPSCounter"));
+
+		GameObject audio = Kit.Obj("Audio");
+		Kit.Add<AudioController>(audio, "AudioCategories", AudioCategories());
+		Object.DontDestroyOnLoad(audio);
+		return settings;
+	}
+
+	// The input object: the UI library's manager sits on it beside the input manager, which drives the kept cursor.
+	static S_InputManager InputObject(params object[] fieldValues)
+	{
+		GameObject input = Kit.Obj("Input");
+		UIManager ui = Kit.Add<UIManager>(input);
+		S_InputManager inputManager = Kit.Add<S_InputManager>(input, "uiManagerScript", ui, "cursorManager", Object.FindObjectOfType<S_CursorManager>());
+		Kit.SetAll(inputManager, fieldValues);
+		// A console's input manager leaves the select axis to its scene: its pad's.
+		if (!Builds.HasLauncher) ui.actionAxis = inputManager.GetInputString() + "_Select";
+		return inputManager;
 	}
 
 	// Keyboard/pad navigation on the launcher: a grid of left/right arrows per row, then Launch.

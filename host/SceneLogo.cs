@@ -1,4 +1,5 @@
-// The logo scene: the intro logo panel that fades in with its sound, then leads to the menu.
+// The logo scene: the kept input object that reads the chosen input type (and in a build without a launcher, the kept
+// objects the launcher holds), and the intro logo panel that fades in with its sound, then leads to the menu.
 using UnityEngine;
 
 public static partial class Scenes
@@ -7,6 +8,8 @@ public static partial class Scenes
 	{
 		Camera cam = Kit.OrthoCamera("Camera", null, Screen.height / 2f);
 		cam.gameObject.tag = "MainCamera";
+		if (!Builds.HasLauncher) KeptObjects(cam);
+		InputObject();
 		// S_Logo destroys its parent when it is done.
 		GameObject logo = Kit.Obj("Logo");
 		GameObject intro = Kit.Obj("Intro", logo);

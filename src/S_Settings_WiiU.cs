@@ -15,6 +15,15 @@ public class S_Settings_WiiU : S_Settings
 		base.Awake ();
 	}
 
+	protected override void Start ()
+	{
+		base.Start ();
+
+		// With no launcher to do it, the tutorials and the pad's tips are set up here, as on Xbox.
+		S_Locals.instance.InstantiateTutorialManager();
+		S_Locals.instance.LoadTips(inputType);
+	}
+
 	protected override void SetDirectories()
 	{
 		// WiiU doesn't allow access to documents

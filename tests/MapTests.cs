@@ -71,7 +71,7 @@ public class MapTests : HostRun
 	public void AMapFeatureShowsItsBlueprintOnceItsLevelIsFinished()
 	{
 		Save(Enumerable.Range(0, 5).Select(l => new[] { l, 0, 3, 0 }).ToArray());
-		string shown = Run("click Map/World1/Feature1", "show");
+		string shown = Run("cursor 100 100", "frames 2", "click Map/World1/Feature1", "show");
 		Assert.Contains("MapGUI/BluePrint/Title: Anima shard", shown);
 		Assert.Contains("MapGUI/BluePrint/Description: Mice that walk through a shard collect it.", shown);
 		Assert.DoesNotContain("BluePrint/Title", Run("key Space", "frames 2", "show"));

@@ -1,4 +1,5 @@
-// Start-up jobs through the host's scenes, frame loop and typed commands: launcher settings, logo to menu, options.
+// Start-up jobs through the host's scenes, frame loop and typed commands: launcher settings, logo to menu, options, the
+// launcher's controls choice, the console builds' start and pad.
 using UnityEngine;
 using Xunit;
 
@@ -41,5 +42,35 @@ public class StartTests : HostRun
 		string shown = Run("click " + Menu + "Options/LanguageRight", "frames 2", "show");
 		Assert.Equal("pl", Setting("languageKey"));
 		Assert.Contains(Menu + "Options/MusicTitle: Muzyka", shown);
+	}
+
+	// The pad's axis moves down from Play and its select presses Options.
+	static string PadToOptions(string pad)
+	{
+		return Run("axis " + pad + "_MenuMove_Vertical -1", "frames 2", "axis " + pad + "_MenuMove_Vertical 0", "frames 30", "press " + pad + "_Select", "frames 3", "show");
+	}
+
+	[Fact]
+	public void GamepadChosenInTheLauncherDrivesTheMainMenu()
+	{
+		Run("click Loader/Controls/Right", "click Loader/Launch", "key Space", "seconds 4");
+		Assert.Contains(Menu + "Options/Back: Back", PadToOptions("XboxWindows"));
+	}
+
+	[Fact]
+	public void WiiUStartsOnTheLogoAndPlays()
+	{
+		Program.Start("wiiu");
+		Assert.Equal("logo", Application.loadedLevelName);
+		Run("seconds 8", "click " + Menu + "Main/Play", "seconds 4");
+		Assert.NotEqual("menu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void WiiUPadSelectOpensOptions()
+	{
+		Program.Start("wiiu");
+		Run("seconds 8");
+		Assert.Contains(Menu + "Options/Back: Back", PadToOptions("WiiU"));
 	}
 }

@@ -31,7 +31,7 @@ public class TutorialTests : HostRun
 		WaitFor(Bubble(1) + "The mice want the cheese");
 		Assert.Contains("LevelGUI/Tools/Undo", WaitFor(Bubble(2) + "When the cheese comes out"));
 		WaitFor(Bubble(3) + "Click the reel");
-		Run("click Reel(Clone)");
+		Run(CursorAt(Engine.Find("Reel(Clone)").transform.position), "frames 2", "mouse 0");
 		Assert.Contains(Bubble(4) + "Off they go!", Run("frames 2", "show"));
 
 		// The mice pace before the high step; 8 s later the square brick comes: take it once on its place, then drop it
