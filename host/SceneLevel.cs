@@ -140,6 +140,11 @@ public static class SceneLevel
 		Animation anim = Prefabs.Anim(go, "idle0", 2f, "idle1", 2f, "idle2", 2f, "idle3", 2f, "show0", 1.5f, "anima0", 1f, "anima1", 1f, "anima2", 1f, "anima3", 1f, "anima4", 1f,
 			"mouse_death0", 1f, "mouse_death1", 1f, "win0", 2f, "win1", 2f, "defeat0Start", 1f, "defeat0Loop", 1f, "defeat1", 2f);
 		anim.GetClip("defeat0Loop").wrapMode = WrapMode.Loop;
+		// Each reaction's clips end with the event that leaves it.
+		string[] ends = { "show", "OnShowAnimationEnd", "anima", "OnAnimaCollectedAnimationEnd", "mouse_death", "OnMouseDeathAnimationEnd", "win", "OnWinAnimationEnd", "idle", "OnIdleAnimationEnd" };
+		foreach (AnimationState state in anim)
+			for (int i = 0; i < ends.Length; i += 2)
+				if (state.name.StartsWith(ends[i])) state.clip.AddEvent(new AnimationEvent { time = state.length, functionName = ends[i + 1] });
 		Kit.Add<S_Cat>(go, "catRootTransform", go.transform, "catAnimations", anim, "meshRenderer", mesh, "catWibrysy", whiskers, "glassesPrefab", s_glasses,
 			"glassesParent", glassesParent.transform, "accessoresRenderers", new[] { hat },
 			"p_showAnimations", Clips(anim, "show0"), "p_idleAnimations", Clips(anim, "idle0", "idle1", "idle2", "idle3"),

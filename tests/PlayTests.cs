@@ -64,6 +64,24 @@ public class PlayTests : HostRun
 		Assert.Contains("SummaryScreen(Clone)/Body/Frames/Stats: 3/3 / 1/1", Run("seconds 11", "show"));
 	}
 
+	// The cat leaves each reaction as its clip ends: after the show it idles, a shard taken and a mouse fallen into the pit
+	// each make it react for a while, then it idles again.
+	[Fact]
+	public void TheCatReactsToAShardAndADeathAndIdlesAgain()
+	{
+		Play("<star x=\"4\" y=\"3\"/>", pit: "6,7");
+		Assert.Equal(S_Cat.CatState.IDLE, Kit.Get<S_Cat.CatState>(S_Cat.instance(), "p_currentCatState"));
+		string states = "";
+		Run("press Keyboard_Release");
+		for (int i = 0; i < 900; i++)
+		{
+			Engine.Frame();
+			string state = " " + Kit.Get(S_Cat.instance(), "p_currentCatState");
+			if (!states.EndsWith(state)) states += state;
+		}
+		Assert.Equal(" IDLE ANIMA_COLLECTED IDLE MOUSE_DEATH IDLE MOUSE_DEATH IDLE LOOSE", states);
+	}
+
 	// Destroy mode takes the brick under the pointer and counts down; move mode (its count at 0) picks up a moving brick.
 	[Fact]
 	public void DestroyModeRemovesABrickAndMoveModeTakesUpAMovingOne()

@@ -1,13 +1,24 @@
-// Stand-in for the Unity engine (UnityEngine): legacy Animation, AnimationState and AnimationClip; clips move nothing but play for length / speed of game time.
+// Stand-in for the Unity engine (UnityEngine): legacy Animation, AnimationState, AnimationClip and AnimationEvent; clips move nothing but play for
+// length / speed of game time, and a clip that passes an event's time sends its message to the animation's object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
+	}
+
 	public class AnimationClip : Object
 	{
+		internal readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+
 		public AnimationClip() { }
+
+		public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
 
 		// Read-only in Unity; the host sets it.
 		public float length { get; set; } = 1f;
@@ -19,7 +30,7 @@ namespace UnityEngine
 		internal Animation m_animation;
 		AnimationClip m_clip;
 		bool m_enabled;
-		float m_speed = 1f, m_anchorTime, m_timeAtAnchor;
+		float m_speed = 1f, m_anchorTime, m_timeAtAnchor, m_sampled;
 		WrapMode m_wrapMode;
 
 		internal AnimationState(Animation animation, AnimationClip clip, string name)
@@ -84,9 +95,22 @@ namespace UnityEngine
 			}
 		}
 
+		// The events passed since the last sample (on each loop of a looping clip), as messages to the animation's object.
+		internal void SendEvents()
+		{
+			bool loop = wrapMode == WrapMode.Loop && length > 0f;
+			float from = m_sampled, to = loop ? time : Math.Min(time, length);
+			if (!m_enabled || Queued || !m_clip || to <= from) return;
+			m_sampled = to;
+			foreach (AnimationEvent e in m_clip.m_events.ToArray())
+				for (float t = e.time; t <= to; t = loop ? t + length : float.PositiveInfinity)
+					if (t > from) Engine.SendMessage(m_animation.gameObject, e.functionName, null, false, SendMessageOptions.RequireReceiver);
+		}
+
 		internal void Start(float at)
 		{
 			m_enabled = true;
+			m_sampled = -1f;
 			m_timeAtAnchor = 0f;
 			m_anchorTime = at;
 		}
@@ -157,6 +181,8 @@ namespace UnityEngine
 		}
 
 		public void Stop() { foreach (AnimationState s in m_states) s.Halt(); }
+
+		internal void SendEvents() { foreach (AnimationState s in m_states.ToArray()) s.SendEvents(); }
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states).GetEnumerator(); }
 	}

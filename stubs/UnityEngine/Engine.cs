@@ -45,6 +45,7 @@ namespace UnityEngine
 			CallAll("Update");
 			ResumeCoroutines(Phase.Normal);
 			RunInvokes();
+			foreach (Component c in Live()) if (c is Animation a && c.m_enabledState) a.SendEvents();
 			CallAll("LateUpdate");
 			Triggers();
 			GuiTexts.Clear();
