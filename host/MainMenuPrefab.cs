@@ -53,13 +53,6 @@ public static partial class Scenes
 		UISlider sfx = Kit.Slider("Sfx", panel, 0.6f, 100, 250);
 		Kit.Label("MusicTitle", panel, "optionsMusic", -400, 150);
 		UISlider music = Kit.Slider("Music", panel, 0.6f, 100, 150);
-		foreach (UISlider s in new[] { sfx, music })
-		{
-			s.scriptWithMethodToInvoke = options;
-			s.whenToInvoke = POINTER_INFO.INPUT_EVENT.PRESS;
-		}
-		sfx.methodToInvoke = "SetSFXSliderInInputManager";
-		music.methodToInvoke = "SetMusicSliderInInputManager";
 		Kit.Label("TooltipsTitle", panel, "optionsTooltips", -400, 50);
 		UIStateToggleBtn tooltips = Kit.Toggle("Tooltips", panel, options, "TooltipsToggleBtnPressed", 0, "On", "Off");
 		tooltips.transform.localPosition = new Vector3(100, 50, 0);

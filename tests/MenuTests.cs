@@ -113,6 +113,17 @@ public class MenuTests : HostRun
 		Assert.Equal(new[] { "level_Beta.mcl" }, Directory.GetFiles(S_Settings.Instance.GetLevelEditorPath()).Select(Path.GetFileName));
 	}
 
+	// A mouse click on the SFX slider (400 pixels around screen point (1060, 790)) sets the volume; the panel still takes the
+	// mouse, whose next click, on Back at (960, 240), returns to the main menu.
+	[Fact]
+	public void AfterAMouseClickOnAVolumeSliderTheMouseStillClicksBack()
+	{
+		ToMenu();
+		string shown = Run("click " + Menu + "Main/Options", "frames 2", "cursor 1060 790", "frames 2", "mouse 0", "cursor 960 240", "frames 2", "mouse 0", "frames 2", "show");
+		Assert.Equal(0.5f, float.Parse(Setting("sfxVolume")), 3);
+		Assert.Contains(Menu + "Main/Play: Play", shown);
+	}
+
 	[Fact]
 	public void TheLoadingScreenShowsATip()
 	{
