@@ -934,12 +934,21 @@ public class S_Loader : MonoBehaviour
 	{
 		if(QualitySettings.GetQualityLevel() != 3)
 		{
+			vSyncCount = QualitySettings.vSyncCount;
+			antiAliasing = QualitySettings.antiAliasing;
+			texturesLevel = QualitySettings.masterTextureLimit;
+
 			qualitySetting = 3;
 			QualitySettings.SetQualityLevel(qualitySetting, true);
 			
 			SetQualityButtons();
 		}
 		
+		QualitySettings.vSyncCount = vSyncCount;
+
+		QualitySettings.antiAliasing = antiAliasing;
+		QualitySettings.masterTextureLimit = texturesLevel;
+
 		settingsScript.graphicEffects = false;
 		
 		effectsTextMesh.text = S_Locals.instance.GetCurrentLanguageString("loaderEffectsOff");
@@ -952,12 +961,21 @@ public class S_Loader : MonoBehaviour
 	{
 		if(QualitySettings.GetQualityLevel() != 3)
 		{
+			vSyncCount = QualitySettings.vSyncCount;
+			antiAliasing = QualitySettings.antiAliasing;
+			texturesLevel = QualitySettings.masterTextureLimit;
+
 			qualitySetting = 3;
 			QualitySettings.SetQualityLevel(qualitySetting, true);
 			
 			SetQualityButtons();
 		}
 		
+		QualitySettings.vSyncCount = vSyncCount;
+
+		QualitySettings.antiAliasing = antiAliasing;
+		QualitySettings.masterTextureLimit = texturesLevel;
+
 		settingsScript.graphicEffects = true;
 		effectsTextMesh.text = S_Locals.instance.GetCurrentLanguageString("loaderEffectsOn");
 		

@@ -90,6 +90,18 @@ public class RuleTests : HostRun
 			Assert.Equal(Value(chosen, row), Value(read, row));
 	}
 
+	[Fact]
+	public void TheEffectsArrowsSwitchToCustomWithTheShownValues()
+	{
+		string shown = Run("show");
+		Run("click Loader/Effects/Left", "click Loader/Launch", "frames 2");
+		Program.Start(null);
+		string read = Run("show");
+		Assert.Equal("Custom", Value(read, "Quality"));
+		foreach (string row in new[] { "VSync", "AA", "Textures" })
+			Assert.Equal(Value(shown, row), Value(read, row));
+	}
+
 	// ---- Localisation
 
 	[Fact]
