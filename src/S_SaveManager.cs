@@ -426,10 +426,10 @@ public class S_SaveManager : S_Mono {
 		{
 			int lvlWorldNumber = int.Parse(worldElement.Attributes[0].Value);
 			
-			if(lvlWorldNumber == worldNumber) {
-				continue; //this world is saved already in xml =>
+			if(worldElement.Name == "world" && lvlWorldNumber == worldNumber) {
+				break; //this world is saved already in xml =>
 			}
-			else { //save this world!
+			else if(worldElement.NextSibling == null) { //no entry records this world: save it!
 				XmlElement worldCompleted = xmlDoc.CreateElement("world");
 
 				XmlAttribute worldNumberAttribute = xmlDoc.CreateAttribute("number");

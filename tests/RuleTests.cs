@@ -37,6 +37,15 @@ public class RuleTests : HostRun
 		Assert.Equal(new[] { 3, 0 }, new[] { save.GetLevelInfo(1, 5).miceSurvived, save.GetLevelInfo(1, 5).animaCollected });
 	}
 
+	// The 20th level of world 1 won (its rail brick laid over the charged water): the world is recorded once.
+	[Fact]
+	public void TheLastWinOfTheFirstWorldRecordsTheWorldOnce()
+	{
+		PlayPremade(19, 0, 19);
+		Run("press Keyboard_Select", "frames 5", Cell(6, 8), "frames 2", "mouse 0", "seconds 2", "press Keyboard_Release", "seconds 20");
+		Assert.Single(Regex.Matches(File.ReadAllText(SavePath), "<world number=\"0\""));
+	}
+
 	// The scene's save manager is set to encrypt (its inspector flag) before it starts: a plain save still loads.
 	[Theory]
 	[InlineData(PlainSave)]
