@@ -1034,7 +1034,7 @@ public class S_Settings : MonoBehaviour
 		// An empty file name leaves the path empty, so explorer opens with no folder selected.
 		if(!filename.Equals(string.Empty))
 		{
-			path = levelEditorDirectory + filename;
+			path = Path.Combine(levelEditorDirectory, filename);
 		}
 		
 		OpenInWinFileBrowser(path);

@@ -1,6 +1,7 @@
 // The level editor job through the host's scenes, frame loop and typed commands: a level built in the editor is
 // saved as a .mcl file, the custom levels menu lists it, and Play loads it into the level scene.
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -50,5 +51,19 @@ public class EditorTests : HostRun
 		Assert.Equal(xml, S_LevelLoader.instance().currentLevelToLoadXmlString);
 		Assert.Equal(new Vector2(12, 1), S_Cheese.instance().GetArrayIndex());
 		Assert.Equal(new Vector2(2, 1), S_Reel.instance().GetArrayIndex());
+	}
+
+	// Submit shows the file the editor saved in the file browser, its path as the save joined it (backslashes and all).
+	[Theory]
+	[InlineData(null)]
+	[InlineData("steam")]
+	public void SubmitShowsTheSavedLevelsFile(string build)
+	{
+		string output = Host(build, "click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Create",
+			"seconds 4", "click EditorGUI/Top/Save", "seconds 1", @"type \b\b\b\b\b\b\b\b\bMyLevel\n", "seconds 3", "click EditorGUI/Top/Quit", "seconds 1",
+			"click EditorGUI/Windows/Quit/Ok", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Share");
+		string file = Regex.Match(output, @"\[file browser\] explorer.exe /select,(.*)\n").Groups[1].Value;
+		Assert.EndsWith("level_MyLevel.mcl", file);
+		Assert.True(File.Exists(file));
 	}
 }

@@ -1,6 +1,7 @@
 // The base of every test class: a run of the host program in-process with HOME in a temporary folder, and the typed-command
 // helpers more than one test file uses.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -31,6 +32,23 @@ public abstract class HostRun : IDisposable
 	protected static string Run(params string[] lines)
 	{
 		return string.Concat(lines.Select(line => Commands.Run(line) + "\n"));
+	}
+
+	// The host program itself in a process of its own (build null: the base one), reading the commands from a file: what it printed.
+	protected string Host(string build, params string[] lines)
+	{
+		string file = Path.Combine(home, "commands.txt");
+		File.WriteAllLines(file, lines);
+		ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath) { RedirectStandardOutput = true };
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		if (build != null) start.ArgumentList.Add(build);
+		start.ArgumentList.Add(file);
+		using (Process p = Process.Start(start))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
 	}
 
 	protected static string ToMenu() { return Run("click Loader/Launch", "key Space", "seconds 4", "show"); }

@@ -1,7 +1,6 @@
 // Menu-side jobs through the host's scenes and typed commands: achievements, leaderboards, videos, credits, custom
 // levels, the loading tip, the extras folder, quit, and each build's start.
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -22,22 +21,6 @@ public class MenuTests : HostRun
 	static void WriteLevel(string name, string mode, string lab = "1")
 	{
 		WriteLevelFile(name, "<level mode=\"" + mode + "\" labnumber=\"" + lab + "\"><width value=\"15\"/><mice number=\"3\"/><destroyTimes value=\"0\"/></level>");
-	}
-
-	// The host program itself in a process of its own, reading the commands from a file: what it printed.
-	string Host(params string[] lines)
-	{
-		string file = Path.Combine(home, "commands.txt");
-		File.WriteAllLines(file, lines);
-		ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath) { RedirectStandardOutput = true };
-		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-		start.ArgumentList.Add(file);
-		using (Process p = Process.Start(start))
-		{
-			string output = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			return output;
-		}
 	}
 
 	[Fact]
@@ -100,7 +83,7 @@ public class MenuTests : HostRun
 	{
 		WriteLevel("Alpha", "puzzle");
 		WriteLevel("Beta", "arcade");
-		string output = Host("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2",
+		string output = Host(null, "click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2",
 			"click " + Menu + "Editor/Arcade", "show", "click " + Menu + "Editor/Puzzle", "show", "click " + Menu + "Editor/Buttons/Share",
 			"click " + Menu + "Editor/Buttons/Delete", "seconds 1", "click " + Menu + "Editor/DeleteConfirm/Yes", "seconds 1", "show");
 		string[] shows = output.Split("texts on screen");
@@ -124,7 +107,7 @@ public class MenuTests : HostRun
 	[Fact]
 	public void ExtrasShowsTheGameFolderInTheFileBrowser()
 	{
-		Assert.Contains("[file browser] explorer.exe /select," + Application.dataPath + "\n", Host("click Loader/Extras"));
+		Assert.Contains("[file browser] explorer.exe /select," + Application.dataPath + "\n", Host(null, "click Loader/Extras"));
 	}
 
 	[Fact]
