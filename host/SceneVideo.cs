@@ -1,6 +1,6 @@
 // The video player scenes: videoPlayer_ffmpeg (S_Video_FFMPEG, its movie player on the picture object) and
 // videoPlayer (S_Video with a MovieTexture); the console builds' videoPlayer_ouya and videoPlayer_xbox use the
-// movie player too. Each has the picture, the fade panel, the skip button and the VIDEO_PLAYBACK mapping.
+// movie player too. Each has the picture, the fade panel, the skip button, the VIDEO_PLAYBACK mapping and the subtitles.
 using System;
 using UnityEngine;
 
@@ -35,12 +35,33 @@ public static class SceneVideo
 		Kit.Add<MeshRenderer>(fade.gameObject);
 		S_GUI_SpriteElement fadeElement = Kit.SpriteElement(fade.gameObject, Kit.Add<PackedSprite>(fade.gameObject, "width", 2880f, "height", 1800f));
 
-		S_Video video = (S_Video)Kit.Add(root, videoClass, "subtitlesPrefabs", new GameObject[5], "fadePanel", fade, "fadeSpriteScript", fadeElement,
+		S_Video video = (S_Video)Kit.Add(root, videoClass, "subtitlesPrefabs", Subtitles(), "fadePanel", fade, "fadeSpriteScript", fadeElement,
 			"videoGameObject", picture, "videoSpriteScript", pictureElement, "audioSource", audio);
 		if (video is S_Video_FFMPEG)
 			Kit.Set(video, "moviePlayerScript", Kit.Add<MoviePlayer>(picture));
 
 		UIButton skip = Kit.Button("Skip", root, video, "SkipVideo", 700, -450, "videoSkip");
 		Kit.Set(video, "buttonMappingScript", Kit.ListMapping(Kit.Obj("Mapping", root), S_ButtonMapping.MappingType.VIDEO_PLAYBACK, new Component[] { skip }));
+	}
+
+	// The subtitles prefab of each video (S_VideoManager.VideoType order): three lines, keys "subtitles" + type number + "_" + line,
+	// within the placeholder video's three seconds. The text stays hidden until S_Subtitles shows a line.
+	static readonly GameObject[] s_subtitles = new GameObject[5];
+
+	static GameObject[] Subtitles()
+	{
+		for (int i = 0; i < s_subtitles.Length; i++)
+			if (s_subtitles[i] == null)
+			{
+				string key = "subtitles" + i + "_";
+				s_subtitles[i] = Engine.Prefab("Subtitles", go =>
+				{
+					TextMesh text = Kit.AddText(go, null);
+					text.renderer.enabled = false;
+					Kit.Add<S_Subtitles>(go, "localizationKeys", new[] { key + 0, key + 1, key + 2 }, "timeToStart", new[] { 0f, 1f, 2f },
+						"timeToEnd", new[] { 0.9f, 1.9f, 2.9f }, "textMeshComponent", text, "textMeshGuiScript", go.GetComponent<S_GUI_TextMeshElement>());
+				});
+			}
+		return s_subtitles;
 	}
 }

@@ -207,4 +207,22 @@ public class RuleTests : HostRun
 		Assert.Contains("Videos/Video2: Anima", shown);
 		Assert.Contains("Videos/Video3: Locked", shown);
 	}
+
+	// Polish chosen: the prologue from the gallery shows its lines in turn; played again, a skip hides its line and no other comes.
+	[Fact]
+	public void AVideoShowsItsSubtitlesInTurnInTheChosenLanguageUntilASkip()
+	{
+		Run("click Loader/Language/Right");
+		ToMenu();
+		Run("click " + Menu + "Main/Videos", "frames 2", "click " + Menu + "Videos/Video0");
+		string lines = "";
+		for (int i = 0; i < 400; i++)
+		{
+			string line = Regex.Match(Run("frames 1", "show"), @"Subtitles\(Clone\): (.*)").Groups[1].Value;
+			if (line != "" && !lines.EndsWith(line + "\n")) lines += line + "\n";
+		}
+		Assert.Equal("Dawno temu na wzgórzu stało laboratorium.\nJego maszyny dzień i noc robiły ser.\nPotem zgasły światła.\n", lines);
+		Assert.Contains("Subtitles(Clone): Dawno", Run("click " + Menu + "Main/Videos", "frames 2", "click " + Menu + "Videos/Video0", "seconds 1.75", "show"));
+		Assert.DoesNotContain("Subtitles(Clone)", Run("click GUICamera/VideoPlayer/Skip", "frames 1", "show") + Run("seconds 1", "show"));
+	}
 }
