@@ -37,6 +37,15 @@ public class RuleTests : HostRun
 		Assert.Equal(new[] { 3, 0 }, new[] { save.GetLevelInfo(1, 5).miceSurvived, save.GetLevelInfo(1, 5).animaCollected });
 	}
 
+	// The 20th level of world 1 won (its rail brick laid over the charged water): the world is recorded once.
+	[Fact]
+	public void TheLastWinOfTheFirstWorldRecordsTheWorldOnce()
+	{
+		PlayPremade(19, 0, 19);
+		Run("press Keyboard_Select", "frames 5", Cell(6, 8), "frames 2", "mouse 0", "seconds 2", "press Keyboard_Release", "seconds 20");
+		Assert.Single(Regex.Matches(File.ReadAllText(SavePath), "<world number=\"0\""));
+	}
+
 	// The scene's save manager is set to encrypt (its inspector flag) before it starts: a plain save still loads.
 	[Theory]
 	[InlineData(PlainSave)]
@@ -88,6 +97,18 @@ public class RuleTests : HostRun
 		string read = Run("show");
 		foreach (string row in new[] { "Quality", "VSync", "AA", "Effects" })
 			Assert.Equal(Value(chosen, row), Value(read, row));
+	}
+
+	[Fact]
+	public void TheEffectsArrowsSwitchToCustomWithTheShownValues()
+	{
+		string shown = Run("show");
+		Run("click Loader/Effects/Left", "click Loader/Launch", "frames 2");
+		Program.Start(null);
+		string read = Run("show");
+		Assert.Equal("Custom", Value(read, "Quality"));
+		foreach (string row in new[] { "VSync", "AA", "Textures" })
+			Assert.Equal(Value(shown, row), Value(read, row));
 	}
 
 	// ---- Localisation
@@ -185,5 +206,23 @@ public class RuleTests : HostRun
 		string shown = ToMenu() + Run("click " + Menu + "Main/Videos", "frames 2", "show");
 		Assert.Contains("Videos/Video2: Anima", shown);
 		Assert.Contains("Videos/Video3: Locked", shown);
+	}
+
+	// Polish chosen: the prologue from the gallery shows its lines in turn; played again, a skip hides its line and no other comes.
+	[Fact]
+	public void AVideoShowsItsSubtitlesInTurnInTheChosenLanguageUntilASkip()
+	{
+		Run("click Loader/Language/Right");
+		ToMenu();
+		Run("click " + Menu + "Main/Videos", "frames 2", "click " + Menu + "Videos/Video0");
+		string lines = "";
+		for (int i = 0; i < 400; i++)
+		{
+			string line = Regex.Match(Run("frames 1", "show"), @"Subtitles\(Clone\): (.*)").Groups[1].Value;
+			if (line != "" && !lines.EndsWith(line + "\n")) lines += line + "\n";
+		}
+		Assert.Equal("Dawno temu na wzgórzu stało laboratorium.\nJego maszyny dzień i noc robiły ser.\nPotem zgasły światła.\n", lines);
+		Assert.Contains("Subtitles(Clone): Dawno", Run("click " + Menu + "Main/Videos", "frames 2", "click " + Menu + "Videos/Video0", "seconds 1.75", "show"));
+		Assert.DoesNotContain("Subtitles(Clone)", Run("click GUICamera/VideoPlayer/Skip", "frames 1", "show") + Run("seconds 1", "show"));
 	}
 }
