@@ -73,7 +73,7 @@ public class S_ButtonMapping : MonoBehaviour
     public virtual void SetThisButtonMapping()
     {
         // Touch input never moves the cursor to the start position.
-        if (true)
+        if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.TOUCH)
         {
             S_InputManager.instance().SetAndInitMapping(this, goToStartPositionOnStart);
         }

@@ -19,7 +19,7 @@ public class S_ButtonMappingTextField : S_ButtonMapping
 
     public override void SetThisButtonMapping()
     {
-        if (true)
+        if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.TOUCH)
         {
             S_InputManager.instance().SetAndInitMapping(this, goToStartPositionOnStart);
         }
@@ -53,7 +53,7 @@ public class S_ButtonMappingTextField : S_ButtonMapping
 
     void InputDelegate(ref POINTER_INFO pointer)
     {
-        if (false && pointer.evt == POINTER_INFO.INPUT_EVENT.PRESS)
+        if (S_InputManager.instance().CurrentInputType == S_InputManager.InputType.TOUCH && pointer.evt == POINTER_INFO.INPUT_EVENT.PRESS)
         {
             currentTextField = pointer.targetObj as UITextField;
             (pointer.targetObj as UITextField).transform.localScale = new Vector3(1, 1, 1);
