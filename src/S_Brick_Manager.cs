@@ -97,7 +97,6 @@ public class S_Brick_Manager : S_Mono
 	[SerializeField] protected float		p_fastForwardTimeScale			= 2f;
 	[SerializeField] protected float		p_timeBeforeSummary				= 1.5f;
 	[SerializeField] protected float		p_timeBeforeLevelEndPanel		= 3f;
-	[SerializeField] protected float		p_timeToLeaveAfterLevelEnd		= 15f;	//0 waits for a button
 	
 	//BRICKS
 	protected List<S_Brick>				p_activeBrickArray				= new List<S_Brick>();
@@ -1734,8 +1733,6 @@ public class S_Brick_Manager : S_Mono
 		p_ratList.Remove(rat);
 	}
 	
-	public List<S_Rat> GetRatList() {return p_ratList;}
-	
 	/// <summary>
 	/// Called when the cheese comes out (S_Cheese.PutCheese): the reel slows down and the mice
 	/// leave it one after another.
@@ -1826,11 +1823,6 @@ public class S_Brick_Manager : S_Mono
 	/// </summary>
 	public void SpawnInvisibleWall(Vector2 arrayIndex)
 	{
-		if (p_invisibleWallPrefab == null)
-		{
-			return;
-		}
-		
 		Vector2 wallIndex = arrayIndex.x <= 0 ? arrayIndex - Vector2.right : arrayIndex + Vector2.right;
 		
 		Instantiate(p_invisibleWallPrefab.gameObject, CalculateBrickPosition(wallIndex, null), Quaternion.identity);
@@ -2373,16 +2365,12 @@ public class S_Brick_Manager : S_Mono
 		
 		yield return StartCoroutine(WaitForTime(p_timeBeforeSummary));
 		
-		if (win && p_summaryScreenPrefab)
+		if (win)
 		{
 			GameObject summaryObject = Instantiate(p_summaryScreenPrefab) as GameObject;
 			S_SummaryScreen summaryScreen = summaryObject.GetComponent<S_SummaryScreen>();
-			
-			if (summaryScreen)
-			{
-				summaryScreen.SetLevelSummary(p_numberOfCollectedAnima, p_miceList.Count);
-				summaryScreen.BringIn();
-			}
+			summaryScreen.SetLevelSummary(p_numberOfCollectedAnima, p_miceList.Count);
+			summaryScreen.BringIn();
 		}
 		
 		yield return StartCoroutine(WaitForTime(p_timeBeforeLevelEndPanel));
@@ -2410,13 +2398,6 @@ public class S_Brick_Manager : S_Mono
 		if (p_levelEndMapping && !p_pauseMenuShown)
 		{
 			p_levelEndMapping.SetThisButtonMapping();
-		}
-		
-		if (p_timeToLeaveAfterLevelEnd > 0f)
-		{
-			yield return StartCoroutine(WaitForTime(p_timeToLeaveAfterLevelEnd));
-			
-			ContinueFromButton();
 		}
 	}
 	

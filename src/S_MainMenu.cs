@@ -151,17 +151,8 @@ public class S_MainMenu : MonoBehaviour
 		if (levelLoader.LoadingScene)
 			return;
 
-		// Until the first level is finished the game starts with the intro video and then that level.
-		if (S_SaveManager.instance.GetUnlockedLevelsInWorld(0, S_Brick_Manager.GameMode.Puzzle).Contains(0))
-		{
-			levelLoader.LoadScene(levelLoader.GetMapSceneName(), S_Settings.Instance.menuSceneName);
-			HideMenu();
-		}
-		else
-		{
-			GoToVideo();
-			S_VideoManager.instance().PlayVideoAndGoToLevel(S_VideoManager.VideoType.INTRO, Vector2.zero, false, true, true);
-		}
+		levelLoader.LoadScene(levelLoader.GetMapSceneName(), S_Settings.Instance.menuSceneName);
+		HideMenu();
 	}
 
 	private void OptionsPressed()

@@ -46,8 +46,8 @@ public class LevelTests : HostRun
 		Assert.Equal(3, saved.miceSurvived);
 		Assert.Contains("levelNumber=\"1\"", File.ReadAllText(save));
 
-		// After the summary the level leaves for the map by itself, where the cog of level 3 has appeared.
-		Run("seconds 20");
+		// The summary's Continue leads back to the map, where the cog of level 3 has appeared.
+		Run("seconds 3", "click LevelGUI/Win/Continue", "seconds 4");
 		Assert.Equal("mapa", Application.loadedLevelName);
 		Assert.Contains("Label: 3", Run("show"));
 	}

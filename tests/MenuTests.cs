@@ -41,12 +41,13 @@ public class MenuTests : HostRun
 	}
 
 	[Fact]
-	public void AStatCrossingAGoalPopsTheAchievementUpAndTheViewListsItCompleted()
+	public void AWonLevelPopsItsAchievementUpAndTheViewListsItCompleted()
 	{
-		ToMenu();
-		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 1, true, true);
-		Assert.Contains("AchievementPopUp/Name: First steps", Run("seconds 1", "show"));
-		Run("click " + Menu + "Main/Achievements", "frames 2");
+		// Level 2 won as in the level job (the square brick into the pit at columns 6 and 7): the first level the stats count.
+		PlayPremade(1, 0, 1);
+		Run("press Keyboard_Select", "frames 5", Cell(6, 8), "frames 2", "mouse 0", "seconds 2", "click Reel(Clone)", "seconds 15");
+		Assert.Contains("AchievementPopUp/Name: First steps", Run("show"));
+		Run("seconds 3", "click LevelGUI/Win/Continue", "seconds 4", "click MapGUI/Back", "seconds 4", "click " + Menu + "Main/Achievements", "frames 2");
 		Assert.Contains("LevelLoader/Tooltip/Label: First steps : completed", Hover(Menu + "Achievements/Slot0"));
 	}
 

@@ -140,7 +140,7 @@ public class PlayRuleTests : HostRun
 		Play("<rat x=\"9\" y=\"3\"/>", mice: 1);
 		Run("press Keyboard_Release", "seconds 6");
 		Assert.Empty(M.GetMouseList());
-		Assert.Single(M.GetRatList());
+		Assert.Single(Object.FindObjectsOfType<S_Rat>());
 	}
 
 	// ---- Brick kinds

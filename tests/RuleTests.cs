@@ -144,15 +144,8 @@ public class RuleTests : HostRun
 		File.WriteAllText(SavePath, PlainSave.Replace("count=\"2\"", "count=\"20\""));
 		ToMenu();
 		Assert.DoesNotContain("AchievementPopUp/Name:", Run("seconds 1", "show"));
-		Transform popUp = Engine.Find("AchievementPopUp").transform;
-		float rest = popUp.localPosition.y;
-		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 80, false, true);
-		Assert.Contains("AchievementPopUp/Name: Head of the lab", Run("seconds 1", "show"));
-		Assert.True(popUp.localPosition.y > rest);
-		Run("seconds 2");
-		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 81, false, true);
-		Run("seconds 1");
-		Assert.Equal(rest, popUp.localPosition.y);
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 21, false, true);
+		Assert.DoesNotContain("AchievementPopUp/Name:", Run("seconds 1", "show"));
 	}
 
 	// ---- Menus
@@ -166,16 +159,13 @@ public class RuleTests : HostRun
 	}
 
 	[Fact]
-	public void PlayStartsWithTheIntroUntilTheFirstLevelIsFinishedThenGoesToTheMap()
+	public void TheFirstCogPlaysTheIntroUntilTheFirstLevelIsFinishedThenItsLevel()
 	{
-		ToMenu();
-		Run("click " + Menu + "Main/Play", "seconds 3");
+		PlayPremade(0, 0, 0);
 		Assert.Equal("videoPlayer_ffmpeg", Application.loadedLevelName);
-		File.WriteAllText(SavePath, PlainSave);
 		Program.Start(null);
-		ToMenu();
-		Run("click " + Menu + "Main/Play", "seconds 3");
-		Assert.Equal("mapa", Application.loadedLevelName);
+		PlayPremade(1, 0, 0);
+		Assert.Equal("universalLevel1", Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -20,8 +20,9 @@ public class TutorialTests : HostRun
 	[Fact]
 	public void TheStartTutorialFollowsThePlayerToTheWonFirstLevel()
 	{
-		// A new player: Play shows the intro, then the first level with its start tutorial; the tools wait.
-		Run("click Loader/Launch", "key Space", "seconds 4", "click GUICamera/MainMenu(Clone)/Main/Play", "seconds 3", "click GUICamera/VideoPlayer/Skip", "seconds 3");
+		// A new player: the first cog on the map shows the intro, then the first level with its start tutorial; the tools wait.
+		PlayPremade(0, 0, 0);
+		Run("click GUICamera/VideoPlayer/Skip", "seconds 3");
 		Assert.Equal("universalLevel1", Application.loadedLevelName);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<S_TutorialStart>());
 		Assert.Contains("Frame0: Welcome to the lab!", Run("show"));
