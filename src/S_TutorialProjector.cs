@@ -175,16 +175,10 @@ public class S_TutorialProjector : S_Mono
 	}
 
 	/// <summary>
-	/// Turns to yRotation about the vertical axis after delayDuration; undo turns at once.
+	/// Turns to yRotation about the vertical axis after delayDuration.
 	/// </summary>
 	protected virtual void ResetLocalRotation(float delayDuration, float yRotation, bool undo = false)
 	{
-		if (undo)
-		{
-			thisTransform.localRotation = Quaternion.Euler(0, yRotation, 0);
-			return;
-		}
-
 		HOTween.To(thisTransform, .5f, new TweenParms().Delay(delayDuration).Prop("localRotation", Quaternion.Euler(0, yRotation, 0)));
 	}
 

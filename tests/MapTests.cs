@@ -31,7 +31,7 @@ public class MapTests : HostRun
 	static Vector2 OnScreen(string path) { return Gui.WorldToScreenPoint(Engine.Find(path).transform.position); }
 
 	// Lab 1 finished but for level 2: the next lab stays shut and the cogs show their ranks. Level 2 won (the rail's square in
-	// its pit) plays its song's puzzle part, the arcade part after the release and the success jingle; the map it returns to
+	// its pit) plays its song's puzzle part, the arcade part after the release and the success jingle; the map its Continue returns to
 	// plays the new-lab video and opens at lab 2. Previous lab and the keyboard past the last cog move between the labs; the
 	// menu plays its theme again.
 	[Fact]
@@ -49,6 +49,7 @@ public class MapTests : HostRun
 		Run("press Keyboard_Select", "frames 5", Cell(6, 8), "frames 2", "mouse 0", "seconds 2", "click Reel(Clone)", "seconds 2");
 		Assert.True(S_MusicController.instance().IsPlayingArcadeMusic());
 		Assert.True(Soon(() => Run("tree").Contains("Success [AudioSource")));
+		Run("seconds 5", "click LevelGUI/Win/Continue");
 
 		Assert.True(Soon(() => Application.loadedLevelName == "videoPlayer_ffmpeg"));
 		Assert.Equal(S_VideoManager.VideoType.NEW_WORLD, S_VideoManager.instance().GetCurrentVideoType());
