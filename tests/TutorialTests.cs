@@ -24,7 +24,7 @@ public class TutorialTests : HostRun
 		PlayPremade(0, 0, 0);
 		Run("click GUICamera/VideoPlayer/Skip", "seconds 3");
 		Assert.Equal("universalLevel1", Application.loadedLevelName);
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType<S_TutorialStart>());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<S_TutorialStart>());
 		Assert.Contains("Frame0: Welcome to the lab!", Run("show"));
 		Assert.Null(Engine.Find("LevelGUI/Tools"));
 
@@ -52,7 +52,7 @@ public class TutorialTests : HostRun
 		// Placed right: the projector flies away with no bubble; the mice climb the stair to the cheese.
 		string shown = Run("seconds 2", "show");
 		Assert.DoesNotContain("Bubbles/", shown);
-		Assert.True(UnityEngine.Object.FindObjectOfType<S_TutorialStart>().GetComponentInChildren<S_TutorialProjector>().transform.position.x > 20);
+		Assert.True(UnityEngine.Object.FindObjectsOfType<S_TutorialStart>().Single().GetComponentInChildren<S_TutorialProjector>().transform.position.x > 20);
 		Run("seconds 15");
 		Assert.True(manager.GetLevelEnded());
 		Assert.Equal(3, manager.GetMouseList().Count(m => m.IsInCheese()));

@@ -25,7 +25,6 @@ public interface IUIObject
 public interface IKeyFocusable
 {
 	void TypeText(string typed);
-	void Commit();
 }
 
 public interface IUIListObject : IUIObject

@@ -39,11 +39,6 @@ public class SpriteRoot : MonoBehaviour
 		hidden = tf;
 	}
 
-	public bool IsHidden()
-	{
-		return hidden;
-	}
-
 	public void UpdateCamera()
 	{
 	}

@@ -28,13 +28,9 @@ namespace UnityEngine
 		public Animation animation { get { return m_go.animation; } }
 
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
 	}

@@ -34,6 +34,5 @@ namespace UnityEngine
 	public class GUISkin : Object
 	{
 		public GUIStyle label = new GUIStyle { name = "label", normal = new GUIStyleState { textColor = Color.white } };
-		public Font font;
 	}
 }

@@ -63,8 +63,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(Transform)) return m_transform;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Cloner.NewInstance(type);
 			Attach(c);
 			Engine.Created(this, new List<Component> { c });

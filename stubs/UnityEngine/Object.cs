@@ -64,8 +64,6 @@ namespace UnityEngine
 			return found.Count > 0 ? found[0] : null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, false, default(Vector3), default(Quaternion)); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, true, position, rotation); }
 	}
@@ -74,7 +72,6 @@ namespace UnityEngine
 	static class Cloner
 	{
 		static readonly Assembly s_engine = typeof(Object).Assembly;
-		static readonly Dictionary<Type, FieldInfo[]> s_fieldCache = new Dictionary<Type, FieldInfo[]>();
 
 		class Ctx
 		{

@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
 		// The file is the path itself or the path plus one extension ("X.avi" -> "X.avi.bytes", "Levels/l1" -> "Levels/l1.xml"),
 		// names matched without regard to case as Unity does; a missing file gives null.
 		public static Object Load(string path, Type systemTypeInstance)

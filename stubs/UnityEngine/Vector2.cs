@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public struct Vector2
 	{
-		public const float kEpsilon = 1E-05f;
 		public float x, y;
 
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
