@@ -31,7 +31,7 @@ public static class SceneMap
 			GameObject worldGo = Kit.Obj("World" + (w + 1), root, w * WorldSpacing);
 			Vector3[] cogPositions = new Vector3[20];
 			for (int l = 0; l < 20; l++) cogPositions[l] = CogPosition(l);
-			worlds[w] = Kit.Add<S_WorldMap>(worldGo, "p_worldNumber", w, "p_cogPrefab", cogPrefab, "p_cogPositions", cogPositions, "p_cogSpacing", CogSpacing);
+			worlds[w] = Kit.Add<S_WorldMap>(worldGo, "p_worldNumber", w, "p_cogPrefab", cogPrefab, "p_cogPositions", cogPositions);
 			// Two features a world: the first opens after its world's 5th level, the second after the 10th.
 			MapFeature(worldGo, "Feature1", 4, -10f, "wikiFeature" + (w * 2));
 			MapFeature(worldGo, "Feature2", 9, 10f, "wikiFeature" + (w * 2 + 1));

@@ -643,8 +643,7 @@ public class S_Brick_Manager : S_Mono
 	{
 		S_TutorialManager tutorialManager = S_TutorialManager.Instance;
 		
-		if (p_gameMode != GameMode.Puzzle || !S_LevelLoader.instance().playingPremadeLevel || S_Settings.Instance.tutorialsDisabled
-		    || tutorialManager == null || tutorialManager.tutorialArraysList.Count == 0)
+		if (p_gameMode != GameMode.Puzzle || !S_LevelLoader.instance().playingPremadeLevel || S_Settings.Instance.tutorialsDisabled)
 		{
 			return null;
 		}
@@ -1861,14 +1860,7 @@ public class S_Brick_Manager : S_Mono
 	
 	public void ManageSpeedToggleState()
 	{
-		if (p_playSpeedToggle == null)
-		{
-			return;
-		}
-		
-		S_Cheese cheese = S_Cheese.instance();
-		
-		if (cheese == null || !cheese.p_cheeseOut)
+		if (!S_Cheese.instance().p_cheeseOut)
 		{
 			p_playSpeedToggle.SetToggleState(0);
 		}
@@ -1928,10 +1920,7 @@ public class S_Brick_Manager : S_Mono
 		S_Cat.instance().ChangeAnimationSpeed(pause);
 		gridScript.SetGridAnimationSpeed(pause);
 		
-		if (S_PostProcessManager.instance())
-		{
-			S_PostProcessManager.instance().SetActivePauseEffectEnabled(pause);
-		}
+		S_PostProcessManager.instance().SetActivePauseEffectEnabled(pause);
 	}
 	
 	#endregion
@@ -2395,7 +2384,7 @@ public class S_Brick_Manager : S_Mono
 		
 		levelEndPanel.SetActive(true);
 		
-		if (p_levelEndMapping && !p_pauseMenuShown)
+		if (!p_pauseMenuShown)
 		{
 			p_levelEndMapping.SetThisButtonMapping();
 		}
@@ -2489,8 +2478,8 @@ public class S_Brick_Manager : S_Mono
 		Time.timeScale = 1f;
 	}
 	
-	public int GetWorldNumber() {return S_LevelLoader.instance() != null ? S_LevelLoader.instance().GetWorldNumber() : -1;}
-	public int GetLevelNumber() {return S_LevelLoader.instance() != null ? S_LevelLoader.instance().GetLevelNumber() : -1;}
+	public int GetWorldNumber() {return S_LevelLoader.instance().GetWorldNumber();}
+	public int GetLevelNumber() {return S_LevelLoader.instance().GetLevelNumber();}
 	
 	#endregion
 	
@@ -2498,10 +2487,7 @@ public class S_Brick_Manager : S_Mono
 	
 	public void SetGameButtonMapping()
 	{
-		if (p_gameMapping)
-		{
-			p_gameMapping.SetThisButtonMapping();
-		}
+		p_gameMapping.SetThisButtonMapping();
 	}
 	
 	public void RevealToolsPanel()
@@ -2545,11 +2531,7 @@ public class S_Brick_Manager : S_Mono
 		Time.timeScale = 0f;
 		
 		p_pauseMenuPanel.SetActive(true);
-		
-		if (p_pauseMenuMapping)
-		{
-			p_pauseMenuMapping.SetThisButtonMapping();
-		}
+		p_pauseMenuMapping.SetThisButtonMapping();
 	}
 	
 	public void HidePauseMenu()
@@ -2579,22 +2561,14 @@ public class S_Brick_Manager : S_Mono
 	{
 		p_pauseMenuPanel.SetActive(false);
 		p_optionsPanel.SetActive(true);
-		
-		if (p_optionsMapping)
-		{
-			p_optionsMapping.SetThisButtonMapping();
-		}
+		p_optionsMapping.SetThisButtonMapping();
 	}
 	
 	public void HideOptionsFromButton()
 	{
 		p_optionsPanel.SetActive(false);
 		p_pauseMenuPanel.SetActive(true);
-		
-		if (p_pauseMenuMapping)
-		{
-			p_pauseMenuMapping.SetThisButtonMapping();
-		}
+		p_pauseMenuMapping.SetThisButtonMapping();
 	}
 	
 	#endregion

@@ -100,11 +100,7 @@ public class S_MainMenu : MonoBehaviour
 		}
 		else if (panel == p_levelEditorMenuPanel)
 		{
-			S_CustomLevelsMenu customLevelsMenu = panel.GetComponentInChildren<S_CustomLevelsMenu>();
-			if (customLevelsMenu)
-			{
-				customLevelsMenu.ShowLevelList();
-			}
+			panel.GetComponentInChildren<S_CustomLevelsMenu>().ShowLevelList();
 		}
 	}
 

@@ -85,19 +85,15 @@ public class S_StatsManager : MonoBehaviour
 		p_statsLoaded = true;
 
 		S_AchievementManager achievementManager = S_AchievementManager.instance();
+		bool showNotification = achievementManager.showAchievementNotification;
+		achievementManager.showAchievementNotification = false;
 
-		if (achievementManager)
+		foreach (KeyValuePair<StatTypes, int> stat in statsDictionary)
 		{
-			bool showNotification = achievementManager.showAchievementNotification;
-			achievementManager.showAchievementNotification = false;
-
-			foreach (KeyValuePair<StatTypes, int> stat in statsDictionary)
-			{
-				achievementManager.UpdateAchievementsOfType(stat.Key, stat.Value);
-			}
-
-			achievementManager.showAchievementNotification = showNotification;
+			achievementManager.UpdateAchievementsOfType(stat.Key, stat.Value);
 		}
+
+		achievementManager.showAchievementNotification = showNotification;
 
 		// A score from earlier sessions reaches the board even before the next level is won.
 		if (statsDictionary[p_leaderboardStat] > 0)
@@ -190,10 +186,7 @@ public class S_StatsManager : MonoBehaviour
 
 	private void UpdateAchievements(StatTypes type, int value)
 	{
-		if (S_AchievementManager.instance())
-		{
-			S_AchievementManager.instance().UpdateAchievementsOfType(type, value);
-		}
+		S_AchievementManager.instance().UpdateAchievementsOfType(type, value);
 	}
 
 	private void SubmitLeaderboardScore(StatTypes type, int value)

@@ -14,9 +14,7 @@ public class S_WorldMap : MonoBehaviour
 	[SerializeField]
 	private GameObject p_cogPrefab;
 	[SerializeField]
-	private Vector3[] p_cogPositions;          //Local positions of the cogs; missing ones are put in a row
-	[SerializeField]
-	private float p_cogSpacing = 2.0f;
+	private Vector3[] p_cogPositions;          //Local positions of the cogs
 
 	private const int LEVELS_IN_WORLD = 20;
 
@@ -95,14 +93,7 @@ public class S_WorldMap : MonoBehaviour
 		Transform cogTransform = cogObject.transform;
 		cogTransform.parent = transform;
 
-		if (p_cogPositions != null && level < p_cogPositions.Length)
-		{
-			cogTransform.localPosition = p_cogPositions[level];
-		}
-		else
-		{
-			cogTransform.localPosition = new Vector3(level * p_cogSpacing, 0, 0);
-		}
+		cogTransform.localPosition = p_cogPositions[level];
 
 		cog.Init(level, p_worldNumber);
 		cog.cogType = GetCogType(S_SaveManager.instance.GetLevelInfo(p_worldNumber, level));
@@ -150,9 +141,6 @@ public class S_WorldMap : MonoBehaviour
 
 	public void SetMapFeatureColliders(bool valueToSet)
 	{
-		if (p_mapFeatures == null)
-			return;
-
 		foreach (S_MapFeature mapFeature in p_mapFeatures)
 		{
 			if (valueToSet)
