@@ -37,7 +37,6 @@ public class UISlider : AutoSpriteControlBase
 				go.transform.localPosition = Vector3.zero;
 				knob = go.AddComponent<UIScrollKnob>();
 			}
-			knob.slider = this;
 			PlaceKnob();
 		}
 		return knob;
@@ -70,5 +69,4 @@ public class UISlider : AutoSpriteControlBase
 
 public class UIScrollKnob : UIButton
 {
-	public UISlider slider;
 }
