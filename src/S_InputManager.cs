@@ -592,10 +592,10 @@ public class S_InputManager : S_Mono {
 		joypadString += "Windows";
 		string[] inputTypeStrings = {InputType.Mouse.ToString(), InputType.Keyboard.ToString(), 
 			joypadString};
-		// InputType has three values, so this is 2 slots: index 0 reads the Keyboard axes and
+		// inputTypeStrings has three entries, so this is 2 slots: index 0 reads the Keyboard axes and
 		// index 1 the XboxWindows axes, because the axis loops read inputTypeStrings at
 		// axisTypeIndex + 1.
-		float[] horizontalAxisValues = new float[System.Enum.GetNames(typeof(InputType)).Length - 1];
+		float[] horizontalAxisValues = new float[inputTypeStrings.Length - 1];
 		float[] verticalAxisValues = new float[horizontalAxisValues.Length];
 		// One more slot than the axis arrays: indexes 0 and 1 hold Mouse and Keyboard select, and
 		// the last slot, filled after the loop, holds the gamepad select.
