@@ -97,7 +97,6 @@ public class S_Brick_Manager : S_Mono
 	[SerializeField] protected float		p_fastForwardTimeScale			= 2f;
 	[SerializeField] protected float		p_timeBeforeSummary				= 1.5f;
 	[SerializeField] protected float		p_timeBeforeLevelEndPanel		= 3f;
-	[SerializeField] protected float		p_timeToLeaveAfterLevelEnd		= 15f;	//0 waits for a button
 	
 	//BRICKS
 	protected List<S_Brick>				p_activeBrickArray				= new List<S_Brick>();
@@ -644,8 +643,7 @@ public class S_Brick_Manager : S_Mono
 	{
 		S_TutorialManager tutorialManager = S_TutorialManager.Instance;
 		
-		if (p_gameMode != GameMode.Puzzle || !S_LevelLoader.instance().playingPremadeLevel || S_Settings.Instance.tutorialsDisabled
-		    || tutorialManager == null || tutorialManager.tutorialArraysList.Count == 0)
+		if (p_gameMode != GameMode.Puzzle || !S_LevelLoader.instance().playingPremadeLevel || S_Settings.Instance.tutorialsDisabled)
 		{
 			return null;
 		}
@@ -1734,8 +1732,6 @@ public class S_Brick_Manager : S_Mono
 		p_ratList.Remove(rat);
 	}
 	
-	public List<S_Rat> GetRatList() {return p_ratList;}
-	
 	/// <summary>
 	/// Called when the cheese comes out (S_Cheese.PutCheese): the reel slows down and the mice
 	/// leave it one after another.
@@ -1826,11 +1822,6 @@ public class S_Brick_Manager : S_Mono
 	/// </summary>
 	public void SpawnInvisibleWall(Vector2 arrayIndex)
 	{
-		if (p_invisibleWallPrefab == null)
-		{
-			return;
-		}
-		
 		Vector2 wallIndex = arrayIndex.x <= 0 ? arrayIndex - Vector2.right : arrayIndex + Vector2.right;
 		
 		Instantiate(p_invisibleWallPrefab.gameObject, CalculateBrickPosition(wallIndex, null), Quaternion.identity);
@@ -1869,14 +1860,7 @@ public class S_Brick_Manager : S_Mono
 	
 	public void ManageSpeedToggleState()
 	{
-		if (p_playSpeedToggle == null)
-		{
-			return;
-		}
-		
-		S_Cheese cheese = S_Cheese.instance();
-		
-		if (cheese == null || !cheese.p_cheeseOut)
+		if (!S_Cheese.instance().p_cheeseOut)
 		{
 			p_playSpeedToggle.SetToggleState(0);
 		}
@@ -1936,10 +1920,7 @@ public class S_Brick_Manager : S_Mono
 		S_Cat.instance().ChangeAnimationSpeed(pause);
 		gridScript.SetGridAnimationSpeed(pause);
 		
-		if (S_PostProcessManager.instance())
-		{
-			S_PostProcessManager.instance().SetActivePauseEffectEnabled(pause);
-		}
+		S_PostProcessManager.instance().SetActivePauseEffectEnabled(pause);
 	}
 	
 	#endregion
@@ -2373,16 +2354,12 @@ public class S_Brick_Manager : S_Mono
 		
 		yield return StartCoroutine(WaitForTime(p_timeBeforeSummary));
 		
-		if (win && p_summaryScreenPrefab)
+		if (win)
 		{
 			GameObject summaryObject = Instantiate(p_summaryScreenPrefab) as GameObject;
 			S_SummaryScreen summaryScreen = summaryObject.GetComponent<S_SummaryScreen>();
-			
-			if (summaryScreen)
-			{
-				summaryScreen.SetLevelSummary(p_numberOfCollectedAnima, p_miceList.Count);
-				summaryScreen.BringIn();
-			}
+			summaryScreen.SetLevelSummary(p_numberOfCollectedAnima, p_miceList.Count);
+			summaryScreen.BringIn();
 		}
 		
 		yield return StartCoroutine(WaitForTime(p_timeBeforeLevelEndPanel));
@@ -2407,16 +2384,9 @@ public class S_Brick_Manager : S_Mono
 		
 		levelEndPanel.SetActive(true);
 		
-		if (p_levelEndMapping && !p_pauseMenuShown)
+		if (!p_pauseMenuShown)
 		{
 			p_levelEndMapping.SetThisButtonMapping();
-		}
-		
-		if (p_timeToLeaveAfterLevelEnd > 0f)
-		{
-			yield return StartCoroutine(WaitForTime(p_timeToLeaveAfterLevelEnd));
-			
-			ContinueFromButton();
 		}
 	}
 	
@@ -2508,8 +2478,8 @@ public class S_Brick_Manager : S_Mono
 		Time.timeScale = 1f;
 	}
 	
-	public int GetWorldNumber() {return S_LevelLoader.instance() != null ? S_LevelLoader.instance().GetWorldNumber() : -1;}
-	public int GetLevelNumber() {return S_LevelLoader.instance() != null ? S_LevelLoader.instance().GetLevelNumber() : -1;}
+	public int GetWorldNumber() {return S_LevelLoader.instance().GetWorldNumber();}
+	public int GetLevelNumber() {return S_LevelLoader.instance().GetLevelNumber();}
 	
 	#endregion
 	
@@ -2517,10 +2487,7 @@ public class S_Brick_Manager : S_Mono
 	
 	public void SetGameButtonMapping()
 	{
-		if (p_gameMapping)
-		{
-			p_gameMapping.SetThisButtonMapping();
-		}
+		p_gameMapping.SetThisButtonMapping();
 	}
 	
 	public void RevealToolsPanel()
@@ -2564,11 +2531,7 @@ public class S_Brick_Manager : S_Mono
 		Time.timeScale = 0f;
 		
 		p_pauseMenuPanel.SetActive(true);
-		
-		if (p_pauseMenuMapping)
-		{
-			p_pauseMenuMapping.SetThisButtonMapping();
-		}
+		p_pauseMenuMapping.SetThisButtonMapping();
 	}
 	
 	public void HidePauseMenu()
@@ -2598,22 +2561,14 @@ public class S_Brick_Manager : S_Mono
 	{
 		p_pauseMenuPanel.SetActive(false);
 		p_optionsPanel.SetActive(true);
-		
-		if (p_optionsMapping)
-		{
-			p_optionsMapping.SetThisButtonMapping();
-		}
+		p_optionsMapping.SetThisButtonMapping();
 	}
 	
 	public void HideOptionsFromButton()
 	{
 		p_optionsPanel.SetActive(false);
 		p_pauseMenuPanel.SetActive(true);
-		
-		if (p_pauseMenuMapping)
-		{
-			p_pauseMenuMapping.SetThisButtonMapping();
-		}
+		p_pauseMenuMapping.SetThisButtonMapping();
 	}
 	
 	#endregion
