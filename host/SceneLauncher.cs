@@ -116,7 +116,7 @@ public static partial class Scenes
 	{
 		GameObject input = Kit.Obj("Input");
 		UIManager ui = Kit.Add<UIManager>(input);
-		S_InputManager inputManager = Kit.Add<S_InputManager>(input, "uiManagerScript", ui, "cursorManager", Object.FindObjectOfType<S_CursorManager>());
+		S_InputManager inputManager = Kit.Add<S_InputManager>(input, "uiManagerScript", ui, "cursorManager", (S_CursorManager)Object.FindObjectOfType(typeof(S_CursorManager)));
 		Kit.SetAll(inputManager, fieldValues);
 		// A console's input manager leaves the select axis to its scene: its pad's.
 		if (!Builds.HasLauncher) ui.actionAxis = inputManager.GetInputString() + "_Select";
