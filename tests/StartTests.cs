@@ -19,6 +19,14 @@ public class StartTests : HostRun
 		Assert.Equal("mouse", Setting("inputType"));
 	}
 
+	// The keyboard moves from Language's left arrow to its right one and selects it.
+	[Fact]
+	public void TheKeyboardDrivesTheLauncher()
+	{
+		Run("axis Keyboard_MenuMove_Horizontal 1", "frames 2", "axis Keyboard_MenuMove_Horizontal 0", "frames 30", "press Keyboard_Select", "frames 3");
+		Assert.Contains("Loader/Language/Value: Polski", Run("show"));
+	}
+
 	[Fact]
 	public void LogoLeadsToTheMenuAndTheMainMenuIsBuilt()
 	{
