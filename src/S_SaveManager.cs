@@ -89,16 +89,18 @@ public class S_SaveManager : S_Mono {
 		XmlNodeList worldsStatus = xmlDoc.GetElementsByTagName("world");
 		for(int i = 0; i < worldsStatus.Count; i++)
 		{
-			isWorldCompleted[i] = true;
+			isWorldCompleted[int.Parse(worldsStatus[i].Attributes[0].Value)] = true;
 		}
 	}
 
 	protected virtual void ClearOldSaveFiles() {
 
-		//delete Archive data (transfer data to stats)
+		//delete Archive data
 		XmlNodeList archiveGroups = xmlDoc.GetElementsByTagName("arcade");
 
-		if(archiveGroups.Count != 0) StartCoroutine(SaveGameToXml());
+		if(archiveGroups.Count == 0) return;
+		while(archiveGroups.Count != 0) archiveGroups[0].ParentNode.RemoveChild(archiveGroups[0]);
+		StartCoroutine(SaveFile());
 	}
 	
 	public bool AddLevelInfoToList(LevelInfo levelInfo) {

@@ -61,15 +61,26 @@ public class RuleTests : HostRun
 		Assert.Equal(2, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED));
 	}
 
+	// An old save's arcade element is dropped from the file; its levels and stats stay.
 	[Fact]
-	public void ASaveWithAnArcadeElementIsCleared()
+	public void ASaveWithAnArcadeElementLosesOnlyThatElement()
 	{
 		File.WriteAllText(SavePath, PlainSave.Replace("</puzzle>", "</puzzle><arcade />"));
 		ToMenu();
-		Assert.Null(S_SaveManager.instance.GetLevelInfo(0, 1));
+		Assert.Equal(1, S_SaveManager.instance.GetLevelInfo(0, 1).miceSurvived);
+		Assert.Equal(2, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED));
 		string saved = File.ReadAllText(SavePath);
-		Assert.DoesNotContain("<level", saved);
+		Assert.Contains("levelNumber=\"1\"", saved);
+		Assert.Contains("<LEVELS_COMPLETED count=\"2\"", saved);
 		Assert.DoesNotContain("arcade", saved);
+	}
+
+	[Fact]
+	public void ASavedWorldIsCompletedByItsNumber()
+	{
+		File.WriteAllText(SavePath, PlainSave.Replace("</puzzle>", "<world number=\"2\" /></puzzle>"));
+		ToMenu();
+		Assert.Equal(new[] { false, false, true, false }, Enumerable.Range(0, 4).Select(S_SaveManager.instance.GetIfWorldCompletedInfo));
 	}
 
 	// ---- Settings
