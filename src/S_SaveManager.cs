@@ -420,6 +420,7 @@ public class S_SaveManager : S_Mono {
 
 		XmlElement saveRoot = xmlDoc.DocumentElement;
 		XmlElement puzzle = saveRoot["puzzle"];
+		if(puzzle == null) puzzle = (XmlElement)saveRoot.AppendChild(xmlDoc.CreateElement("puzzle"));
 
 		//write only these not written already
 		XmlNodeList lvlList = puzzle.ChildNodes;
@@ -429,28 +430,26 @@ public class S_SaveManager : S_Mono {
 			int lvlWorldNumber = int.Parse(worldElement.Attributes[0].Value);
 			
 			if(worldElement.Name == "world" && lvlWorldNumber == worldNumber) {
-				break; //this world is saved already in xml =>
-			}
-			else if(worldElement.NextSibling == null) { //no entry records this world: save it!
-				XmlElement worldCompleted = xmlDoc.CreateElement("world");
-
-				XmlAttribute worldNumberAttribute = xmlDoc.CreateAttribute("number");
-				worldNumberAttribute.Value = worldNumber.ToString();
-				
-				worldCompleted.SetAttributeNode(worldNumberAttribute);
-				
-				puzzle.AppendChild(worldCompleted);
-
-				//savin'
-				StartCoroutine(SaveFile());
-				
-				break;
+				yield break; //this world is saved already in xml =>
 			}
 		}
-		yield break;
+		//no entry records this world: save it!
+		XmlElement worldCompleted = xmlDoc.CreateElement("world");
+
+		XmlAttribute worldNumberAttribute = xmlDoc.CreateAttribute("number");
+		worldNumberAttribute.Value = worldNumber.ToString();
+		
+		worldCompleted.SetAttributeNode(worldNumberAttribute);
+		
+		puzzle.AppendChild(worldCompleted);
+
+		//savin'
+		StartCoroutine(SaveFile());
 	}
 
 	public IEnumerator DeleteSavedLevelData() {
+		levelInfoList.Clear();
+		isWorldCompleted = new bool[4];
 		if(!File.Exists(filePath)) yield break;
 		
 		XmlElement saveRoot = xmlDoc.DocumentElement;

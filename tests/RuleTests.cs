@@ -83,6 +83,25 @@ public class RuleTests : HostRun
 		Assert.Equal(new[] { false, false, true, false }, Enumerable.Range(0, 4).Select(S_SaveManager.instance.GetIfWorldCompletedInfo));
 	}
 
+	// Deleted level data leaves memory too: a world then recorded is written once, and a full save writes no deleted level back.
+	[Fact]
+	public void AfterTheLevelDataIsDeletedAWorldIsRecordedOnceAndNoLevelComesBack()
+	{
+		File.WriteAllText(SavePath, PlainSave.Replace("</puzzle>", "<world number=\"0\" /></puzzle>"));
+		ToMenu();
+		S_SaveManager save = S_SaveManager.instance;
+		save.StartCoroutine(save.DeleteSavedLevelData());
+		save.StartCoroutine(save.SaveWorldCompleted(1));
+		save.StartCoroutine(save.SaveWorldCompleted(1));
+		Run("frames 2");
+		Assert.Single(Regex.Matches(File.ReadAllText(SavePath), "<world number=\"1\""));
+		save.StartCoroutine(save.SaveGameToXml());
+		Run("frames 3");
+		string saved = File.ReadAllText(SavePath);
+		Assert.DoesNotContain("<level", saved);
+		Assert.Equal(new[] { "1" }, Regex.Matches(saved, "<world number=\"(.)\"").Select(m => m.Groups[1].Value));
+	}
+
 	// ---- Settings
 
 	[Fact]
