@@ -155,8 +155,8 @@ public class S_Loader : MonoBehaviour
 
 	/// <summary>
 	/// Applies every choice and saves it, then leaves the screen. The quality level is set before
-	/// the resolution, and the custom vSync, AA and texture values are read back from
-	/// QualitySettings when saving.
+	/// the resolution; at the custom level the shown vSync, AA and texture values are applied to
+	/// it and read back from QualitySettings when saving.
 	/// </summary>
 	private void LaunchCoroutine()
 	{
@@ -164,6 +164,12 @@ public class S_Loader : MonoBehaviour
 		S_Locals.instance.InstantiateTutorialManager();
 		
 		QualitySettings.SetQualityLevel(qualitySetting, true);
+		if(qualitySetting == 3)
+		{
+			QualitySettings.vSyncCount = vSyncCount;
+			QualitySettings.antiAliasing = antiAliasing;
+			QualitySettings.masterTextureLimit = texturesLevel;
+		}
 		Screen.SetResolution(selectedResolution.width, selectedResolution.height, fullscreen);
 		
 		S_Settings.Instance.SetResolution(new Vector2(selectedResolution.width, selectedResolution.height));

@@ -141,6 +141,18 @@ public class RuleTests : HostRun
 			Assert.Equal(Value(shown, row), Value(read, row));
 	}
 
+	// Custom reached with the quality arrows shows the last preset's values: those are the ones applied and saved.
+	[Fact]
+	public void CustomReachedWithTheQualityArrowsKeepsTheShownValues()
+	{
+		string shown = Run("click Loader/Quality/Right", "click Loader/Quality/Right", "show");
+		Run("click Loader/Launch", "frames 2");
+		Program.Start(null);
+		string read = Run("show");
+		foreach (string row in new[] { "Quality", "VSync", "AA", "Textures" })
+			Assert.Equal(Value(shown, row), Value(read, row));
+	}
+
 	// ---- Localisation
 
 	[Fact]
