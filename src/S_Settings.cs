@@ -108,11 +108,12 @@ public class S_Settings : MonoBehaviour
 	/// </summary>
 	protected virtual void Awake()
 	{
-		// A second copy destroys its GameObject, but the rest of Awake still runs on that copy,
-		// including folder creation.
+		// A second copy destroys its GameObject and stops here, leaving the screen and folders as
+		// the first set them.
 		if (Instance)
 		{
 			Destroy(this.gameObject);
+			return;
 		}
 		else
 		{
