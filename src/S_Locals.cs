@@ -287,7 +287,7 @@ public class S_Locals : S_Mono
 				continue;
 			}
 		
-			for (int i = 0; i < node.ChildNodes.Count; ++i)
+			for (int i = 0; i < node.ChildNodes.Count && i < languageKeys.Length; ++i)
 			{
 				XmlNode currentNode = node.ChildNodes[i];
 

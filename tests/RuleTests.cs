@@ -174,6 +174,23 @@ public class RuleTests : HostRun
 		finally { Kit.GameFolder = folder; }
 	}
 
+	// A table with a cell for a language not configured yet loads the configured ones.
+	[Fact]
+	public void ACellPastTheConfiguredLanguagesIsSkipped()
+	{
+		string table = File.ReadAllText(Kit.DataPath("Data/locals.xml"));
+		string folder = Kit.GameFolder;
+		Kit.GameFolder = Path.Combine(home, "game");
+		try
+		{
+			Directory.CreateDirectory(Path.Combine(Kit.GameFolder, "Data"));
+			File.WriteAllText(Kit.DataPath("Data/locals.xml"), table.Replace("Język</col>", "Język</col><col lang=\"de\">Sprache</col>"));
+			Program.Start(null);
+			Assert.Contains("Loader/Launch: Launch", Run("show"));
+		}
+		finally { Kit.GameFolder = folder; }
+	}
+
 	// ---- Custom level files
 
 	[Fact]
