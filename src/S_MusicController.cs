@@ -87,8 +87,10 @@ public class S_MusicController : S_Mono
 	
 	public void OnMiceReleased()
 	{
-		// Stops any running beat loop before the swell and arcade transition.
+		// Stops any running beat loop, and its arcade track, before the swell and arcade transition.
 		StopAllCoroutines();
+		playingArcadePart = false;
+		AudioController.Stop(songTitles[randomizedSong] + "Arcade");
 		StartCoroutine(MiceReleasedCoroutine());
 	}
 

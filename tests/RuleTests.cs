@@ -1,5 +1,5 @@
 // The rules, branches and error paths the menu-side jobs rest on, by part, through the booted program's own objects:
-// save, settings, localisation, custom level files, achievements, main menu and videos.
+// save, settings, localisation, custom level files, achievements, main menu, videos and a level's music.
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -273,5 +273,27 @@ public class RuleTests : HostRun
 		Assert.Equal("Dawno temu na wzgórzu stało laboratorium.\nJego maszyny dzień i noc robiły ser.\nPotem zgasły światła.\n", lines);
 		Assert.Contains("Subtitles(Clone): Dawno", Run("click " + Menu + "Main/Videos", "frames 2", "click " + Menu + "Videos/Video0", "seconds 1.75", "show"));
 		Assert.DoesNotContain("Subtitles(Clone)", Run("click GUICamera/VideoPlayer/Skip", "frames 1", "show") + Run("seconds 1", "show"));
+	}
+
+	// ---- Music
+
+	// An arcade level plays its arcade track from the start: released mice take it over, and won, it stops for the success tune.
+	[Fact]
+	public void AnArcadeLevelsTrackStopsForTheSuccessTune()
+	{
+		StringBuilder xml = new StringBuilder("<level mode=\"arcade\" labnumber=\"1\"><width value=\"15\"/><reel x=\"1\" y=\"3\"/><cheese x=\"12\" y=\"3\"/><mice number=\"3\"/>");
+		for (int x = 0; x < 15; x++)
+			for (int y = 0; y < 3; y++) xml.Append("<solidElement x=\"" + x + "\" y=\"" + y + "\"/>");
+		WriteLevelFile("t", xml + "<destroyTimes value=\"0\"/></level>");
+		ToMenu();
+		Run("click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Play", "seconds 4", "press Keyboard_Release");
+		bool success = false;
+		for (int i = 0; i < 1800 && !success; i++)
+		{
+			Engine.Frame();
+			success = UnityEngine.Object.FindObjectsOfType<AudioObject>().Any(a => a.name.EndsWith("Success"));
+		}
+		Assert.True(success);
+		Assert.False(S_MusicController.instance().IsPlayingArcadeMusic());
 	}
 }
