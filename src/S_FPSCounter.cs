@@ -25,6 +25,7 @@ public class S_FPSCounter : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
+		if(Time.timeScale == 0) return;
 		timeleft -= Time.deltaTime;
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;

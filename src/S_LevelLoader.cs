@@ -161,8 +161,7 @@ public class S_LevelLoader : MonoBehaviour
 
       // Show loading screen alpha
       var finalColor = loadingPanel.renderer.material.color;
-      // Colour components are normally 0 to 1, so 140 is far above fully opaque.
-      finalColor.a   = 140;
+      finalColor.a   = 1;
       // The fade uses the same duration as the slide, so alpha and position finish together.
       HOTween.To(loadingPanel.renderer.material, bringTransition.animParams[0].duration, new TweenParms().Prop("color", finalColor));
     }

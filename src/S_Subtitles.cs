@@ -51,6 +51,7 @@ public class S_Subtitles : MonoBehaviour {
         // Multiplies once for the language, for example 0.4 times 0.8 gives 0.32. Each line's own
         // modifier is then applied on top of this.
         textMeshComponent.characterSize *= fontModificator;
+        unmodifiedLastSubtitleSize *= fontModificator;
     }
 
     public void StartWaitForSubs()

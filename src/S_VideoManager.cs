@@ -130,6 +130,7 @@ public class S_VideoManager : MonoBehaviour {
                 // Clearing to depth only leaves the scene behind the GUI camera visible after an
                 // additive video.
                 S_GUICamera_MouseCraft.instance().orthoCamera.clearFlags = CameraClearFlags.Depth;
+                if (videoToUnload != null) Resources.UnloadAsset(videoToUnload);
                 return;
             }
             else
