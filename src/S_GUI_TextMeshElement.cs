@@ -14,6 +14,7 @@ public class S_GUI_TextMeshElement : S_GUI_Element
     private bool localized;
 
     private float currentModifier = 1;
+    private float currentLineSpacingModifier = 1;
 
     public override void SetScale(float ratio)
     {
@@ -85,9 +86,10 @@ public class S_GUI_TextMeshElement : S_GUI_Element
         }
         else
         {
-            // This multiplies the current size, so each call compounds the modifiers on unscaled
-            // text.
-            textMesh.characterSize = textMesh.characterSize * S_Locals.instance.GetFontModificator(localsKey) * S_Locals.instance.GetCurrentLanguageFontModificator();
+            // Unscaled text trades the modifiers applied last for the current ones.
+            float modifier = S_Locals.instance.GetFontModificator(localsKey) * S_Locals.instance.GetCurrentLanguageFontModificator();
+            textMesh.characterSize = textMesh.characterSize / currentModifier * modifier;
+            currentModifier = modifier;
         }
     }
 
@@ -102,7 +104,9 @@ public class S_GUI_TextMeshElement : S_GUI_Element
         }
         else
         {
-            textMesh.characterSize = textMesh.characterSize * S_Locals.instance.GetFontModificator(localsKey) * S_Locals.instance.GetCurrentLanguageFontModificator();
+            float modifier = S_Locals.instance.GetFontModificator(localsKey) * S_Locals.instance.GetCurrentLanguageFontModificator();
+            textMesh.characterSize = textMesh.characterSize / currentModifier * modifier;
+            currentModifier = modifier;
         }
     }
 
@@ -148,7 +152,10 @@ public class S_GUI_TextMeshElement : S_GUI_Element
                     localString = localsScript.GetLocalString(languageKey, localsKey);
                 }
                 // Each #Q#...!Q! token becomes an inline quad and appends one renderer material.
-                // Materials are numbered from 1 because slot 0 is the font material.
+                // Materials are numbered from 1 because slot 0 is the font material, so the images of
+                // an earlier load are dropped first.
+                if (localString.Contains("#Q#"))
+                    renderer.materials = new[] { renderer.materials[0] };
                 int inputImageMaterialIndex = 0;
                 while (localString.Contains("#Q#"))
                 {
@@ -263,11 +270,14 @@ public class S_GUI_TextMeshElement : S_GUI_Element
             {
                 renderer.material = thisTextStyle.fontStyleMaterial;
             }
-            // Multiplying here compounds the line spacing on every call.
-            textMesh.lineSpacing *= thisTextStyle.lineSpacingModifier;
+            // The modifier applied last is traded for this language's.
+            textMesh.lineSpacing = textMesh.lineSpacing / currentLineSpacingModifier * thisTextStyle.lineSpacingModifier;
+            currentLineSpacingModifier = thisTextStyle.lineSpacingModifier;
         }
         else
         {
+            textMesh.lineSpacing /= currentLineSpacingModifier;
+            currentLineSpacingModifier = 1;
             // The check compares font names to avoid reassigning a font and material that are
             // already in place.
             if (textMesh.font.name != localsScript.GetDefaultFont(textType).name)

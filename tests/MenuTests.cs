@@ -108,6 +108,29 @@ public class MenuTests : HostRun
 		Assert.Contains(Menu + "Main/Play: Play", shown);
 	}
 
+	// Polish with a larger font, its own menu font with wider lines, and an input image in a label: switched to and back
+	// in the options, the label's size, line spacing and image materials follow the language each time.
+	[Fact]
+	public void ALanguagesFontSettingsHoldAcrossLanguageSwitches()
+	{
+		S_Locals locals = S_Locals.instance;
+		locals.langaugeFontModificator = new[] { 1f, 1.25f };
+		locals.overrideFontStyle = new[] { false, true };
+		locals.fontStyleOverrides.Add(new FontStyleOverride("pl", S_Locals.TextType.MENU, 1.5f, new Font("Polish"), new Material("Polish")));
+		foreach (string language in locals.languageKeys) locals.p_languages[language]["optionsLanguage"] += " #Q#Keyboard|SELECT!Q!";
+		ToMenu();
+		Run("click " + Menu + "Main/Options", "frames 2");
+		TextMesh label = Engine.Find(Menu + "Options/LanguageTitle").GetComponent<TextMesh>();
+		float size = label.characterSize;
+		Run("click " + Menu + "Options/LanguageRight", "frames 3", "click " + Menu + "Options/LanguageLeft", "frames 3", "click " + Menu + "Options/LanguageRight", "frames 3");
+		Assert.Equal(size * 1.25f, label.characterSize, 4);
+		Assert.Equal(1.5f, label.lineSpacing, 4);
+		Assert.Equal(2, label.renderer.materials.Length);
+		Run("click " + Menu + "Options/LanguageLeft", "frames 3");
+		Assert.Equal(size, label.characterSize, 4);
+		Assert.Equal(1f, label.lineSpacing, 4);
+	}
+
 	[Fact]
 	public void TheLoadingScreenShowsATip()
 	{
