@@ -101,7 +101,7 @@ public class S_AchievementPopUp : MonoBehaviour
 				string tempAchievementLabel = string.Empty;
 				foreach (string nameElement in tempStrings)
 				{
-					if (tempAchievementLabel.Length + nameElement.Length <= 15)
+					if (tempAchievementLabel.Length + nameElement.Length + (tempAchievementLabel.Length == 0 ? 0 : 1) <= 15)
 					{
 						i++;
 						
@@ -143,9 +143,9 @@ public class S_AchievementPopUp : MonoBehaviour
 					lastCharacterSize = achievementNameLabel.characterSize;
 			       	achievementNameLabel.characterSize *= S_Locals.instance.GetFontModificator(achievementNameKey);
 
-					yield return new WaitForSeconds(delay);
-					
 					showingNotification = true;
+					
+					yield return new WaitForSeconds(delay);
 					
 					showTween.enabled = true;
 					hideTween.enabled = true;

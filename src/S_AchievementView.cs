@@ -24,7 +24,7 @@ public class S_AchievementView : MonoBehaviour
 	{
 		currentIndex = 0;
 		
-		ShowAchievements();
+		downButtonObject.SetActive(ShowAchievements());
 		
 		upButtonObject.SetActive(false);
 	}
@@ -45,7 +45,7 @@ public class S_AchievementView : MonoBehaviour
 		
 		string progressString = string.Empty;
 		
-		bool moreToShow = true;
+		bool moreToShow = (currentIndex + 1) * achievementIcons.Length < achievementManager.achievementList.Count;
 	
 		for (int i = 0;  i < achievementIcons.Length; i++)
 		{

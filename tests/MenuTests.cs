@@ -34,6 +34,29 @@ public class MenuTests : HostRun
 		Assert.Contains("LevelLoader/Tooltip/Label: First steps : completed", Hover(Menu + "Achievements/Slot0"));
 	}
 
+	// Two achievements completed at once (the 20th level also counts as the first) pop up one after the other.
+	[Fact]
+	public void AchievementsCompletedTogetherPopUpInTurn()
+	{
+		ToMenu();
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.ANIMA_SHARDS, 50, false, true);
+		Run("seconds 3");
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 20, false, true);
+		Assert.Contains("AchievementPopUp/Name: First steps", Run("frames 2", "show"));
+		Assert.Contains("AchievementPopUp/Name: Lab assistant", Run("seconds 3", "show"));
+	}
+
+	// Paged to the last page (no Down there) and reopened, the view pages down again.
+	[Fact]
+	public void TheAchievementsViewReopensWithItsDownButton()
+	{
+		ToMenu();
+		Run("click " + Menu + "Main/Achievements", "frames 2");
+		for (int i = 0; i < 3; i++) Run("click " + Menu + "Achievements/Down");
+		Assert.DoesNotContain("Achievements/Down:", Run("show"));
+		Assert.Contains(Menu + "Achievements/Down: Down", Run("click " + Menu + "Achievements/Back", "frames 2", "click " + Menu + "Main/Achievements", "frames 2", "show"));
+	}
+
 	[Fact]
 	public void LeaderboardsPageThroughTheBoardsOfEachType()
 	{
