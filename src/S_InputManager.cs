@@ -282,9 +282,7 @@ public class S_InputManager : S_Mono {
 	{
 		while(resetUpdate == false)
 		{
-			// Summing both axes means opposite movements that cancel, for example +0.5 and -0.5,
-			// read as no movement.
-			if(Mathf.Abs(inputEx.GetAxis("Mouse X") + inputEx.GetAxis("Mouse Y")) > 0.1f)
+			if(Mathf.Abs(inputEx.GetAxis("Mouse X")) + Mathf.Abs(inputEx.GetAxis("Mouse Y")) > 0.1f)
 			{
 				// Vector3.forward places the cursor one unit in front of the cursor camera so it
 				// is not clipped at its near plane.
@@ -330,7 +328,7 @@ public class S_InputManager : S_Mono {
 			rotate2ButtonDown = inputEx.GetButtonDown("Mouse_Rotate2");
 
 			// Unlike UpdateMouse, any non-zero motion counts here, with no 0.1 threshold.
-			if(!Mathf.Approximately(inputEx.GetAxis("Mouse X") + inputEx.GetAxis("Mouse Y"), 0))
+			if(!Mathf.Approximately(inputEx.GetAxis("Mouse X"), 0) || !Mathf.Approximately(inputEx.GetAxis("Mouse Y"), 0))
 			{
 				cursorTransform.position = cursorCamera.ScreenToWorldPoint(Input.mousePosition) + Vector3.forward;
 
@@ -1230,9 +1228,7 @@ public class S_InputManager : S_Mono {
 				}
 			}
 
-			// The sum can cancel, so opposite deflections on X and Y skip the camera update, and
-			// so does the focus button.
-			if(Mathf.Abs(mapAxisX + mapAxisY) > 0)
+			if(Mathf.Abs(mapAxisX) > 0 || Mathf.Abs(mapAxisY) > 0 || inputEx.GetButtonDown(GetInputString() + "_FocusLE"))
 			{
 				brickManagerEditor.CameraUpdate(cursorManager, inputEx.GetAxis(GetInputString() + "_MapMove_Horizontal"),
 					inputEx.GetAxis(GetInputString() + "_MapMove_Vertical"), inputEx.GetButtonDown(GetInputString() + "_FocusLE")
@@ -1300,7 +1296,7 @@ public class S_InputManager : S_Mono {
 			destroyButtonHold = inputEx.GetButton("Mouse_DestroyLE");
 			destroyButtonUp = inputEx.GetButtonUp("Mouse_DestroyLE");
 
-			if(!Mathf.Approximately(inputEx.GetAxis("Mouse X") + inputEx.GetAxis("Mouse Y"), 0))
+			if(!Mathf.Approximately(inputEx.GetAxis("Mouse X"), 0) || !Mathf.Approximately(inputEx.GetAxis("Mouse Y"), 0))
 			{
 				cursorTransform.position = cursorCamera.ScreenToWorldPoint(Input.mousePosition) + Vector3.forward;
 
