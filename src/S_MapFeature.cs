@@ -125,7 +125,7 @@ public class S_MapFeature : MonoBehaviour
 
 	private void OnMouseExit()
 	{
-		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse)
+		if (S_InputManager.instance().CurrentInputType != S_InputManager.InputType.Mouse || !cursorOver)
 			return;
 
 		OnCursorExit();

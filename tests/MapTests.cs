@@ -80,6 +80,18 @@ public class MapTests : HostRun
 		Assert.DoesNotContain("BluePrint/Title", Run("click MapGUI/BluePrint/Close", "show"));
 	}
 
+	// A feature the pointer entered while the keyboard drove the map keeps its size when the mouse then leaves it.
+	[Fact]
+	public void AFeatureEnteredUnderTheKeyboardKeepsItsSizeWhenTheMouseLeaves()
+	{
+		Save(new[] { 0, 0, 3, 0 });
+		Transform feature = Engine.Find("Map/World1/Feature1/Feature").transform;
+		Vector3 scale = feature.localScale;
+		Run("axis Keyboard_MenuMove_Horizontal 1", "frames 1", "axis Keyboard_MenuMove_Horizontal 0", "frames 2");
+		Run(CursorAt(Map.mainCamera, Engine.Find("Map/World1/Feature1").transform.position), "frames 3", "cursor 960 540", "frames 3");
+		Assert.Equal(scale, feature.localScale);
+	}
+
 	// The cursor follows the mouse; a tooltip shows while it rests on an open video and goes when it leaves. An arrow sends the
 	// cursor to the next button of the main menu, where Select presses it; with tooltips off in the options none shows.
 	[Fact]
