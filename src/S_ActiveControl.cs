@@ -106,6 +106,7 @@ public class S_ActiveControl : MonoBehaviour
 	
 	void OnEnable()
 	{
+		p_currentState = ControlState.NORMAL;
 		ChangeFontToNormal();
 	}
 }

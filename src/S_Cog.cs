@@ -195,7 +195,7 @@ public class S_Cog : S_Mono
 			// The speed held when the pointer left is eased back to zero over two seconds, so the
 			// cog coasts to a stop rather than freezing.
 			float speedToDamp = currentSpeed;
-			while (spinTime < speedDampenTime)
+			while (spinTime < speedDampenTime && !pointerOver)
 			{
 				currentSpeed = speedToDamp * Mathf.SmoothStep(0, 1, 1.0f - (spinTime / (float)speedDampenTime));
 				transform.localEulerAngles += new Vector3(0, currentSpeed, 0) * Time.deltaTime;

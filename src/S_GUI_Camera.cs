@@ -10,7 +10,7 @@ public class S_GUI_Camera : MonoBehaviour
 	virtual protected void Awake ()
    {
       //Процедура для задания параметров камеры - указывается высота экрана, чтобы 1 пиксель = 1 юниту.
-      orthoCamera.orthographicSize = Screen.height / 2;
+      orthoCamera.orthographicSize = Screen.height / 2f;
       if(dontDestroyOnLoad)
       {
          DontDestroyOnLoad(gameObject);

@@ -28,15 +28,19 @@ public class S_GUI_SpriteElement : S_GUI_Element
    public BoxCollider colliderToScale;                      //Другой объект, размер с которого надо брать, 
    public Transform transformToScale;                       //А также на какой объект зеркалировать размер этого объекта
 
+   private Vector3? p_basicColliderCenter;
+   private Vector2? p_basicBleedCompensation;
+
    public void SetColliderScaleWithRatio(float ratio)
    {
       if (ownCollider)
       {
          // The collider's size follows the sprite's current size, so this must run after SetSize.
          ownCollider.size = new Vector3(sprite.width * ownColliderScale.x, sprite.height * ownColliderScale.y, 1 * ownColliderScale.z);
-         // The offset is added, not assigned, so each call shifts the centre further. Repeated
-         // scaling moves the collider each time.
-         ownCollider.center += ownColliderOffset * ratio;
+         // The offset is added to the centre the collider had before the first call.
+         if (p_basicColliderCenter == null)
+            p_basicColliderCenter = ownCollider.center;
+         ownCollider.center = p_basicColliderCenter.Value + ownColliderOffset * ratio;
       }
    }
 
@@ -74,9 +78,10 @@ public class S_GUI_SpriteElement : S_GUI_Element
          // from 16:10.
          sprite.SetSize(basicWidth * GUIManager.widthRatio, basicHeight * GUIManager.heightRatio);
 
-         // This multiplies the current value, so calling it twice applies the averaged ratio
-         // twice.
-         Vector2 vecbleedCompensation = sprite.bleedCompensation * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
+         // The ratio scales the bleed compensation the sprite had before the first call.
+         if (p_basicBleedCompensation == null)
+            p_basicBleedCompensation = sprite.bleedCompensation;
+         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
          sprite.bleedCompensation = vecbleedCompensation;
          SetColliderScaleWithRatio((GUIManager.widthRatio + GUIManager.heightRatio) / 2f);
       
@@ -167,9 +172,10 @@ public class S_GUI_SpriteElement : S_GUI_Element
          // above.
          sprite.SetSize(basicWidth * ratio, basicHeight * ratio);
 
-         Vector2 vecbleedCompensation = sprite.bleedCompensation * ratio;
+         if (p_basicBleedCompensation == null)
+            p_basicBleedCompensation = sprite.bleedCompensation;
+         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * ratio;
          sprite.bleedCompensation = vecbleedCompensation;
-         // The offset is added on every call, as in the parameterless version.
          SetColliderScaleWithRatio(ratio);
          
 

@@ -8,12 +8,16 @@ public class S_GUI_SpriteElement_FullScreen : S_GUI_Element
    public AutoSpriteControlBase buttonBase;              //ссылка на скрипт обработки нажатий (UIButton/UIRadioBtn.cs)
    public Vector3 ownColliderOffset;
 
+   private Vector3? p_basicColliderCenter;
+
    public void SetColliderScaleWithRatio(float ratio)
    {
       if (ownCollider)
       {
          ownCollider.size = new Vector3(sprite.width * ownColliderScale.x, sprite.height * ownColliderScale.y, 1 * ownColliderScale.z);
-         ownCollider.center += ownColliderOffset * ratio;
+         if (p_basicColliderCenter == null)
+            p_basicColliderCenter = ownCollider.center;
+         ownCollider.center = p_basicColliderCenter.Value + ownColliderOffset * ratio;
       }
    }
 

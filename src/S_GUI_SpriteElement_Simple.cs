@@ -18,6 +18,8 @@ public class S_GUI_SpriteElement_Simple : S_GUI_Element
 
    public SimpleSprite sprite;                               //Ссылка на спрайт, чей размер нуно менять
 
+   private Vector2? p_basicBleedCompensation;
+
    public override void SetScale()
    {
       if(sprite)
@@ -68,7 +70,9 @@ public class S_GUI_SpriteElement_Simple : S_GUI_Element
          }
 
          //Компенсация выступа для масштабных спрайтов большого размера для тонкой отрисовки
-         Vector2 vecbleedCompensation = sprite.bleedCompensation * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
+         if (p_basicBleedCompensation == null)
+            p_basicBleedCompensation = sprite.bleedCompensation;
+         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
          sprite.bleedCompensation = vecbleedCompensation;
 
 
@@ -126,7 +130,9 @@ public class S_GUI_SpriteElement_Simple : S_GUI_Element
          }
 
          //Компенсация выступа для масштабных спрайтов большого размера для тонкой отрисовки
-         Vector2 vecbleedCompensation = sprite.bleedCompensation * ratio;
+         if (p_basicBleedCompensation == null)
+            p_basicBleedCompensation = sprite.bleedCompensation;
+         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * ratio;
          sprite.bleedCompensation = vecbleedCompensation;
 
 

@@ -8,16 +8,17 @@ public class S_OnScreenKeyboard : MonoBehaviour {
     public Transform backgroundTransform;
 
     /// <summary>
-    /// A negative X marks that the rest position has not been read yet; it is captured on the first
-    /// Reveal.
+    /// The rest position is captured on the first Reveal.
     /// </summary>
     private Vector3 startPosition = -Vector3.right;
+    private bool startPositionRead;
 	
 	public void Reveal()
 	{
-        if (startPosition.x < 0f)
+        if (!startPositionRead)
         {
             startPosition = backgroundTransform.position;
+            startPositionRead = true;
         }
         // Slides the panel up by the sprite height from the rest position.
         HOTween.To(backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", (object) new Vector3(this.startPosition.x, this.startPosition.y + this.backgroundSprite.height, this.startPosition.z)).Ease(EaseType.EaseOutBack));

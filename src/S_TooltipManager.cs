@@ -159,7 +159,7 @@ public class S_TooltipManager : S_Mono
 		case S_Tooltip.TooltipAlignment.MIDDLE:
 			offsetVector.x = 0 + tooltip.GetScaledMargin().x;
 			offsetVector.y = 0 + tooltip.GetScaledMargin().y;
-			targetPosition = new Vector3(objectBounds.center.x, objectBounds.min.y, objectBounds.center.z);
+			targetPosition = new Vector3(objectBounds.center.x, objectBounds.center.y, objectBounds.center.z);
 			break;
 		}	
 		
@@ -252,7 +252,7 @@ public class S_TooltipManager : S_Mono
 		case S_Tooltip.TooltipAlignment.MIDDLE:
 			offsetVector.x = 0 + tooltip.GetScaledMargin().x;
 			offsetVector.y = 0 + tooltip.GetScaledMargin().y;
-			targetPosition = new Vector3(objectBounds.center.x, objectBounds.min.y, objectBounds.center.z);
+			targetPosition = new Vector3(objectBounds.center.x, objectBounds.center.y, objectBounds.center.z);
 			break;
 		}	
 		
