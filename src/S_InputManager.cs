@@ -963,9 +963,7 @@ public class S_InputManager : S_Mono {
 							brickManagerScript.ChangeMoveMode();
 						}
 
-						// The sum of two different axes is tested, so opposite deflections can
-						// cancel out.
-						if(Mathf.Abs(brickSelectAxis_X + brickMoveAxis_Y) > buttonDeadZone)
+						if(Mathf.Abs(brickSelectAxis_X) > buttonDeadZone || Mathf.Abs(brickMoveAxis_Y) > buttonDeadZone)
 						{
 							ChangeInputType(InputType.Keyboard);
 						}
