@@ -34,6 +34,29 @@ public class MenuTests : HostRun
 		Assert.Contains("LevelLoader/Tooltip/Label: First steps : completed", Hover(Menu + "Achievements/Slot0"));
 	}
 
+	// Two achievements completed at once (the 20th level also counts as the first) pop up one after the other.
+	[Fact]
+	public void AchievementsCompletedTogetherPopUpInTurn()
+	{
+		ToMenu();
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.ANIMA_SHARDS, 50, false, true);
+		Run("seconds 3");
+		S_StatsManager.instance().SetStat(S_StatsManager.StatTypes.LEVELS_COMPLETED, 20, false, true);
+		Assert.Contains("AchievementPopUp/Name: First steps", Run("frames 2", "show"));
+		Assert.Contains("AchievementPopUp/Name: Lab assistant", Run("seconds 3", "show"));
+	}
+
+	// Paged to the last page (no Down there) and reopened, the view pages down again.
+	[Fact]
+	public void TheAchievementsViewReopensWithItsDownButton()
+	{
+		ToMenu();
+		Run("click " + Menu + "Main/Achievements", "frames 2");
+		for (int i = 0; i < 3; i++) Run("click " + Menu + "Achievements/Down");
+		Assert.DoesNotContain("Achievements/Down:", Run("show"));
+		Assert.Contains(Menu + "Achievements/Down: Down", Run("click " + Menu + "Achievements/Back", "frames 2", "click " + Menu + "Main/Achievements", "frames 2", "show"));
+	}
+
 	[Fact]
 	public void LeaderboardsPageThroughTheBoardsOfEachType()
 	{
@@ -106,6 +129,29 @@ public class MenuTests : HostRun
 		string shown = Run("click " + Menu + "Main/Options", "frames 2", "cursor 1060 790", "frames 2", "mouse 0", "cursor 960 240", "frames 2", "mouse 0", "frames 2", "show");
 		Assert.Equal(0.5f, float.Parse(Setting("sfxVolume")), 3);
 		Assert.Contains(Menu + "Main/Play: Play", shown);
+	}
+
+	// Polish with a larger font, its own menu font with wider lines, and an input image in a label: switched to and back
+	// in the options, the label's size, line spacing and image materials follow the language each time.
+	[Fact]
+	public void ALanguagesFontSettingsHoldAcrossLanguageSwitches()
+	{
+		S_Locals locals = S_Locals.instance;
+		locals.langaugeFontModificator = new[] { 1f, 1.25f };
+		locals.overrideFontStyle = new[] { false, true };
+		locals.fontStyleOverrides.Add(new FontStyleOverride("pl", S_Locals.TextType.MENU, 1.5f, new Font("Polish"), new Material("Polish")));
+		foreach (string language in locals.languageKeys) locals.p_languages[language]["optionsLanguage"] += " #Q#Keyboard|SELECT!Q!";
+		ToMenu();
+		Run("click " + Menu + "Main/Options", "frames 2");
+		TextMesh label = Engine.Find(Menu + "Options/LanguageTitle").GetComponent<TextMesh>();
+		float size = label.characterSize;
+		Run("click " + Menu + "Options/LanguageRight", "frames 3", "click " + Menu + "Options/LanguageLeft", "frames 3", "click " + Menu + "Options/LanguageRight", "frames 3");
+		Assert.Equal(size * 1.25f, label.characterSize, 4);
+		Assert.Equal(1.5f, label.lineSpacing, 4);
+		Assert.Equal(2, label.renderer.materials.Length);
+		Run("click " + Menu + "Options/LanguageLeft", "frames 3");
+		Assert.Equal(size, label.characterSize, 4);
+		Assert.Equal(1f, label.lineSpacing, 4);
 	}
 
 	[Fact]
