@@ -77,10 +77,9 @@ public class S_VoltageBrick : S_Brick {
 			}
 		}
 		
-		if (isInWater.Count > 0) {
-			// Only the first water cell is set electric, and SetIsElectric spreads the charge to
-			// the connected water.
-			isInWater[0].SetIsElectric(true);
+		foreach (S_LiquidElement water in isInWater) {
+			// SetIsElectric spreads the charge to the connected water, so each pool is charged.
+			water.SetIsElectric(true);
 		}
 	}
 	

@@ -109,6 +109,16 @@ public class PlayRuleTests : HostRun
 		Assert.Equal(2, M.GetMouseCount());
 	}
 
+	// A voltage brick lying across two pools that do not touch each other charges both.
+	[Fact]
+	public void AVoltageBrickAcrossTwoPoolsChargesBoth()
+	{
+		string walls = "<solidElement x=\"7\" y=\"0\"/><solidElement x=\"7\" y=\"1\"/><solidElement x=\"8\" y=\"0\"/><solidElement x=\"8\" y=\"1\"/>";
+		Play(Pool(6, 6, "water") + Pool(9, 9, "water") + walls + Brick(7, 2, 4, 0), pit: "6,7,8,9");
+		Assert.True(M.GetLiquidElement(new Vector2(6, 0)).GetIsElectric());
+		Assert.True(M.GetLiquidElement(new Vector2(9, 0)).GetIsElectric());
+	}
+
 	// A brick dropped into an acid pool dissolves after the tiles' durability; the mouse that jumps in dies.
 	[Fact]
 	public void AcidKillsTheMouseThatEntersItAndDissolvesABrickInIt()
