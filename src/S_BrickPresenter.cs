@@ -224,9 +224,8 @@ public class S_BrickPresenter : S_Mono
 			
 			Camera brickCamera = S_Brick_Manager.instance().GetBrickCamera();
 
-			// A viewport y of 3 lies above the visible area; the target is then pushed 15 units
-			// forward.
-			Vector3 screenCenter = brickCamera.ViewportToWorldPoint(new Vector3(0.5f, 3f, brickCamera.nearClipPlane)) + Vector3.forward*15;
+			// The viewport's centre, pushed 15 units forward.
+			Vector3 screenCenter = brickCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, brickCamera.nearClipPlane)) + Vector3.forward*15;
 			
 			AudioController.Play("NewFeature");
 			

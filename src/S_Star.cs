@@ -69,7 +69,7 @@ public class S_Star : MonoBehaviour
         HOTween.To(this.p_thisTransform, 4f, (new TweenParms()).Prop("rotation", (object)Quaternion.Euler(0.0f, 180f, 0.0f)).Loops(-1, LoopType.Incremental).Ease(EaseType.Linear));
         // animaColor is tweened on this component; the renderer sees it only when ColorUpdate
         // pushes it to _Color.
-        HOTween.To((object)this, 2f, (new TweenParms()).Prop("animaColor", (object)new Color(0.0f, 0.0f, 0.0f, 0.8f)).Loops(-1, LoopType.Incremental).OnUpdate(new TweenDelegate.TweenCallback(this.ColorUpdate)));
+        HOTween.To((object)this, 2f, (new TweenParms()).Prop("animaColor", (object)new Color(0.0f, 0.0f, 0.0f, 0.8f)).Loops(-1, LoopType.Yoyo).OnUpdate(new TweenDelegate.TweenCallback(this.ColorUpdate)));
     }
 
     private void ColorUpdate()

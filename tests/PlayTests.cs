@@ -64,6 +64,15 @@ public class PlayTests : HostRun
 		Assert.Contains("SummaryScreen(Clone)/Body/Frames/Stats: 3/3 / 1/1", Run("seconds 11", "show"));
 	}
 
+	// A shown anima shard idles on: its colour keeps cycling between gray and black.
+	[Fact]
+	public void AnIdleShardsColourStaysBetweenGrayAndBlack()
+	{
+		Play("<star x=\"9\" y=\"6\"/>");
+		Run("seconds 7");
+		Assert.InRange(Assert.Single(Object.FindObjectsOfType<S_Star>()).animaColor.r, 0f, 0.5f);
+	}
+
 	// The cat leaves each reaction as its clip ends: after the show it idles, a shard taken and a mouse fallen into the pit
 	// each make it react for a while, then it idles again.
 	[Fact]
@@ -135,6 +144,7 @@ public class PlayTests : HostRun
 		S_BrickPresenter presenter = M.p_newFeaturePresenter.GetComponent<S_BrickPresenter>();
 		Assert.Contains("Moving brick", Run(CursorAt(presenter.transform.position), "frames 2", "mouse 0", "seconds 7", "show"));
 		Assert.Equal(1, S_StatsManager.instance().GetStat(S_StatsManager.StatTypes.FEATURES_UNLOCKED));
+		Assert.Equal(0.5f, M.GetBrickCamera().WorldToViewportPoint(presenter.transform.position).y, 3);
 		Run(CursorAt(S_GUIManager.instance().guiCamera, presenter.okButtonTransform.position), "frames 2", "mouse 0", "seconds 2");
 		Assert.True(presenter == null);
 		Assert.Equal(S_ButtonMapping.MappingType.GAME, S_InputManager.instance().currentMappingType);
