@@ -23,12 +23,12 @@ public class S_AcidElement : S_LiquidElement {
 	public override void SetMesh(bool hideRenderer = true){
 		base.SetMesh(hideRenderer);
 		if(!brickManager.isEditor){
-			// Calling SetMesh again toggles: a second call takes the mesh back out of the combined
-			// acid mesh.
+			// On a repeat call the old instance is removed before the new one is added, so the
+			// combined acid mesh holds each cell once.
 			if(liquidMeshAdded){ //the mesh is combined in the acidmesh array, destroy it from there
 				RemoveFromCombinedAcidMesh();
 			}
-			else{ //add mesh to the combined acid mesh array
+			if(!liquidMeshAdded){ //add mesh to the combined acid mesh array
 				liquidMeshAdded = true;
 				//Add the mesh to the acid mesh array
 				p_combinedLiquidMeshInstance = brickManager.AddAcidMesh(p_liquidMesh.sharedMesh, p_liquidTransform);
@@ -40,6 +40,7 @@ public class S_AcidElement : S_LiquidElement {
 	
 	private void RemoveFromCombinedAcidMesh(){
 		brickManager.RemoveAcidMesh(p_combinedLiquidMeshInstance);
+		liquidMeshAdded = false;
 	}
 	
 	//If the element is removed from the array destroy it's combined mesh too

@@ -32,11 +32,10 @@ public class S_WaterElement : S_LiquidElement {
 		base.SetMesh(hideRenderer);
 
 		if (!brickManager.isEditor) {
-			// A second call removes the combined water mesh and returns without adding it again,
-			// so calls switch between added and removed.
+			// On a repeat call the old instance is removed before the new one is added, so the
+			// combined water mesh holds each cell once.
 			if (liquidMeshAdded) {
 				RemoveFromCombinedWaterMesh();
-				return;
 			}
 
 			liquidMeshAdded = true;
