@@ -92,11 +92,12 @@ public class S_BrickHolder : S_Mono {
 
 	/// <summary>
 	/// Finishes every rail tween at once and stops running rail coroutines so an instant move does
-	/// not fight a running one.
+	/// not fight a running one; the moving flag they would have cleared is cleared here.
 	/// </summary>
 	void FastForwardTweens() {
 		HOTween.Complete("moveBrickButtons");
 		this.StopAllCoroutines();
+		moving = false;
 	}
 
 	public IEnumerator RefillBrick (int shape, S_Brick.BrickType type, int quantity) {
