@@ -270,11 +270,12 @@ public class S_Camera_Drag : S_Mono {
 	
 	/// <summary>
 	/// Clears updating so PositionUpdate ends, and also stops every other coroutine on this object,
-	/// including a running MoveCameraSmoothTo.
+	/// including a running MoveCameraSmoothTo, whose flag is cleared here.
 	/// </summary>
 	public void StopUpdate() {
 		updating = false;
 		StopAllCoroutines();
+		p_movingSmooth = false;
 	}
 	
 	public void StartUpdate() {
