@@ -59,7 +59,7 @@ public class S_DestroyCollectible : S_Mono {
             if (collectible2 == null) {
                 return 1;
             }
-            int distanceFromReel = (int)(collectible1.p_distanceFromReelAndCheese - collectible2.p_distanceFromReelAndCheese);
+            int distanceFromReel = collectible1.p_distanceFromReelAndCheese.CompareTo(collectible2.p_distanceFromReelAndCheese);
             if (distanceFromReel != 0) {
                 return distanceFromReel;
             }

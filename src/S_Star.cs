@@ -160,7 +160,7 @@ public class S_Star : MonoBehaviour
         {
             return 1;
         }
-        int i = (int)(star1.p_distanceFromReelAndCheese - star2.p_distanceFromReelAndCheese);
+        int i = star1.p_distanceFromReelAndCheese.CompareTo(star2.p_distanceFromReelAndCheese);
         if (i != 0)
         {
             return i;
