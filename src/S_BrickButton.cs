@@ -46,7 +46,7 @@ public class S_BrickButton : S_Mono {
 	void OnDestroy() {
 		// Brick manager is only assigned in Start, so this check skips the removal for buttons
 		// destroyed before then.
-		if(brickGhostObject)
+		if(brickManagerScript)
 			brickManagerScript.brickButtons.Remove(this);
 	}
 	

@@ -6,9 +6,9 @@ public class S_MachineParticles : MonoBehaviour
 		
 	public void EnableEmission()
 	{
-		// Play is only called when the system has no live particles, so repeated calls do not
-		// restart emission.
-		if (!machineParticle.IsAlive())
+		// Play is only called when the system is not playing, so repeated calls do not restart
+		// emission.
+		if (!machineParticle.isPlaying)
 			machineParticle.Play();
 	}
 	

@@ -81,7 +81,7 @@ public class S_MovableObject : S_Mono {
 	
 	protected void Reset() {
 		// Resets the index of the object if it is across the boundaries of the Board
-		if(p_arrayIndex.x >= S_Brick_ManagerEditor.instance().GetArrayWidth()) {
+		if(p_arrayIndex.x + p_moveOffset >= S_Brick_ManagerEditor.instance().GetArrayWidth()) {
 			// Clamps so the rightmost occupied cell lands in the last column, e.g. width 10 and
 			// offset 1 gives index 8.
 			p_arrayIndex.x = S_Brick_ManagerEditor.instance().GetArrayWidth() - 1 - p_moveOffset;
