@@ -47,7 +47,7 @@ public class S_Brick_Ghost : S_Mono
 			
 			manager.SetPositionWithIndex(p_ghostIndex, p_thisTransform);
 			p_thisTransform.position = p_thisTransform.position + Vector3.forward/10;
-			p_ghostLerpStartPosition = p_thisTransform.position + Vector3.forward/10;
+			p_ghostLerpStartPosition = p_thisTransform.position;
 			
 			p_oldGhostIndex = p_ghostIndex;
 			

@@ -105,7 +105,7 @@ public class S_Rat : S_Mouse {
 			p_mouseTransform.eulerAngles = Vector3.zero;
 		}
 
-		p_mouseTransform.localScale = new Vector3(p_mouseTransform.localScale.x, p_mouseTransform.localScale.y, p_direction.x * p_mouseTransform.localScale.z);
+		p_mouseTransform.localScale = new Vector3(p_mouseTransform.localScale.x, p_mouseTransform.localScale.y, p_direction.x * Mathf.Abs(p_mouseTransform.localScale.z));
 		miniMap.ChangeMouseIconDirection(p_mouseIcon, (int)p_direction.x);
 	}
 
