@@ -119,6 +119,11 @@ public class S_BrickTile : S_ArrayElement
 		// destroyed) removes it.
 		if (p_liquidStatus != InLiquid.IN_ACID || overrideAcid)
 		{
+			if (outlineRenderer != null)
+			{
+				HOTween.Kill(outlineRenderer.material);
+				Destroy(outlineRenderer.material);
+			}
 			Destroy(outlineObject);
 			outlineObject = null;
 			outlineRenderer = null;

@@ -121,6 +121,7 @@ public class S_VoltageBrick : S_Brick {
 		yield return StartCoroutine(WaitForFrameEnd());
 		
 		brickManagerScript.VoltageBrickTilesInWaterDestroyed(p_deletedTiles);
+		p_deletedTiles.Clear();
 	}
 	#endregion
 	
