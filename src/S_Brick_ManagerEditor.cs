@@ -406,13 +406,14 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 			int minX = Mathf.Min(p_arrayWidth, oldArrayWidth);
 			
 			// A copy is taken because the loop below destroys bricks or clears their cells while
-			// walking p_activeBrickArray from the end.
+			// walking p_activeBrickArray from the end; destroyed bricks leave the copy.
 			List<S_Brick> oldBrickArray = new List<S_Brick>(p_activeBrickArray);
 			
 			for (int i = p_activeBrickArray.Count - 1; i > -1; i--)
 			{
 				if (CheckIfBrickOutOfBounds(p_activeBrickArray[i]))
 				{
+					oldBrickArray.Remove(p_activeBrickArray[i]);
 					p_activeBrickArray[i].DestroyBrick(S_BrickTile.TileDestroyType.DESTROY);
 				}
 				else

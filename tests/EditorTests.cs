@@ -16,6 +16,14 @@ public class EditorTests : HostRun
 		Run("cursor " + (px + 3) + " " + (py + 5), "frames 1", "cursor " + px + " " + py, "frames 1", "press Mouse_Select");
 	}
 
+	// From the launcher into the editor by a button of the custom levels menu (Create or Edit).
+	static void OpenEditor(string button)
+	{
+		Run("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/" + button, "seconds 4");
+	}
+
+	const string Empty = "<level mode=\"puzzle\" labnumber=\"1\"><width value=\"16\"/><mice number=\"3\"/><destroyTimes value=\"0\"/>";
+
 	[Fact]
 	public void ALevelBuiltInTheEditorIsSavedListedAndPlayed()
 	{
@@ -65,5 +73,15 @@ public class EditorTests : HostRun
 		string file = Regex.Match(output, @"\[file browser\] explorer.exe /select,(.*)\n").Groups[1].Value;
 		Assert.EndsWith("level_MyLevel.mcl", file);
 		Assert.True(File.Exists(file));
+	}
+
+	// Narrowing the level drops a brick that reaches past the new width.
+	[Fact]
+	public void NarrowingTheLevelDropsTheBrickPastIt()
+	{
+		WriteLevelFile("w", Empty + "<brick x=\"13\" y=\"0\" shape=\"0\" type=\"0\" rotation=\"0\"/></level>");
+		OpenEditor("Edit");
+		Run("click EditorGUI/Size/Minus");
+		Assert.False(S_Brick_ManagerEditor.instance().IsActiveArrayContainingBricks());
 	}
 }
