@@ -103,9 +103,9 @@ public class S_LevelEditor : S_Mono
                 {
                     if (LevelWithNameExists("new level" + i.ToString()))
                     {
-                        // If names up to "new level1000" are all taken, the editor returns to the
-                        // menu. The loop does not break here, so it keeps checking index 1000
-                        // until the scene changes.
+                        // If names up to "new level1000" are all taken, the editor asks to return to
+                        // the menu; while the loader is still busy with this scene the request is
+                        // ignored, and the level starts with no name.
                         if (i == 1000)
                         {
                             // something gone wrong
@@ -118,6 +118,7 @@ public class S_LevelEditor : S_Mono
                                 S_LevelLoader.instance().LoadScene(S_Settings.Instance.menuSceneName, "levelEditor_Low", true);
 
                             }
+                            break;
                         }
                         else
                         {

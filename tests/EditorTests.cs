@@ -1,7 +1,9 @@
 // The level editor job through the host's scenes, frame loop and typed commands: a level built in the editor is
 // saved as a .mcl file, the custom levels menu lists it, and Play loads it into the level scene.
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -83,5 +85,14 @@ public class EditorTests : HostRun
 		OpenEditor("Edit");
 		Run("click EditorGUI/Size/Minus");
 		Assert.False(S_Brick_ManagerEditor.instance().IsActiveArrayContainingBricks());
+	}
+
+	// With "new level" to "new level1000" all taken, Create does not hang.
+	[Fact]
+	public void CreateWithEveryNewNameTakenDoesNotHang()
+	{
+		WriteLevelFile("new level", Empty + "</level>");
+		for (int i = 1; i <= 1000; i++) WriteLevelFile("new level" + i, Empty + "</level>");
+		Assert.True(Task.Run(() => OpenEditor("Create")).Wait(TimeSpan.FromSeconds(60)));
 	}
 }
