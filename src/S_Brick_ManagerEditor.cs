@@ -703,7 +703,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 		case S_LevelEditor.EditorStatus.INTERACT:
 			if (selectButtonDown )
 			{
-				Vector2 mousePositionInIndex = Vector2.zero;
+				Vector2 mousePositionInIndex = CalculateIndex(mousePosInWorld);
 				Vector2 startPosition = Vector2.zero;
 				
 				if (cheeseEditorScript != null)
@@ -724,8 +724,6 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 					}
 				}
 				
-				// mousePositionInIndex is only computed inside the cheese branch, so with no
-				// cheese the reel test compares against (0,0).
 				if (reelEditorScript != null)
 				{
 					startPosition = reelEditorScript.GetArrayPosition();

@@ -848,8 +848,7 @@ public class S_LevelEditor : S_Mono
 
     /// <summary>
     /// This is ignored while a brick is held. Pressing the same shape button twice closes its type
-    /// menu. lastBrickShapeIndex is given the previous brickShapeIndex, not the new one, so a
-    /// second press of the same button reopens the menu until a press of a different button.
+    /// menu.
     /// </summary>
     private void BrickButtonPressed(int brickShapeDesiredIndex)
     {
@@ -860,7 +859,7 @@ public class S_LevelEditor : S_Mono
                 HideContextTypeMenu();
 
                 S_GUI_SpriteElement parent = brickButtons[brickShapeDesiredIndex];
-                lastBrickShapeIndex = brickShapeIndex;
+                lastBrickShapeIndex = brickShapeDesiredIndex;
                 brickShapeIndex = brickShapeDesiredIndex;
                 ShowContextTypeMenu(parent);
             }

@@ -77,6 +77,21 @@ public class EditorTests : HostRun
 		Assert.True(File.Exists(file));
 	}
 
+	// A shape button opens its type menu right after another shape's; with no cheese placed, a click on the reel picks it up.
+	[Fact]
+	public void ShapeMenusAndTheReelAnswerTheFirstPress()
+	{
+		OpenEditor("Create");
+		Run("click EditorGUI/Bricks/BrickB", "frames 2", "click EditorGUI/Bricks/BrickA", "frames 2");
+		Assert.Contains("EditorGUI/Bricks/BrickA/TypeMenu/Normal", Commands.Show());
+
+		Run("click EditorGUI/Tools/Reel");
+		PlaceAt(2, 1);
+		PlaceAt(2, 1);
+		PlaceAt(6, 1);
+		Assert.Equal(new Vector2(6, 1), S_Brick_ManagerEditor.instance().reelEditorScript.GetArrayPosition());
+	}
+
 	// Narrowing the level drops a brick that reaches past the new width.
 	[Fact]
 	public void NarrowingTheLevelDropsTheBrickPastIt()
