@@ -47,7 +47,6 @@ public class S_BrickTypesBackground : S_EditorDropdownMenu
 			}
 			else
 			{
-				levelEditorScript.GetContextTypeMenuParent().SendMessage("SetIdle", SendMessageOptions.DontRequireReceiver);
 				levelEditorScript.HideContextTypeMenu();
 			}
 		}
