@@ -469,6 +469,7 @@ public class S_LevelEditor : S_Mono
 
     public void PresentQuitGameWindow()
     {
+        pendingAction = ActionToPerformAfterSave.QUIT_GAME;
         this.ShowQuitAndSaveWindow();
     }
 
