@@ -89,6 +89,7 @@ public class S_LevelEditor : S_Mono
         editorScript = S_Brick_ManagerEditor.instance();
         SetCurrentEditorStatus(EditorStatus.INTERACT);
 		this.tileGhostTransform = (Instantiate(this.tileGhostPrefab) as GameObject).transform;
+		tileGhostScript = this.tileGhostTransform.GetComponent<S_TileGhost>();
         arrayWidthHolder = editorScript.GetArrayWidth();
 
         levelName = S_LevelLoader.instance().currentLevelName;
@@ -1446,12 +1447,12 @@ public class S_LevelEditor : S_Mono
         }
     }
     Vector2 currentMouseIndex = Vector2.zero;
+    Vector2 retVal = Vector2.zero;
     /// <summary>
     /// Called every frame with the state of the remove button. A press removes whatever sits under
     /// the cursor and merges static tiles. A hold while the cursor moves removes one more cell each
-    /// time the index changes. A release refills liquids and rebuilds their meshes. retVal is a
-    /// local that starts at zero on each call, so it does not carry the last index from one frame
-    /// to the next.
+    /// time the index changes. A release refills liquids and rebuilds their meshes. retVal keeps
+    /// the last index from one frame to the next.
     /// </summary>
     public void CursorGhostUpdate(S_InputManager inputManager, S_InputManager.InputType inputType, bool destroyEditorButtonDown, bool destroyEditorButtonHold, bool destroyEditorButtonUp)
     {
@@ -1464,10 +1465,7 @@ public class S_LevelEditor : S_Mono
         {
             return;
         }
-        Vector2 retVal = Vector2.zero;
 
-        // The ghost is created lazily here, because tileGhostScript is never assigned in Start.
-        // Start only instantiates a transform, which this line replaces.
         if (tileGhostScript == null)
 		{
 			this.tileGhostTransform = (Instantiate(this.tileGhostPrefab) as GameObject).transform;
@@ -1520,8 +1518,7 @@ public class S_LevelEditor : S_Mono
             ControlGhostColor();
             inputManager.ChangeInputType(inputType, false);
         }
-        // This refreshes the ghost colour when the index differs from retVal. With retVal reset
-        // each call, that happens whenever the cursor is off cell (0,0).
+        // This refreshes the ghost colour when the index differs from retVal.
         if (!editorInstance.CompareIndex(retVal, currentMouseIndex))
         {
             ControlGhostColor();
