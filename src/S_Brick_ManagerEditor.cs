@@ -139,7 +139,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 		{
 			labNumber = 1;
 		}
-		StartCoroutine(levelEditorScript.SetLabNumberToggleBtn(labNumber));
+		levelEditorScript.StartCoroutine(levelEditorScript.SetLabNumberToggleBtn(labNumber));
 
 		XmlNode levelWidth = xmlDoc.GetElementsByTagName("width")[0];
 		p_arrayWidth = int.Parse(levelWidth.Attributes[0].Value);

@@ -604,9 +604,13 @@ public class S_LevelEditor : S_Mono
         WWW www = new WWW("file://" + tmpImagePath);
         yield return www;
         www.LoadImageIntoTexture(retVal);
+        www.Dispose();
+        Texture2D fullScreen = retVal;
         // The 550x350 target is fixed whatever the screen size. For example, a 1920x1080 capture
         // is squeezed to 550x350, and the aspect ratio is not kept.
         retVal = this.ResizeTexture(retVal, 550, 350);
+        Destroy(fullScreen);
+        Destroy(currentCapturedImage);
         currentCapturedImage = retVal;
 
         currentCapturedImage.Apply();

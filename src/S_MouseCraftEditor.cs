@@ -723,8 +723,8 @@ public class S_MouseCraftEditor : S_Mono {
 
 	public string LoadLevelFromPath(string path)
 	{
-		// This placeholder text is returned when the path does not exist.
-		string xmlText = "ja jebie";
+		// An empty text is returned when the path does not exist.
+		string xmlText = string.Empty;
 
 		if (File.Exists(path))
 		{
