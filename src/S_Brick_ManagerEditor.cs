@@ -139,7 +139,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 		{
 			labNumber = 1;
 		}
-		StartCoroutine(levelEditorScript.SetLabNumberToggleBtn(labNumber));
+		levelEditorScript.StartCoroutine(levelEditorScript.SetLabNumberToggleBtn(labNumber));
 
 		XmlNode levelWidth = xmlDoc.GetElementsByTagName("width")[0];
 		p_arrayWidth = int.Parse(levelWidth.Attributes[0].Value);
@@ -406,13 +406,14 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 			int minX = Mathf.Min(p_arrayWidth, oldArrayWidth);
 			
 			// A copy is taken because the loop below destroys bricks or clears their cells while
-			// walking p_activeBrickArray from the end.
+			// walking p_activeBrickArray from the end; destroyed bricks leave the copy.
 			List<S_Brick> oldBrickArray = new List<S_Brick>(p_activeBrickArray);
 			
 			for (int i = p_activeBrickArray.Count - 1; i > -1; i--)
 			{
 				if (CheckIfBrickOutOfBounds(p_activeBrickArray[i]))
 				{
+					oldBrickArray.Remove(p_activeBrickArray[i]);
 					p_activeBrickArray[i].DestroyBrick(S_BrickTile.TileDestroyType.DESTROY);
 				}
 				else
@@ -702,7 +703,7 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 		case S_LevelEditor.EditorStatus.INTERACT:
 			if (selectButtonDown )
 			{
-				Vector2 mousePositionInIndex = Vector2.zero;
+				Vector2 mousePositionInIndex = CalculateIndex(mousePosInWorld);
 				Vector2 startPosition = Vector2.zero;
 				
 				if (cheeseEditorScript != null)
@@ -723,8 +724,6 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 					}
 				}
 				
-				// mousePositionInIndex is only computed inside the cheese branch, so with no
-				// cheese the reel test compares against (0,0).
 				if (reelEditorScript != null)
 				{
 					startPosition = reelEditorScript.GetArrayPosition();

@@ -89,6 +89,7 @@ public class S_LevelEditor : S_Mono
         editorScript = S_Brick_ManagerEditor.instance();
         SetCurrentEditorStatus(EditorStatus.INTERACT);
 		this.tileGhostTransform = (Instantiate(this.tileGhostPrefab) as GameObject).transform;
+		tileGhostScript = this.tileGhostTransform.GetComponent<S_TileGhost>();
         arrayWidthHolder = editorScript.GetArrayWidth();
 
         levelName = S_LevelLoader.instance().currentLevelName;
@@ -103,9 +104,9 @@ public class S_LevelEditor : S_Mono
                 {
                     if (LevelWithNameExists("new level" + i.ToString()))
                     {
-                        // If names up to "new level1000" are all taken, the editor returns to the
-                        // menu. The loop does not break here, so it keeps checking index 1000
-                        // until the scene changes.
+                        // If names up to "new level1000" are all taken, the editor asks to return to
+                        // the menu; while the loader is still busy with this scene the request is
+                        // ignored, and the level starts with no name.
                         if (i == 1000)
                         {
                             // something gone wrong
@@ -118,6 +119,7 @@ public class S_LevelEditor : S_Mono
                                 S_LevelLoader.instance().LoadScene(S_Settings.Instance.menuSceneName, "levelEditor_Low", true);
 
                             }
+                            break;
                         }
                         else
                         {
@@ -468,6 +470,7 @@ public class S_LevelEditor : S_Mono
 
     public void PresentQuitGameWindow()
     {
+        pendingAction = ActionToPerformAfterSave.QUIT_GAME;
         this.ShowQuitAndSaveWindow();
     }
 
@@ -601,9 +604,13 @@ public class S_LevelEditor : S_Mono
         WWW www = new WWW("file://" + tmpImagePath);
         yield return www;
         www.LoadImageIntoTexture(retVal);
+        www.Dispose();
+        Texture2D fullScreen = retVal;
         // The 550x350 target is fixed whatever the screen size. For example, a 1920x1080 capture
         // is squeezed to 550x350, and the aspect ratio is not kept.
         retVal = this.ResizeTexture(retVal, 550, 350);
+        Destroy(fullScreen);
+        Destroy(currentCapturedImage);
         currentCapturedImage = retVal;
 
         currentCapturedImage.Apply();
@@ -847,8 +854,7 @@ public class S_LevelEditor : S_Mono
 
     /// <summary>
     /// This is ignored while a brick is held. Pressing the same shape button twice closes its type
-    /// menu. lastBrickShapeIndex is given the previous brickShapeIndex, not the new one, so a
-    /// second press of the same button reopens the menu until a press of a different button.
+    /// menu.
     /// </summary>
     private void BrickButtonPressed(int brickShapeDesiredIndex)
     {
@@ -859,7 +865,7 @@ public class S_LevelEditor : S_Mono
                 HideContextTypeMenu();
 
                 S_GUI_SpriteElement parent = brickButtons[brickShapeDesiredIndex];
-                lastBrickShapeIndex = brickShapeIndex;
+                lastBrickShapeIndex = brickShapeDesiredIndex;
                 brickShapeIndex = brickShapeDesiredIndex;
                 ShowContextTypeMenu(parent);
             }
@@ -1445,12 +1451,12 @@ public class S_LevelEditor : S_Mono
         }
     }
     Vector2 currentMouseIndex = Vector2.zero;
+    Vector2 retVal = Vector2.zero;
     /// <summary>
     /// Called every frame with the state of the remove button. A press removes whatever sits under
     /// the cursor and merges static tiles. A hold while the cursor moves removes one more cell each
-    /// time the index changes. A release refills liquids and rebuilds their meshes. retVal is a
-    /// local that starts at zero on each call, so it does not carry the last index from one frame
-    /// to the next.
+    /// time the index changes. A release refills liquids and rebuilds their meshes. retVal keeps
+    /// the last index from one frame to the next.
     /// </summary>
     public void CursorGhostUpdate(S_InputManager inputManager, S_InputManager.InputType inputType, bool destroyEditorButtonDown, bool destroyEditorButtonHold, bool destroyEditorButtonUp)
     {
@@ -1463,10 +1469,7 @@ public class S_LevelEditor : S_Mono
         {
             return;
         }
-        Vector2 retVal = Vector2.zero;
 
-        // The ghost is created lazily here, because tileGhostScript is never assigned in Start.
-        // Start only instantiates a transform, which this line replaces.
         if (tileGhostScript == null)
 		{
 			this.tileGhostTransform = (Instantiate(this.tileGhostPrefab) as GameObject).transform;
@@ -1519,8 +1522,7 @@ public class S_LevelEditor : S_Mono
             ControlGhostColor();
             inputManager.ChangeInputType(inputType, false);
         }
-        // This refreshes the ghost colour when the index differs from retVal. With retVal reset
-        // each call, that happens whenever the cursor is off cell (0,0).
+        // This refreshes the ghost colour when the index differs from retVal.
         if (!editorInstance.CompareIndex(retVal, currentMouseIndex))
         {
             ControlGhostColor();

@@ -1,7 +1,9 @@
 // The level editor job through the host's scenes, frame loop and typed commands: a level built in the editor is
 // saved as a .mcl file, the custom levels menu lists it, and Play loads it into the level scene.
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +17,14 @@ public class EditorTests : HostRun
 		int px = Mathf.RoundToInt(p.x), py = Mathf.RoundToInt(p.y);
 		Run("cursor " + (px + 3) + " " + (py + 5), "frames 1", "cursor " + px + " " + py, "frames 1", "press Mouse_Select");
 	}
+
+	// From the launcher into the editor by a button of the custom levels menu (Create or Edit).
+	static void OpenEditor(string button)
+	{
+		Run("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/" + button, "seconds 4");
+	}
+
+	const string Empty = "<level mode=\"puzzle\" labnumber=\"1\"><width value=\"16\"/><mice number=\"3\"/><destroyTimes value=\"0\"/>";
 
 	[Fact]
 	public void ALevelBuiltInTheEditorIsSavedListedAndPlayed()
@@ -65,5 +75,39 @@ public class EditorTests : HostRun
 		string file = Regex.Match(output, @"\[file browser\] explorer.exe /select,(.*)\n").Groups[1].Value;
 		Assert.EndsWith("level_MyLevel.mcl", file);
 		Assert.True(File.Exists(file));
+	}
+
+	// A shape button opens its type menu right after another shape's; with no cheese placed, a click on the reel picks it up.
+	[Fact]
+	public void ShapeMenusAndTheReelAnswerTheFirstPress()
+	{
+		OpenEditor("Create");
+		Run("click EditorGUI/Bricks/BrickB", "frames 2", "click EditorGUI/Bricks/BrickA", "frames 2");
+		Assert.Contains("EditorGUI/Bricks/BrickA/TypeMenu/Normal", Commands.Show());
+
+		Run("click EditorGUI/Tools/Reel");
+		PlaceAt(2, 1);
+		PlaceAt(2, 1);
+		PlaceAt(6, 1);
+		Assert.Equal(new Vector2(6, 1), S_Brick_ManagerEditor.instance().reelEditorScript.GetArrayPosition());
+	}
+
+	// Narrowing the level drops a brick that reaches past the new width.
+	[Fact]
+	public void NarrowingTheLevelDropsTheBrickPastIt()
+	{
+		WriteLevelFile("w", Empty + "<brick x=\"13\" y=\"0\" shape=\"0\" type=\"0\" rotation=\"0\"/></level>");
+		OpenEditor("Edit");
+		Run("click EditorGUI/Size/Minus");
+		Assert.False(S_Brick_ManagerEditor.instance().IsActiveArrayContainingBricks());
+	}
+
+	// With "new level" to "new level1000" all taken, Create does not hang.
+	[Fact]
+	public void CreateWithEveryNewNameTakenDoesNotHang()
+	{
+		WriteLevelFile("new level", Empty + "</level>");
+		for (int i = 1; i <= 1000; i++) WriteLevelFile("new level" + i, Empty + "</level>");
+		Assert.True(Task.Run(() => OpenEditor("Create")).Wait(TimeSpan.FromSeconds(60)));
 	}
 }
