@@ -29,7 +29,7 @@ public class EditorTests : HostRun
 	[Fact]
 	public void ALevelBuiltInTheEditorIsSavedListedAndPlayed()
 	{
-		Run("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Create", "seconds 4");
+		OpenEditor("Create");
 		Assert.Equal("levelEditor", Application.loadedLevelName);
 
 		// A floor under the cheese, the cheese on it, the reel, then the name typed over "new level" in the save window.
@@ -109,5 +109,20 @@ public class EditorTests : HostRun
 		WriteLevelFile("new level", Empty + "</level>");
 		for (int i = 1; i <= 1000; i++) WriteLevelFile("new level" + i, Empty + "</level>");
 		Assert.True(Task.Run(() => OpenEditor("Create")).Wait(TimeSpan.FromSeconds(60)));
+	}
+
+	// In the editor the map axes zoom into a level wider than the screen and pan it; the focus button, pressed with the
+	// axes at rest, brings the view back to the middle.
+	[Fact]
+	public void TheEditorsFocusButtonCentresTheViewWithTheAxisAtRest()
+	{
+		OpenEditor("Create");
+		for (int i = 0; i < 5; i++) Run("click EditorGUI/Size/Plus");
+		Transform view = S_Brick_ManagerEditor.instance().cameraLayer2.transform;
+		Run("axis Keyboard_MapMove_Vertical 1", "seconds 1", "axis Keyboard_MapMove_Vertical 0", "axis Keyboard_MapMove_Horizontal 1", "seconds 1",
+			"axis Keyboard_MapMove_Horizontal 0", "frames 2");
+		Assert.True(view.position.x > 1);
+		Run("press Keyboard_FocusLE", "seconds 1");
+		Assert.Equal(0, view.position.x, 3);
 	}
 }

@@ -51,6 +51,12 @@ public abstract class HostRun : IDisposable
 		}
 	}
 
+	// Frames until done, at most some seconds.
+	protected static void Until(Func<bool> done, float seconds = 10)
+	{
+		for (int i = 0; i < seconds / Engine.FrameTime && !done(); i++) Engine.Frame();
+	}
+
 	protected static string ToMenu() { return Run("click Loader/Launch", "key Space", "seconds 4", "show"); }
 
 	protected static string SavePath { get { return S_Settings.Instance.GetSaveGamePath(); } }

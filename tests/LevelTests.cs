@@ -51,19 +51,4 @@ public class LevelTests : HostRun
 		Assert.Equal("mapa", Application.loadedLevelName);
 		Assert.Contains("Label: 3", Run("show"));
 	}
-
-	// In the editor the map axes zoom into a level wider than the screen and pan it; the focus button, pressed with the
-	// axes at rest, brings the view back to the middle.
-	[Fact]
-	public void TheEditorsFocusButtonCentresTheViewWithTheAxisAtRest()
-	{
-		Run("click Loader/Launch", "key Space", "seconds 4", "click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Create", "seconds 4");
-		for (int i = 0; i < 5; i++) Run("click EditorGUI/Size/Plus");
-		Transform view = S_Brick_ManagerEditor.instance().cameraLayer2.transform;
-		Run("axis Keyboard_MapMove_Vertical 1", "seconds 1", "axis Keyboard_MapMove_Vertical 0", "axis Keyboard_MapMove_Horizontal 1", "seconds 1",
-			"axis Keyboard_MapMove_Horizontal 0", "frames 2");
-		Assert.True(view.position.x > 1);
-		Run("press Keyboard_FocusLE", "seconds 1");
-		Assert.Equal(0, view.position.x, 3);
-	}
 }

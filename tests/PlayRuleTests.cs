@@ -16,12 +16,6 @@ public class PlayRuleTests : HostRun
 
 	static void Destroy(int x, int y) { Run("click LevelGUI/Tools/Destroy", Cell(x + 0.2f, y), "frames 2", Cell(x, y), "frames 2", "mouse 0", "seconds 1"); }
 
-	// Frames until done, at most some seconds.
-	static void Until(System.Func<bool> done, float seconds = 10)
-	{
-		for (int i = 0; i < seconds / Engine.FrameTime && !done(); i++) Engine.Frame();
-	}
-
 	// ---- The grid and the rail
 
 	// An I brick over a placed one stays in hand; with its end past the field's right edge a click hands it back to its button.

@@ -19,6 +19,22 @@ public class RuleTests : HostRun
 	// The same save, encrypted with the game's key.
 	const string EncryptedSave = "<save>TK0bfOE2CrBYVeniOaLey5w+s2ik6s6oD2xpmWKhxpMbFhZ+snGK7C6AUJUNN9p94lPf2ursQxx5P0OYCjYTSD9fj2Os4xBhdXI7wZB/t658QvlWMbbD4zjOpjz6/EwZPg9R9pyDtBkcicdggk0nbXYC9a4WXz8pKLG74rfx+Y89Rg95604PA71Zca5CSaSeL6VyL6IsxnyVO+IA4uv8ssYj19CF+IoDOppwZfci7iXuYLX7FzSSsJlfacDJU8OEdbof4qeSeA7rdLGD96SUmH+2vvT7g3ZViwMuBf/w+75mjN0+yI1K0KRvzBI+U9To96eD2wrkQ2p1qKtPXfn/Jjon7iLiRDTD3UYZSW1o/JlgpGH7I+MpqeDhmj6rOuXOpteTitIdcFnvg6V46kH3UQ==</save>";
 
+	// The program started again on an edited copy of the localisation table (in a game folder of the test's own), then the check.
+	void StartWithTable(Func<string, string> edit, Action check)
+	{
+		string table = File.ReadAllText(Kit.DataPath("Data/locals.xml"));
+		string folder = Kit.GameFolder;
+		Kit.GameFolder = Path.Combine(home, "game");
+		try
+		{
+			Directory.CreateDirectory(Path.Combine(Kit.GameFolder, "Data"));
+			File.WriteAllText(Kit.DataPath("Data/locals.xml"), edit(table));
+			Program.Start(null);
+			check();
+		}
+		finally { Kit.GameFolder = folder; }
+	}
+
 	static string Value(string shown, string row) { return Regex.Match(shown, "Loader/" + row + "/Value: (.*)").Groups[1].Value; }
 
 	// ---- Save
@@ -159,36 +175,20 @@ public class RuleTests : HostRun
 	public void AMissingKeyShowsTheErrorMarkAndBlankTipsAreNeverShown()
 	{
 		Assert.Equal("I am error!", S_Locals.instance.GetCurrentLanguageString("noSuchKey"));
-		string table = File.ReadAllText(Kit.DataPath("Data/locals.xml"));
-		string folder = Kit.GameFolder;
-		Kit.GameFolder = Path.Combine(home, "game");
-		try
+		StartWithTable(table => Regex.Replace(table, "(\"tip[2-5]\"><col lang=\"eng\">)[^<]*", "$1 "), () =>
 		{
-			Directory.CreateDirectory(Path.Combine(Kit.GameFolder, "Data"));
-			File.WriteAllText(Kit.DataPath("Data/locals.xml"), Regex.Replace(table, "(\"tip[2-5]\"><col lang=\"eng\">)[^<]*", "$1 "));
-			Program.Start(null);
 			Run("click Loader/Launch");
 			for (int i = 0; i < 20; i++)
 				Assert.Equal("Rotate a brick before you drop it.", S_Locals.instance.GetLocalTip("eng"));
-		}
-		finally { Kit.GameFolder = folder; }
+		});
 	}
 
 	// A table with a cell for a language not configured yet loads the configured ones.
 	[Fact]
 	public void ACellPastTheConfiguredLanguagesIsSkipped()
 	{
-		string table = File.ReadAllText(Kit.DataPath("Data/locals.xml"));
-		string folder = Kit.GameFolder;
-		Kit.GameFolder = Path.Combine(home, "game");
-		try
-		{
-			Directory.CreateDirectory(Path.Combine(Kit.GameFolder, "Data"));
-			File.WriteAllText(Kit.DataPath("Data/locals.xml"), table.Replace("Język</col>", "Język</col><col lang=\"de\">Sprache</col>"));
-			Program.Start(null);
-			Assert.Contains("Loader/Launch: Launch", Run("show"));
-		}
-		finally { Kit.GameFolder = folder; }
+		StartWithTable(table => table.Replace("Język</col>", "Język</col><col lang=\"de\">Sprache</col>"),
+			() => Assert.Contains("Loader/Launch: Launch", Run("show")));
 	}
 
 	// ---- Custom level files
@@ -287,13 +287,9 @@ public class RuleTests : HostRun
 		WriteLevelFile("t", xml + "<destroyTimes value=\"0\"/></level>");
 		ToMenu();
 		Run("click " + Menu + "Main/Editor", "frames 2", "click " + Menu + "Editor/Buttons/Play", "seconds 4", "press Keyboard_Release");
-		bool success = false;
-		for (int i = 0; i < 1800 && !success; i++)
-		{
-			Engine.Frame();
-			success = UnityEngine.Object.FindObjectsOfType<AudioObject>().Any(a => a.name.EndsWith("Success"));
-		}
-		Assert.True(success);
+		Func<bool> success = () => UnityEngine.Object.FindObjectsOfType<AudioObject>().Any(a => a.name.EndsWith("Success"));
+		Until(success, 30);
+		Assert.True(success());
 		Assert.False(S_MusicController.instance().IsPlayingArcadeMusic());
 	}
 }
