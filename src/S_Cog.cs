@@ -184,7 +184,7 @@ public class S_Cog : S_Mono
 			{
 				// SmoothStep eases the speed from zero up to full over half a second while the
 				// pointer stays over the cog.
-				currentSpeed = Mathf.SmoothStep(0, 1, Mathf.Clamp01(spinTime / (float)timeToReachSpeed)) * maxSpeed;
+				currentSpeed = Mathf.SmoothStep(0, 1, Mathf.Clamp01(spinTime / timeToReachSpeed)) * maxSpeed;
 				transform.localEulerAngles += new Vector3(0, currentSpeed, 0) * Time.deltaTime;
 				spinTime += Time.deltaTime;
 				yield return StartCoroutine(WaitForFrameEnd());
@@ -197,7 +197,7 @@ public class S_Cog : S_Mono
 			float speedToDamp = currentSpeed;
 			while (spinTime < speedDampenTime && !pointerOver)
 			{
-				currentSpeed = speedToDamp * Mathf.SmoothStep(0, 1, 1.0f - (spinTime / (float)speedDampenTime));
+				currentSpeed = speedToDamp * Mathf.SmoothStep(0, 1, 1.0f - (spinTime / speedDampenTime));
 				transform.localEulerAngles += new Vector3(0, currentSpeed, 0) * Time.deltaTime;
 				spinTime += Time.deltaTime;
 				yield return StartCoroutine(WaitForFrameEnd());

@@ -134,7 +134,7 @@ public class S_CursorManager : S_Mono
     public void UpdateCursorPos()
     {
         lastCursorScreenPos = currentCursorScreenPos;
-        currentCursorScreenPos = (Vector2)GetCursorScreenPos();
+        currentCursorScreenPos = GetCursorScreenPos();
     }
 
     public Vector3 GetCursorScreenPos()

@@ -95,8 +95,8 @@ public class S_GUIManager : MonoBehaviour
 
       // For example, at 1440x900 both widthRatio and heightRatio are 0.5. At 1920x1080, widthRatio
       // is about 0.667 and heightRatio is 0.6.
-      widthRatio = (float)Screen.width / basicWidth;
-      heightRatio = (float)Screen.height / basicHeight;
+      widthRatio = Screen.width / basicWidth;
+      heightRatio = Screen.height / basicHeight;
       // The uniform ratio always follows width, so at wide aspects height-bound elements can grow
       // taller than the screen.
       ratio = widthRatio;

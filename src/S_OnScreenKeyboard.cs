@@ -21,12 +21,12 @@ public class S_OnScreenKeyboard : MonoBehaviour {
             startPositionRead = true;
         }
         // Slides the panel up by the sprite height from the rest position.
-        HOTween.To(backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", (object) new Vector3(this.startPosition.x, this.startPosition.y + this.backgroundSprite.height, this.startPosition.z)).Ease(EaseType.EaseOutBack));
+        HOTween.To(backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", new Vector3(this.startPosition.x, this.startPosition.y + this.backgroundSprite.height, this.startPosition.z)).Ease(EaseType.EaseOutBack));
 	}
 
     public void Hide()
     {
-        HOTween.To(this.backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", (object) this.startPosition).Ease(EaseType.EaseInBack));
+        HOTween.To(this.backgroundTransform, 0.75f, (new TweenParms()).NewProp("position", this.startPosition).Ease(EaseType.EaseInBack));
 	}
 	
 	// Update is called once per frame

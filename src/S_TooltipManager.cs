@@ -186,8 +186,8 @@ public class S_TooltipManager : S_Mono
 		offsetVector = offsetVector + new Vector2 (screenPos.x, screenPos.y);
 		// Converts pixels to the -1..1 range ResetPosition takes: on a 1920-wide screen, x = 1440
 		// gives 1440/1920*2 - 1 = 0.5.
-		float tempX = offsetVector.x/(float)Screen.width*2 - 1;
-		float tempY = offsetVector.y/(float)Screen.height*2 - 1;
+		float tempX = offsetVector.x/Screen.width*2 - 1;
+		float tempY = offsetVector.y/Screen.height*2 - 1;
 		
 		tooltipSprite.ResetPosition(tempX, tempY);
 		ShowTooltip();
@@ -274,8 +274,8 @@ public class S_TooltipManager : S_Mono
 		}
 		
 		offsetVector = offsetVector + new Vector2 (screenPos.x, screenPos.y);
-		float tempX = offsetVector.x/(float)Screen.width*2 - 1;
-		float tempY = offsetVector.y/(float)Screen.height*2 - 1;
+		float tempX = offsetVector.x/Screen.width*2 - 1;
+		float tempY = offsetVector.y/Screen.height*2 - 1;
 		
 		tooltipSprite.ResetPosition(tempX, tempY);
 		ShowTooltip(false);
