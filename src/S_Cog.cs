@@ -156,8 +156,7 @@ public class S_Cog : S_Mono
 	{
 		// Level numbers are shown across worlds in blocks of 20 and start at 1, so world 1, level
 		// 4 shows "25".
-		string levelNumber = (this.levelNumber + 1 + (this.worldNumber * 20)).ToString();
-		return levelNumber;
+		return (this.levelNumber + 1 + (this.worldNumber * 20)).ToString();
 	}
 	
 	public IEnumerator RotateCoroutine()

@@ -81,8 +81,7 @@ public class S_GUI_SpriteElement : S_GUI_Element
          // The ratio scales the bleed compensation the sprite had before the first call.
          if (p_basicBleedCompensation == null)
             p_basicBleedCompensation = sprite.bleedCompensation;
-         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
-         sprite.bleedCompensation = vecbleedCompensation;
+         sprite.bleedCompensation = p_basicBleedCompensation.Value * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
          SetColliderScaleWithRatio((GUIManager.widthRatio + GUIManager.heightRatio) / 2f);
       
 
@@ -174,8 +173,7 @@ public class S_GUI_SpriteElement : S_GUI_Element
 
          if (p_basicBleedCompensation == null)
             p_basicBleedCompensation = sprite.bleedCompensation;
-         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * ratio;
-         sprite.bleedCompensation = vecbleedCompensation;
+         sprite.bleedCompensation = p_basicBleedCompensation.Value * ratio;
          SetColliderScaleWithRatio(ratio);
          
 

@@ -72,8 +72,7 @@ public class S_GUI_SpriteElement_Simple : S_GUI_Element
          //Компенсация выступа для масштабных спрайтов большого размера для тонкой отрисовки
          if (p_basicBleedCompensation == null)
             p_basicBleedCompensation = sprite.bleedCompensation;
-         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
-         sprite.bleedCompensation = vecbleedCompensation;
+         sprite.bleedCompensation = p_basicBleedCompensation.Value * (GUIManager.widthRatio + GUIManager.heightRatio) / 2f;
 
 
          //Дело в том, что если спрайт неветдимым не был, то выставленный в префабе флаг для этого не срабатывает, поэтому
@@ -132,8 +131,7 @@ public class S_GUI_SpriteElement_Simple : S_GUI_Element
          //Компенсация выступа для масштабных спрайтов большого размера для тонкой отрисовки
          if (p_basicBleedCompensation == null)
             p_basicBleedCompensation = sprite.bleedCompensation;
-         Vector2 vecbleedCompensation = p_basicBleedCompensation.Value * ratio;
-         sprite.bleedCompensation = vecbleedCompensation;
+         sprite.bleedCompensation = p_basicBleedCompensation.Value * ratio;
 
 
          //Дело в том, что если спрайт неветдимым не был, то выставленный в префабе флаг для этого не срабатывает, поэтому
