@@ -1939,8 +1939,8 @@ public class S_InputManager : S_Mono {
 				axisValue = inputEx.GetAxis(axisName);
 			}
 
-			// Same threshold as buttonDeadZone; values at or below 0.9 count as released.
-			if(Mathf.Abs(axisValue) > 0.9)
+			// Values at or below buttonDeadZone count as released.
+			if(Mathf.Abs(axisValue) > buttonDeadZone)
 			{
 				ifAxisStillPressed = true;
 			}
