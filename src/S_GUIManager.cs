@@ -64,27 +64,27 @@ public class S_GUIManager : MonoBehaviour
       // camera's aspect.
       screenAspectRatio = (float)Screen.width / (float)Screen.height;
 
-      float aspectSum = guiCamera.aspect;
+      float cameraAspect = guiCamera.aspect;
 
 
       //Метод по определению ближайшего соотношения
-      if (Mathf.Approximately(aspectSum, 16f/9f))
+      if (Mathf.Approximately(cameraAspect, 16f/9f))
       {
          gameRatio = aspectRatio.ratio_16_9;
       }
-      else if(Mathf.Approximately(aspectSum, 16f / 10f))
+      else if(Mathf.Approximately(cameraAspect, 16f / 10f))
       {
          gameRatio = aspectRatio.ratio_16_10;
       }
-      else if(Mathf.Approximately(aspectSum, 5f / 3f))
+      else if(Mathf.Approximately(cameraAspect, 5f / 3f))
       {
          gameRatio = aspectRatio.ratio_5_3;
       }
-      else if(Mathf.Approximately(aspectSum, 4f / 3f))
+      else if(Mathf.Approximately(cameraAspect, 4f / 3f))
       {
          gameRatio = aspectRatio.ratio_4_3;
       }
-      else if(Mathf.Approximately(aspectSum, 3f / 2f))
+      else if(Mathf.Approximately(cameraAspect, 3f / 2f))
       {
          gameRatio = aspectRatio.ratio_3_2;
       }
