@@ -286,10 +286,10 @@ public class S_GUI_TextMeshElement : S_GUI_Element
                 textMesh.renderer.material = localsScript.GetDefaultMaterial(textType);
             }
         }
-        S_ActiveControl localsController = gameObject.GetComponent<S_ActiveControl>();
-        if (localsController != null)
+        S_ActiveControl activeControl = gameObject.GetComponent<S_ActiveControl>();
+        if (activeControl != null)
         {
-            localsController.ChangeFontToNormal();
+            activeControl.ChangeFontToNormal();
         }
     }
 }
