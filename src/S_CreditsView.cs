@@ -58,13 +58,13 @@ public class S_CreditsView : MonoBehaviour
 		positionStrings = new List<string>();
 		peopleStrings = new List<string>();
 		
-		bool endLoop = true;
+		bool keepLooping = true;
 		int teamCounter = 0;
 		S_Locals localesScript;
 		localesScript = S_Locals.instance;
 		// Teams are counted by probing creditsTeam0, creditsTeam1 and so on until the first
 		// missing key, so numbering must have no gaps.
-		while (endLoop)
+		while (keepLooping)
 		{
 			if (localesScript.IsStringAvailableInCurrentLanguage("creditsTeam" + teamCounter.ToString()))
 			{
@@ -72,7 +72,7 @@ public class S_CreditsView : MonoBehaviour
 			}
 			else
 			{
-				endLoop = false;
+				keepLooping = false;
 			}
 		}
 		teamStrings = new string[teamCounter];
@@ -88,8 +88,8 @@ public class S_CreditsView : MonoBehaviour
 		for (int i = 0; i < teamStrings.Length; i++)
 		{
 			int j = 0;
-			endLoop = true;
-			while (endLoop)
+			keepLooping = true;
+			while (keepLooping)
 			{
 				localeString = "creditsTeam" + i.ToString() + "Position" + j.ToString();
 				if (localesScript.IsStringAvailableInCurrentLanguage(localeString))
@@ -102,7 +102,7 @@ public class S_CreditsView : MonoBehaviour
 				}
 				else
 				{
-					endLoop = false;
+					keepLooping = false;
 				}
 				positionsInEachTeam[i] = j;
 			}
