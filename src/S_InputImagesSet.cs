@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// This is a class that define inputs imaage set.
-/// You can add your input image set to the <see cref="S_InputImagesMgr"/>
+/// You can add your input image set to the <see cref="S_InputImagesManager"/>
 /// component
 /// </summary>
 [System.Serializable]
