@@ -45,12 +45,12 @@ public class S_PostProcessManager : MonoBehaviour
     /// </summary>
     public virtual IEnumerator ShowShafts()
     {
-        yield return (object) null;
+        yield return null;
     }
 
     public virtual IEnumerator HideShafts()
     {
-        yield return (object) null;
+        yield return null;
     }
 
     public static S_PostProcessManager instance()

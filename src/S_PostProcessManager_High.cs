@@ -37,26 +37,26 @@ public class S_PostProcessManager_High : S_PostProcessManager
     {
         this.screenOverlayScript.enabled = true;
         // Fades the overlay intensity to overlayValue.
-        HOTween.To(this.screenOverlayScript, duration, (new TweenParms()).Prop("intensity", (object) this.overlayValue));
+        HOTween.To(this.screenOverlayScript, duration, (new TweenParms()).Prop("intensity", this.overlayValue));
     }
 
     public override void HideOverlay(float duration)
     {
         // Tweens the intensity to 3, then disables the component on completion.
-        HOTween.To(this.screenOverlayScript, duration, (new TweenParms()).Prop("intensity", (object) 3).OnComplete(new TweenDelegate.TweenCallback(this.DisableScreenOverlay)));
+        HOTween.To(this.screenOverlayScript, duration, (new TweenParms()).Prop("intensity", 3).OnComplete(new TweenDelegate.TweenCallback(this.DisableScreenOverlay)));
     }
 
     public override IEnumerator ShowShafts()
     {
         this.sunShaftsScript.enabled = true;
         // Enables the shafts before tweening the intensity up, so the fade can be seen.
-        yield return this.StartCoroutine(HOTween.To(this.sunShaftsScript, 0.25f, (new TweenParms()).Prop("sunShaftIntensity", (object) 1.5f)).WaitForCompletion());
+        yield return this.StartCoroutine(HOTween.To(this.sunShaftsScript, 0.25f, (new TweenParms()).Prop("sunShaftIntensity", 1.5f)).WaitForCompletion());
     }
 
     public override IEnumerator HideShafts()
     {
         // Disables the component only after the intensity tween has reached 0.
-        yield return this.StartCoroutine(HOTween.To(this.sunShaftsScript, 0.5f, (new TweenParms()).Prop("sunShaftIntensity", (object) 0)).WaitForCompletion());
+        yield return this.StartCoroutine(HOTween.To(this.sunShaftsScript, 0.5f, (new TweenParms()).Prop("sunShaftIntensity", 0)).WaitForCompletion());
         this.sunShaftsScript.enabled = false;
     }
 }
