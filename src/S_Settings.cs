@@ -598,8 +598,8 @@ public class S_Settings : MonoBehaviour
 		XmlElement currentGlobalElement = xmlDocument.CreateElement("languageKey");
 		currentGlobalElement.InnerText = languageKey;
 				
-		XmlElement currentResolutionWidthGlobalElement = xmlDocument.CreateElement("quality");
-		currentResolutionWidthGlobalElement.InnerText = quality;
+		XmlElement currentQualityGlobalElement = xmlDocument.CreateElement("quality");
+		currentQualityGlobalElement.InnerText = quality;
 		
 		XmlElement currenScreenModeGlobalElement = xmlDocument.CreateElement("screenMode");
 		currenScreenModeGlobalElement.InnerText = screenMode;
@@ -634,7 +634,7 @@ public class S_Settings : MonoBehaviour
 		rootXmlElement.AppendChild(currentGlobalElement);
 		
 		rootXmlElement.AppendChild(xmlInputType);
-		rootXmlElement.AppendChild(currentResolutionWidthGlobalElement);
+		rootXmlElement.AppendChild(currentQualityGlobalElement);
 		rootXmlElement.AppendChild(currenScreenModeGlobalElement);
 		rootXmlElement.AppendChild(widthHeightElement);
 
