@@ -400,16 +400,16 @@ public class S_SaveManager : S_Mono {
 		StartCoroutine(SaveFile());
 
 		//wriitin' stats
-		int worldsCompleted = 0, levelsCompleted = 0, animaCollectedTotal = 0;
+		int goldenCogs = 0, levelsCompleted = 0, animaCollectedTotal = 0;
 
 		foreach (LevelInfo item in levelInfoList) {
 			levelsCompleted ++;
 			animaCollectedTotal += item.animaCollected;
-			if(item.animaCollected == item.maximumAmountOfAnima && item.miceSurvived == 3) worldsCompleted++;
+			if(item.animaCollected == item.maximumAmountOfAnima && item.miceSurvived == 3) goldenCogs++;
 		}
 
 		S_StatsManager.StatTypes[] statArray = {S_StatsManager.StatTypes.LEVELS_COMPLETED, S_StatsManager.StatTypes.ANIMA_SHARDS, S_StatsManager.StatTypes.GOLDEN_COGS};
-		int[] statValueArray = {levelsCompleted, animaCollectedTotal, worldsCompleted};
+		int[] statValueArray = {levelsCompleted, animaCollectedTotal, goldenCogs};
 
 		StartCoroutine(S_StatsManager.instance().SetMultipleStats(statArray, statValueArray));
 	}
