@@ -109,7 +109,7 @@ public class S_LevelLoader : MonoBehaviour
   // ]]
 
   // Control loading visuals [[
-  private void InstantiateMainMenu(EZTransition OnTransitionEndDelegate)
+  private void InstantiateMainMenu(EZTransition transition)
   {
     S_GUICamera_MouseCraft.instance().LoadMainMenu();
     bringTransition.RemoveTransitionEndDelegate(new EZTransition.OnTransitionEndDelegate(InstantiateMainMenu));
