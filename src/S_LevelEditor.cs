@@ -1451,11 +1451,11 @@ public class S_LevelEditor : S_Mono
         }
     }
     Vector2 currentMouseIndex = Vector2.zero;
-    Vector2 retVal = Vector2.zero;
+    Vector2 lastMouseIndex = Vector2.zero;
     /// <summary>
     /// Called every frame with the state of the remove button. A press removes whatever sits under
     /// the cursor and merges static tiles. A hold while the cursor moves removes one more cell each
-    /// time the index changes. A release refills liquids and rebuilds their meshes. retVal keeps
+    /// time the index changes. A release refills liquids and rebuilds their meshes. lastMouseIndex keeps
     /// the last index from one frame to the next.
     /// </summary>
     public void CursorGhostUpdate(S_InputManager inputManager, S_InputManager.InputType inputType, bool destroyEditorButtonDown, bool destroyEditorButtonHold, bool destroyEditorButtonUp)
@@ -1504,11 +1504,11 @@ public class S_LevelEditor : S_Mono
         }
         else if (cursorInstance.CursorMoved && destroyEditorButtonHold)
         {
-            if (!editorInstance.CompareIndex(retVal, currentMouseIndex) && !editorInstance.BrickInHand)
+            if (!editorInstance.CompareIndex(lastMouseIndex, currentMouseIndex) && !editorInstance.BrickInHand)
             {
                 editorInstance.RemoveFromArray(cursorScreenPos);
                 editorInstance.CombineStaticElements();
-                retVal = currentMouseIndex;
+                lastMouseIndex = currentMouseIndex;
             }
             inputManager.ChangeInputType(inputType, false);
         }
@@ -1518,15 +1518,15 @@ public class S_LevelEditor : S_Mono
             editorInstance.SetLiquidMeshes();
             // The sentinel -666 never matches a real grid index, so the comparison below always
             // refreshes the ghost after a release.
-            retVal = new Vector2(-666, -666);
+            lastMouseIndex = new Vector2(-666, -666);
             ControlGhostColor();
             inputManager.ChangeInputType(inputType, false);
         }
-        // This refreshes the ghost colour when the index differs from retVal.
-        if (!editorInstance.CompareIndex(retVal, currentMouseIndex))
+        // This refreshes the ghost colour when the index differs from lastMouseIndex.
+        if (!editorInstance.CompareIndex(lastMouseIndex, currentMouseIndex))
         {
             ControlGhostColor();
-            retVal = currentMouseIndex;
+            lastMouseIndex = currentMouseIndex;
         }
     }
 
