@@ -184,10 +184,10 @@ public class S_LevelEditor : S_Mono
 
     public void MoveModalWindowsToDefaultLayer()
     {
-        int guiLayer = LayerMask.NameToLayer("Default");
-        if (this.modalWindowsRoot.gameObject.layer != guiLayer)
+        int defaultLayer = LayerMask.NameToLayer("Default");
+        if (this.modalWindowsRoot.gameObject.layer != defaultLayer)
         {
-            S_Helper.MoveToLayerRecursively(this.modalWindowsRoot, guiLayer);
+            S_Helper.MoveToLayerRecursively(this.modalWindowsRoot, defaultLayer);
         }
     }
 
