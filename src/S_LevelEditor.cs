@@ -2140,11 +2140,11 @@ public class S_LevelEditor : S_Mono
         reelIndexes[4] = reelIndexes[3] + Vector2.right;
         reelIndexes[5] = reelIndexes[3] - Vector2.right;
 
-        foreach (Vector2 ciSucks in cheeseIndexes)
+        foreach (Vector2 cheeseIndex in cheeseIndexes)
         {
             foreach (Vector2 reelIndexSucks in reelIndexes)
             {
-                if (editorScript.CompareIndex(ciSucks, reelIndexSucks))
+                if (editorScript.CompareIndex(cheeseIndex, reelIndexSucks))
                 {
                     return true;
                 }
