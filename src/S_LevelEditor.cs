@@ -2142,9 +2142,9 @@ public class S_LevelEditor : S_Mono
 
         foreach (Vector2 cheeseIndex in cheeseIndexes)
         {
-            foreach (Vector2 reelIndexSucks in reelIndexes)
+            foreach (Vector2 reelIndex in reelIndexes)
             {
-                if (editorScript.CompareIndex(cheeseIndex, reelIndexSucks))
+                if (editorScript.CompareIndex(cheeseIndex, reelIndex))
                 {
                     return true;
                 }
