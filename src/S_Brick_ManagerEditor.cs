@@ -568,8 +568,8 @@ public class S_Brick_ManagerEditor : S_Brick_Manager
 	{
 		if (reelEditorScript == null)
 		{
-			GameObject newCheese = Instantiate(reelPrefab) as GameObject;
-			reelEditorScript = newCheese.GetComponent<S_ReelEditor>();
+			GameObject newReel = Instantiate(reelPrefab) as GameObject;
+			reelEditorScript = newReel.GetComponent<S_ReelEditor>();
 			
 			if (!loadedLevel)
 			{
