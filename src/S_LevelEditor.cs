@@ -634,8 +634,8 @@ public class S_LevelEditor : S_Mono
         Color sampleColor = Color.black;
         Texture2D resized = new Texture2D(newWidth, newHeight, TextureFormat.RGB24, true);
 
-        float newWidthFloat = (float)newWidth;
-        float newHeightFloat = (float)newHeight;
+        float newWidthFloat = newWidth;
+        float newHeightFloat = newHeight;
 
         for (int x = 0; x < newWidth; x++)
         {
