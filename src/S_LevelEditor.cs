@@ -698,8 +698,7 @@ public class S_LevelEditor : S_Mono
     /// </summary>
     public IEnumerator SetLabNumberToggleBtn(int labNumber)
     {
-        WaitForEndOfFrame waiter = new WaitForEndOfFrame();
-        yield return waiter;
+        yield return new WaitForEndOfFrame();
         labBackgroundIcon.PlayAnim(labNumber - 1);
 
 
@@ -802,8 +801,7 @@ public class S_LevelEditor : S_Mono
     /// </summary>
     IEnumerator DismissLabChoosePanel()
     {
-        var waiter = new WaitForFixedUpdate();
-        yield return waiter;
+        yield return new WaitForFixedUpdate();
         labChoosePanel.Dismiss();
     }
     /// <summary>
