@@ -960,8 +960,8 @@ public class S_LevelEditor : S_Mono
         else
         {
             int index = GetPuzzleBrickIndex(brickShapeIndex, (S_Brick.BrickType)brickTypeIndex);
-            // PUZZLEBRICK_INFO is written back after the change, which suggests it is a struct and
-            // the indexer returns a copy.
+            // PUZZLEBRICK_INFO is a struct and the indexer returns a copy, so the changed copy is
+            // written back.
             PUZZLEBRICK_INFO piece = bricksPuzzle[index];
             piece.quantity = piece.quantity + 1;
             bricksPuzzle[index] = piece;
