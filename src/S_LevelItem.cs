@@ -76,8 +76,8 @@ public class S_LevelItem : MonoBehaviour
 		// present.
 		if(previewSprite_packed)
 		{
-			previewSprite_packed.basicWidth = 870;
-			previewSprite_packed.basicHeight = 550;
+			previewSprite_packed.basicWidth = w;
+			previewSprite_packed.basicHeight = h;
 			previewSprite_packed.xPosition = -0.2f;
 			
 			previewSprite_packed.SetPosition();
@@ -87,8 +87,8 @@ public class S_LevelItem : MonoBehaviour
 		else
 		{
 		
-			previewSprite_simple.basicWidth  = 870;
-			previewSprite_simple.basicHeight = 550;
+			previewSprite_simple.basicWidth  = w;
+			previewSprite_simple.basicHeight = h;
 			previewSprite_simple.xPosition = -0.2f;		
 		
 			previewSprite_simple.SetPosition();
