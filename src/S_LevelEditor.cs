@@ -1093,37 +1093,37 @@ public class S_LevelEditor : S_Mono
 
     public void NormalBrickTypeSelected()
     {
-        TypeSelected(0);
+        TypeSelected((int)S_Brick.BrickType.NORMAL);
     }
 
     public void JellyBrickTypeSelected()
     {
-        TypeSelected(1);
+        TypeSelected((int)S_Brick.BrickType.RUBBER);
     }
 
     public void CrumblingBrickTypeSelected()
     {
-        TypeSelected(2);
+        TypeSelected((int)S_Brick.BrickType.CRUMBLING);
     }
 
     public void ExplodingBrickTypeSelected()
     {
-        TypeSelected(3);
+        TypeSelected((int)S_Brick.BrickType.EXPLODING);
     }
 
     public void VoltageBrickTypeSelected()
     {
-        TypeSelected(4);
+        TypeSelected((int)S_Brick.BrickType.VOLTAGE);
     }
 
     public void MovingBrickTypeSelected()
     {
-        TypeSelected(5);
+        TypeSelected((int)S_Brick.BrickType.MOVING);
     }
 
     public void IndestructibleBrickTypeSelected()
     {
-        TypeSelected(6);
+        TypeSelected((int)S_Brick.BrickType.INDESTRUCTIBLE);
     }
 
     // Right side buttons
