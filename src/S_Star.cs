@@ -44,7 +44,7 @@ public class S_Star : MonoBehaviour
         this.InstantiateParticle(false);
         AudioController.Play("AnimaStoneCollect");
         // Grows to full size over 0.5 s, and starts the idle loops only when that tween completes.
-        HOTween.To(this.p_thisTransform, 0.5f, (new TweenParms()).Prop("localScale", (object)new Vector3(1f, 1f, 1f), false).OnComplete(new TweenDelegate.TweenCallback(this.StartIdleAnimation)));
+        HOTween.To(this.p_thisTransform, 0.5f, (new TweenParms()).Prop("localScale", new Vector3(1f, 1f, 1f), false).OnComplete(new TweenDelegate.TweenCallback(this.StartIdleAnimation)));
         S_MiniMap.instance().AddAnimaIcon(this.gameObject);
     }
 
@@ -65,11 +65,11 @@ public class S_Star : MonoBehaviour
     {
         // Loops forever: it bobs 0.15 up relative to its position and back, and spins 180 degrees
         // per 4 s.
-        HOTween.To(this.p_thisTransform, 4f, (new TweenParms()).Prop("position", (object)(Vector3.up * 0.15f), true).Loops(-1, LoopType.Yoyo));
-        HOTween.To(this.p_thisTransform, 4f, (new TweenParms()).Prop("rotation", (object)Quaternion.Euler(0.0f, 180f, 0.0f)).Loops(-1, LoopType.Incremental).Ease(EaseType.Linear));
+        HOTween.To(this.p_thisTransform, 4f, (new TweenParms()).Prop("position", Vector3.up * 0.15f, true).Loops(-1, LoopType.Yoyo));
+        HOTween.To(this.p_thisTransform, 4f, (new TweenParms()).Prop("rotation", Quaternion.Euler(0.0f, 180f, 0.0f)).Loops(-1, LoopType.Incremental).Ease(EaseType.Linear));
         // animaColor is tweened on this component; the renderer sees it only when ColorUpdate
         // pushes it to _Color.
-        HOTween.To((object)this, 2f, (new TweenParms()).Prop("animaColor", (object)new Color(0.0f, 0.0f, 0.0f, 0.8f)).Loops(-1, LoopType.Yoyo).OnUpdate(new TweenDelegate.TweenCallback(this.ColorUpdate)));
+        HOTween.To(this, 2f, (new TweenParms()).Prop("animaColor", new Color(0.0f, 0.0f, 0.0f, 0.8f)).Loops(-1, LoopType.Yoyo).OnUpdate(new TweenDelegate.TweenCallback(this.ColorUpdate)));
     }
 
     private void ColorUpdate()
@@ -96,7 +96,7 @@ public class S_Star : MonoBehaviour
         while (true)
         {
             this.currentTimeBetweenParticleInstantiation = UnityEngine.Random.Range(this.minTimeToShowParticle, this.maxTimeToSHowParticle);
-            yield return (object)new WaitForSeconds(this.currentTimeBetweenParticleInstantiation);
+            yield return new WaitForSeconds(this.currentTimeBetweenParticleInstantiation);
             this.InstantiateParticle(true);
         }
     }
@@ -175,7 +175,7 @@ public class S_Star : MonoBehaviour
 
     public void DeleteObject()
     {
-        if ((bool)this.p_animaIcon)
+        if (this.p_animaIcon)
         {
             S_MiniMap.instance().DeleteAnimaIcon(this.p_animaIcon);
         }
