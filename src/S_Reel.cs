@@ -40,7 +40,7 @@ public class S_Reel : MonoBehaviour {
 			HOTween.Pause(p_transformToSpin);
 		}
 		else {
-			HOTween.Play((object)p_transformToSpin);
+			HOTween.Play(p_transformToSpin);
 		}
 	}
 
