@@ -170,7 +170,7 @@ public class S_BrickButton : S_Mono {
 
 	public void RemoveHook () {
 		// Sign flips for each child, so neighbouring pieces are pushed in opposite directions.
-		int rnd = -1;
+		int forceSign = -1;
 		
 		brickHolderScript.RemoveBrick(this.gameObject);
 		brickGhostRenderer.enabled = false;	
@@ -178,8 +178,8 @@ public class S_BrickButton : S_Mono {
 		GameObject hookDestroyClone = Instantiate(brickHolderScript.GetHookDestroyPrefab(), mainTransform.position, Quaternion.identity) as GameObject;
 		
 		foreach (Transform child in hookDestroyClone.transform) {
-			child.rigidbody.AddExplosionForce(rnd * 500, mainTransform.position + Vector3.forward, 1.5f);
-			rnd *= -1;
+			child.rigidbody.AddExplosionForce(forceSign * 500, mainTransform.position + Vector3.forward, 1.5f);
+			forceSign *= -1;
 		}
 
 		Destroy(hookDestroyClone, 1.5f);
