@@ -83,12 +83,12 @@ public class S_BrickTile : S_ArrayElement
 		{
 			outlineObject = new GameObject("outline" + (gameObject.name));
 
-			Transform thisTransform = outlineObject.transform;
-			thisTransform.parent = p_thisTransform;
-			thisTransform.localPosition = Vector3.zero;
-			thisTransform.localRotation = Quaternion.identity;
+			Transform outlineTransform = outlineObject.transform;
+			outlineTransform.parent = p_thisTransform;
+			outlineTransform.localPosition = Vector3.zero;
+			outlineTransform.localRotation = Quaternion.identity;
 			// Scaled 1.1 times around the same mesh so it shows as a rim around the tile.
-			thisTransform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
+			outlineTransform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 
 			outlineRenderer = outlineObject.AddComponent<MeshRenderer>();
 			outlineMeshFilter = outlineObject.AddComponent<MeshFilter>();
@@ -103,7 +103,7 @@ public class S_BrickTile : S_ArrayElement
 			}
 			else
 			{
-				S_Helper.MoveToLayerRecursively(thisTransform, gameObject.layer);
+				S_Helper.MoveToLayerRecursively(outlineTransform, gameObject.layer);
 			}
 		}
 	
