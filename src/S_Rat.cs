@@ -371,9 +371,9 @@ public class S_Rat : S_Mouse {
 		// The tag "mouse" covers any mouse-type object, rats included. The other one dies; this
 		// rat survives.
 		if(other.tag.Equals("mouse")) {
-			S_Mouse otherRat = other.gameObject.GetComponent<S_Mouse>();
+			S_Mouse otherMouse = other.gameObject.GetComponent<S_Mouse>();
 			// we calculate the middle of the mouses
-			Vector3 diff = (otherRat.p_mouseTransform.position - p_mouseTransform.position) / 2;
+			Vector3 diff = (otherMouse.p_mouseTransform.position - p_mouseTransform.position) / 2;
 			Vector3 fightPosition = p_mouseTransform.position + diff;
 			// The particle is placed one unit nearer the camera on Z, so it draws in front of both
 			// sprites.
@@ -381,7 +381,7 @@ public class S_Rat : S_Mouse {
 			
 			Instantiate(fightParticle, fightPosition, Quaternion.identity);
 
-			otherRat.DieAndIncreaseStats(MouseDeath.BY_RAT);
+			otherMouse.DieAndIncreaseStats(MouseDeath.BY_RAT);
 
 			AudioController.Play("RatFight");
 		}	
