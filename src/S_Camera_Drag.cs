@@ -261,8 +261,7 @@ public class S_Camera_Drag : S_Mono {
 		}
 		if(l_arrayWidth > 15) {
 			Screen.lockCursor = true;
-			float	l_arrayPercent = arrayIndex.x;
-			float	l_cameraX = l_arrayPercent/l_arrayWidth;
+			float	l_cameraX = arrayIndex.x/l_arrayWidth;
 			MoveCameraTo(l_cameraX);
 			Screen.lockCursor = false;
 		}
