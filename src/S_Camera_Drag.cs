@@ -261,8 +261,8 @@ public class S_Camera_Drag : S_Mono {
 		}
 		if(l_arrayWidth > 15) {
 			Screen.lockCursor = true;
-			float	l_cameraX = arrayIndex.x/l_arrayWidth;
-			MoveCameraTo(l_cameraX);
+			float	l_percent = arrayIndex.x/l_arrayWidth;
+			MoveCameraTo(l_percent);
 			Screen.lockCursor = false;
 		}
 	}
