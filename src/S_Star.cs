@@ -143,8 +143,7 @@ public class S_Star : MonoBehaviour
     }
 
     /// <summary>
-    /// Null sorts first, and differences are truncated to int, so stars less than 1 apart compare
-    /// equal.
+    /// Null sorts first, then the nearer star.
     /// </summary>
     public static int CompareStarsByReelDistance(S_Star star1, S_Star star2)
     {
