@@ -7,7 +7,6 @@ public class S_LevelLoader_Ouya : S_LevelLoader
   /// </summary>
   public override string GetUniversalLevelName(int worldNumber)
   {
-    var playSceneName   = "universalLevel" + worldNumber + "_Ouya";
-    return playSceneName;
+    return "universalLevel" + worldNumber + "_Ouya";
   }
 }

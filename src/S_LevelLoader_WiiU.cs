@@ -7,8 +7,7 @@ public class S_LevelLoader_WiiU : S_LevelLoader
   /// </summary>
   public override string GetUniversalLevelName(int worldNumber)
   {
-    var playSceneName = "universalLevel" + worldNumber + "_WiiU";
-    return playSceneName;
+    return "universalLevel" + worldNumber + "_WiiU";
   }
 
   /// <summary>

@@ -7,8 +7,7 @@ public class S_LevelLoader_Xbox : S_LevelLoader
   /// </summary>
   public override string GetUniversalLevelName(int worldNumber)
   {
-    var playSceneName = "universalLevel" + worldNumber + "_Xbox";
-    return playSceneName;
+    return "universalLevel" + worldNumber + "_Xbox";
   }
   /// <summary>
   /// This still starts with "mapa", so the base class hides the panel after loading.
